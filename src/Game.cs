@@ -1,0 +1,614 @@
+using MiroRix.Network;
+using Photon.Pun;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public partial class Game
+{
+	/// <summary>
+	/// Rebuilds a saved game for replay: deserialises the buffered game, rebuilds the codex from
+	/// the save's mods, recreates terrain and players, then queues the recorded user commands to be
+	/// replayed by timestamp.
+	/// </summary>
+	public IEnumerator ReplaySaveGameCo(SaveGame saveGame)
+	{
+		Debug.Log("ReplaySaveGameCo()");
+		startMode = StartMode.CREATE;
+		playbackMode = PlaybackMode.REPLAY;
+		scenarioData = saveGame.scenarioData;
+		// The save's bundle version is set on the core manager, the save manager and this game
+		// before deserialising, so every reader decodes the buffer with the version it was written
+		// in.
+		CoreManager.instance.currentDeserialiseBundleVersion = SaveGameManager.currentDeserialiseBundleVersion = currentBundleVersion = saveGame.bundleVersion;
+		Debug.Log("---saveGame.bundleVersion:"+saveGame.bundleVersion);
+		Deserialise(ResourceSingleton<SaveGameManager>.Instance.tempGameBuffer);
+		activeModIds = new List<string>();
+		foreach (ModInstance mod in saveGame.activeModInstances)
+        {
+			activeModIds.Add(mod.id);
+        }
+		GenerateLatestCodex(true);
+
+		Debug.Log("---sandboxGameSettings:" + sandboxGameSettings);
+
+		if (sandboxGameSettings != null)
+		{
+			isMarketEnabled = (sandboxGameSettings.marketSetting == GameSettingMarket.ON);
+			isTerritoryEnabled = sandboxGameSettings.territorySetting == GameSettingTerritory.DEFAULT;
+
+			Debug.LogFormat("---sandboxGameSettings.territorySetting: {0}, isTerritoryEnabled: {1}", sandboxGameSettings.territorySetting, isTerritoryEnabled);
+
+			isFreeConstruction = (sandboxGameSettings.freeConstructionSetting == GameSettingFreeConstruction.ON);
+			isFreeLandRoutes = (sandboxGameSettings.freeLandRoutesSetting == GameSettingFreeLandRoutes.ON);
+			isSpacePortsUnlimited = (sandboxGameSettings.unlimitedSpacePortsSetting == GameSettingUnlimitedSpacePorts.ON);
+			isMonumentUnlimited = (sandboxGameSettings.unlimitedMonumentsSetting == GameSettingUnlimitedMonuments.ON);
+			isElevatedRailUnrestricted = (sandboxGameSettings.unrestrictedElevatedRail == GameSettingUnrestrictedElevatedRail.ON);
+			isFreeResourceCreation = (sandboxGameSettings.freeResourceCreation == GameSettingFreeResourceCreation.ON);
+		}
+
+		minFixedRoadLength = codex.globalInfo.minFixedRoadLength = CoreManager.instance.defaultMinFixedPathLength;
+		maxFixedRoadLength = codex.globalInfo.maxFixedRoadLength = CoreManager.instance.defaultMaxFixedPathLength;
+
+
+		Debug.Log("---currentBundleVersion:" + currentBundleVersion + ", creationBundleVersion:" + creationBundleVersion);
+
+		victoryData = new VictoryData();
+		marketData = new MarketData();
+		marketData.OnCreation();
+		if (mapGenerationSettings != null && mapGenerationSettings.marketOverrideInfo != null)
+		{
+			marketData.ProcessOverrides(mapGenerationSettings.marketOverrideInfo);
+		}
+		Debug.Log("---scenarioBundleVersion:" + scenarioBundleVersion);
+		if (mapGenerationSettings != null)
+		{
+			// In a sandbox the territory flag comes from the sandbox settings set above; only
+			// non-sandbox games take it from the map generation settings.
+			if (!isSandbox)
+				isTerritoryEnabled = !mapGenerationSettings.isTerritoryDisabled;
+			gameTickLimit = mapGenerationSettings.tickLimit;
+		}
+
+		// A tick limit of 0 means no limit, so it is replaced with int.MaxValue to keep any tick
+		// comparison from ending the game early.
+		if (gameTickLimit == 0)
+			gameTickLimit = int.MaxValue;
+
+		Debug.Log("---gameTickLimit:" + gameTickLimit);
+
+		// Random maps are regenerated from their generation settings, so mapGenerationSettings
+		// must be set by the deserialise step; scenario maps come from the stored scenario data.
+		if (scenarioData.scenarioId == ScenarioID._RANDOM)
+		{
+			Debug.LogFormat("---mapGenerationSettings: {0}", mapGenerationSettings != null ? mapGenerationSettings.ToString() : "[null]");
+			victoryData.OnCreation(ScenarioDifficulty.NORMAL, mapGenerationSettings.victoryConditions, null, mapGenerationSettings.victoryMeasurements, null);
+			GenerateTerrain(mapGenerationSettings);
+			floorData.OnPostGeneration();
+		}
+		else
+		{
+			victoryData.OnCreation(scenarioData.difficulty, scenarioData.GetVictoryConditions(scenarioData.difficulty), scenarioData.victoryConditionGroups, scenarioData.GetVictoryMeasurements(), scenarioData.GetVictoryMedalBoundaries(scenarioData.difficulty));
+			// Terrain from scenario data is built under the scenario's bundle version, then the
+			// save's version is restored before OnPostDeserialise, so each step reads data with
+			// the version it was written in.
+			currentBundleVersion = scenarioBundleVersion;
+			CreateTerrainFromScenarioData();
+			currentBundleVersion = saveGame.bundleVersion;
+			OnPostDeserialise();
+		}
+
+		if (ResourceSingleton<ProjectRomeSettings>.Instance.buildType != ProjectRomeSettings.BuildType.RELEASE)
+			Debug.LogFormat("#REPLAY# ----processedUserCommands: {0}", processedUserCommands.PrintList());
+
+		if (sandboxGameSettings != null)
+		{
+			isFogOfWar = sandboxGameSettings.fogOfWarSetting == GameSettingFogOfWar.ON;
+		}
+		Debug.LogFormat("REPLAY isFogOfWar: {0}, isTerritoryEnabled: {1}", isFogOfWar, isTerritoryEnabled);
+		environmentVariables.SetFogOfWar(isFogOfWar);
+		OnProcessTerrainLandMassIDs();
+		OnProcessNaturalResourceGroups();
+		OnProcessWaterContentGroups();
+		if (scenarioData.scenarioId == ScenarioID._RANDOM)
+		{
+			playerManager.CreateRandomPlayers(mapGenerationSettings.players, mapGenerationSettings.playerOverrideInfo, playerOverridesInfo);
+			if (mapGenerationSettings.techOverrideInfo != null)
+			{
+				foreach (TechOverrideTechInfo techInfo in mapGenerationSettings.techOverrideInfo.overrideTechs)
+				{
+					if (techInfo.presetType == TechOverrideTechInfo.TechPresetType.Researched)
+					{
+						foreach (Player player in playerManager.players)
+						{
+							player.AddResearchedTech(techInfo.techTypeId, null);
+						}
+					}
+				}
+			}
+			if (mapGenerationSettings.buildingOverrideInfo != null)
+			{
+				foreach (BuildingOverrideBuildingInfo buildingInfo in mapGenerationSettings.buildingOverrideInfo.overrideBuildings)
+				{
+					if (buildingInfo.presetState == BuildingOverrideBuildingInfo.BuildingPresetState.Disabled)
+					{
+						foreach (Player player in playerManager.players)
+						{
+							player.buildingAvailabilityHash.Remove(buildingInfo.buildingTypeId);
+						}
+					}
+				}
+			}
+			if (mapGenerationSettings.monumentBoostMultiplier > 1.0f)
+			{
+				foreach (Player player in playerManager.players)
+				{
+					player.proximityBoostMultipler = mapGenerationSettings.monumentBoostMultiplier;
+				}
+			}
+		}
+		else
+			playerManager.CreateScenarioPlayers(scenarioData, wasInitiatedAsAI, sandboxGameSettings, null);
+
+		List<TechInfo> preResearchedTechs = new List<TechInfo>();
+		codex.GetPreResearchedTechs(ref preResearchedTechs);
+		foreach (TechInfo techInfo in preResearchedTechs)
+		{
+			foreach (Player player in playerManager.players)
+			{
+				player.AddResearchedTech(techInfo.typeId, null);
+			}
+		}
+
+		// With the research-all setting only the local player receives every available tech during
+		// replay, while PlaySandbox grants them to every player. Techs with a repeat amount are
+		// added once per repeat, so a repeat amount of 3 adds the tech three times; 0 adds it
+		// once.
+		if (sandboxGameSettings != null && sandboxGameSettings.techResearchSetting == GameSettingTechResearch.ALL)
+		{
+			List<TechInfo> availableTechs = new List<TechInfo>();
+			codex.GetAvailableTechs(ref availableTechs);
+			foreach (TechInfo techId in availableTechs)
+			{
+				if (techId.repeatAmount > 0)
+				{
+					for (int i = 0; i < techId.repeatAmount; i++)
+					{
+						Player.me.AddResearchedTech(techId.typeId, null);
+					}
+				}
+				else
+				{
+					Player.me.AddResearchedTech(techId.typeId, null);
+				}
+			}
+		}
+		
+		// With the market off, both space port types are removed from every player's buildable
+		// set, because space ports depend on the market.
+		if (!this.isMarketEnabled)
+        {
+			foreach (Player player in this.playerManager.players)
+			{
+				player.buildingAvailabilityHash.Remove(BuildingID.Space_Port);
+				player.buildingAvailabilityHash.Remove(BuildingID.Space_Port_Large);
+			}
+        }
+
+		// Recorded commands are regrouped by timestamp so each replay tick can fetch every command
+		// issued at that moment; commands sharing a timestamp keep their original order. The
+		// source list is cleared afterwards so the same commands are not replayed twice.
+		for (int i = 0, count = processedUserCommands.Count; i < count; ++i)
+		{
+			UserCommand userCommand = processedUserCommands[i];
+			userCommand.isReplay = true;
+			List<UserCommand> userCommands;
+			if (allUserCommandsTimestampDict.TryGetValue(userCommand.timestamp, out userCommands))
+				userCommands.Add(userCommand);
+			else
+				allUserCommandsTimestampDict.Add(userCommand.timestamp, new List<UserCommand>() { userCommand });
+		}
+		processedUserCommands.Clear();
+		// The local headquarters is made active and its floor refreshed once all players and techs
+		// exist, before the environment and territory settings are applied.
+		Player.me.headquarters.SetState(Building.State.ACTIVE);
+		Player.me.headquarters.occupierData.RefreshFloor();
+		environmentVariables.Apply();
+		OnProcessInitialTerritorySettings();
+		yield break;
+	}
+
+	/// <summary>
+	/// Starts a sandbox game, either on a generated map when the settings hold map generation
+	/// settings, or on the scenario stored in the temporary game buffer. The sandbox AI setting
+	/// overrides the scenario difficulty.
+	/// </summary>
+	public IEnumerator PlaySandbox(ScenarioGame scenarioGame, SandboxGameSettings sandboxGameSettings, ulong publishedFileId, List<string> injActiveModIds, bool isScenarioTest)
+	{
+		Debug.Log("PlaySandboxCo() - scenarioId:" + scenarioGame?.scenarioData?.scenarioId + ", sandboxGameSettings:" + sandboxGameSettings + ", mapGen:" + sandboxGameSettings?.mapGenerationSettings);
+		Debug.LogFormat("PlaySandboxCo() - [0] scenarioGame?.scenarioData?.requiredModIds: {0}", scenarioGame?.scenarioData?.requiredModIds.PrintList());
+		Debug.LogFormat("PlaySandboxCo() - injActiveModIds: {0}", injActiveModIds.PrintList());
+		Debug.LogFormat("PlaySandboxCo() - publishedFileId: {0}", publishedFileId);
+		isSandbox = true;
+		this.isScenarioTest = isScenarioTest;
+		if (isScenarioTest)
+			this.currentGameplayScenarioGame = scenarioGame;
+		startMode = StartMode.CREATE;
+		if (scenarioGame != null)
+		{
+			scenarioData = scenarioGame.scenarioData;
+			if (sandboxGameSettings.aiSetting == GameSettingAI.CASUAL)
+				scenarioData.difficulty = ScenarioDifficulty.CASUAL;
+			else if (sandboxGameSettings.aiSetting == GameSettingAI.NORMAL)
+				scenarioData.difficulty = ScenarioDifficulty.NORMAL;
+			else if (sandboxGameSettings.aiSetting == GameSettingAI.HARD)
+				scenarioData.difficulty = ScenarioDifficulty.HARD;
+
+			SaveGameManager.currentDeserialiseBundleVersion =
+			currentBundleVersion = scenarioGame.bundleVersion;
+			Debug.Log("PlaySandboxCo----scenarioGame.bundleVersion:" + scenarioGame.bundleVersion);
+		}
+		this.publishedFileId = publishedFileId;
+		isMarketEnabled = (sandboxGameSettings.marketSetting == GameSettingMarket.ON);
+		isTerritoryEnabled = sandboxGameSettings.territorySetting == GameSettingTerritory.DEFAULT;
+		isFreeConstruction = (sandboxGameSettings.freeConstructionSetting == GameSettingFreeConstruction.ON);
+		isFreeLandRoutes = (sandboxGameSettings.freeLandRoutesSetting == GameSettingFreeLandRoutes.ON);
+		isSpacePortsUnlimited = (sandboxGameSettings.unlimitedSpacePortsSetting == GameSettingUnlimitedSpacePorts.ON);
+		isMonumentUnlimited = (sandboxGameSettings.unlimitedMonumentsSetting == GameSettingUnlimitedMonuments.ON);
+		isElevatedRailUnrestricted = (sandboxGameSettings.unrestrictedElevatedRail == GameSettingUnrestrictedElevatedRail.ON);
+		isFreeResourceCreation = (sandboxGameSettings.freeResourceCreation == GameSettingFreeResourceCreation.ON);
+
+		activeModIds = new List<string>();
+		// The DLC content is inserted first, ahead of the scenario's required mods and the
+		// injected mods, so the codex is built with it at the front of the mod order.
+		if (((this.scenarioData != null && this.scenarioData.isDLC1Enabled) || sandboxGameSettings.dlc1EnabledSetting == GameSettingDLC1Enabled.ON) && !activeModIds.Contains("**Core_DLC_1"))
+		{
+			activeModIds.Insert(0, "**Core_DLC_1");
+		}
+		if (scenarioGame?.scenarioData?.requiredModIds != null)
+        {
+			activeModIds.AddRange(scenarioGame.scenarioData.requiredModIds);
+		}
+		if (injActiveModIds != null)
+        {
+			activeModIds.AddRange(injActiveModIds);
+		}
+		Debug.LogFormat("--- activeModIds: {0}", activeModIds.PrintList());
+
+		GenerateLatestCodex(true);
+		// The codex built at creation is kept separately, so later codex rebuilds do not change
+		// the creation codex.
+		creationCodex = codex;
+
+		if (sandboxGameSettings.mapGenerationSettings != null)
+		{
+			scenarioData = new ScenarioData() { scenarioId = ScenarioID._RANDOM };
+		}
+		else
+		{
+			Deserialise(ResourceSingleton<SaveGameManager>.Instance.tempGameBuffer);
+			// Deserialising replaces the scenario data, which is why the random scenario id is
+			// only set on the generated map path.
+			scenarioBundleVersion = scenarioGame.bundleVersion;
+		}
+
+		this.sandboxGameSettings = sandboxGameSettings;
+		mapGenerationSettings = sandboxGameSettings.mapGenerationSettings;
+
+		// The market and territory flags are set again after deserialising, so the sandbox
+		// settings win over any values read from the buffer.
+		isMarketEnabled = (sandboxGameSettings.marketSetting == GameSettingMarket.ON);
+		isTerritoryEnabled = sandboxGameSettings.territorySetting == GameSettingTerritory.DEFAULT;
+		creationBundleVersion = ResourceSingleton<ProjectRomeSettings>.Instance.bundleVersion;
+		if (sandboxGameSettings.mapGenerationSettings != null)
+		{
+			GenerateTerrain(sandboxGameSettings.mapGenerationSettings);
+		}
+		else
+		{
+			CreateTerrainFromScenarioData();
+		}
+
+		currentBundleVersion = ResourceSingleton<ProjectRomeSettings>.Instance.bundleVersion;
+		victoryData = new VictoryData();
+		victoryData.OnCreation(scenarioData.difficulty, scenarioData.GetVictoryConditions(ScenarioDifficulty.NORMAL), multiplayerGameSettings?.GetVictoryConditionGroups(), scenarioData.GetVictoryMeasurements(), scenarioData.GetVictoryMedalBoundaries(ScenarioDifficulty.NORMAL));
+
+		marketData = new MarketData();
+		marketData.OnCreation();
+		if (scenarioData.marketOverrideInfo != null)
+		{
+			marketData.ProcessOverrides(scenarioData.marketOverrideInfo);
+		}
+
+		// A month is 50400 ticks, so a 3 month limit gives 151200 ticks; a limit of 0 months gives
+		// 0 ticks, which is then read as no limit.
+		gameTickLimit = 50400 * scenarioData.timeLimitInMonths;
+		if (gameTickLimit == 0)
+			gameTickLimit = int.MaxValue;
+
+		environmentVariables.SetFogOfWar(sandboxGameSettings.fogOfWarSetting == GameSettingFogOfWar.ON);
+		if (sandboxGameSettings.mapGenerationSettings == null)
+			OnPostDeserialise();
+
+		isSandbox = true;
+		codex.terrainInfo.defaultFogOfWarDistance = CoreManager.instance.defaultFogOfWar;
+		minFixedRoadLength = codex.globalInfo.minFixedRoadLength = CoreManager.instance.defaultMinFixedPathLength;
+		maxFixedRoadLength = codex.globalInfo.maxFixedRoadLength = CoreManager.instance.defaultMaxFixedPathLength;
+
+
+		// Starting as AI needs developer tools on, the G key held at launch, and default playback,
+		// so it never applies during a replay.
+		wasInitiatedAsAI = ResourceSingleton<DevTools>.Instance.isOn && Input.GetKey(KeyCode.G) && playbackMode == PlaybackMode.DEFAULT;
+		OnProcessTerrainLandMassIDs();
+		OnProcessNaturalResourceGroups();
+		OnProcessWaterContentGroups();
+		if (sandboxGameSettings.mapGenerationSettings != null)
+		{
+			playerManager.CreateRandomPlayers(sandboxGameSettings.mapGenerationSettings.players, null, playerOverridesInfo);
+			floorData.OnPostGeneration();
+		}
+		else
+			playerManager.CreateScenarioPlayers(scenarioData, wasInitiatedAsAI, sandboxGameSettings, playerOverridesInfo);
+
+		
+		if (!this.isMarketEnabled)
+		{
+			foreach (Player player in this.playerManager.players)
+			{
+				player.buildingAvailabilityHash.Remove(BuildingID.Space_Port);
+				player.buildingAvailabilityHash.Remove(BuildingID.Space_Port_Large);
+			}
+		}
+
+		if (sandboxGameSettings.techResearchSetting == GameSettingTechResearch.ALL)
+		{
+			List<TechInfo> availableTechs = new List<TechInfo>();
+			codex.GetAvailableTechs(ref availableTechs);
+			foreach (TechInfo techId in availableTechs)
+			{
+				foreach (Player player in playerManager.players)
+				{
+					if (techId.repeatAmount > 0)
+					{
+						for (int i = 0; i < techId.repeatAmount; i++)
+						{
+							player.AddResearchedTech(techId.typeId, null);
+						}
+					}
+					else
+					{
+						player.AddResearchedTech(techId.typeId, null);
+					}
+				}
+			}
+		}
+		List<TechInfo> preResearchedTechs = new List<TechInfo>();
+		codex.GetPreResearchedTechs(ref preResearchedTechs);
+		foreach (TechInfo techInfo in preResearchedTechs)
+		{
+			foreach (Player player in playerManager.players)
+			{
+				player.AddResearchedTech(techInfo.typeId, null);
+			}
+		}
+
+		OnProcessInitialTerritorySettings();
+
+		isFogOfWar = sandboxGameSettings.fogOfWarSetting == GameSettingFogOfWar.ON;
+		// Scenario terrain data is only needed to build the terrain, so it is released once setup
+		// is finished.
+		scenarioTerrainData = null;
+		yield break;
+	}
+
+	/// <summary>
+	/// Starts a random map game. The frontier score mode is 0 with no tick limit, 1 when the game
+	/// is scored on cash, and 2 when it is scored on victory points. If a tick limit is set but
+	/// neither measurement is used, the mode is left unchanged.
+	/// </summary>
+	public IEnumerator PlayRandomGameCo(MapGenerationSettings mapGenerationSettings, string activeFrontierId, bool isFogOfWar, List<string> activeModIds, bool isDLC1Enabled)
+	{
+		Debug.Log("PlayRandomGameCo ----START - mapGenerationSettings:" + mapGenerationSettings);
+		Debug.Log("PlayRandomGameCo ----START - activeModIds:" + (activeModIds != null ? activeModIds.PrintList() : "[null]"));
+		startMode = StartMode.CREATE;
+		this.mapGenerationSettings = mapGenerationSettings;
+		this.activeFrontierId = activeFrontierId;
+		if (mapGenerationSettings.tickLimit == 0)
+			this.frontierScoreMode = 0;
+		else if (mapGenerationSettings.victoryMeasurements.Exists((_vm) => { return _vm.typeId == ScenarioVictoryMeasurementId.CashMoney; }))
+			this.frontierScoreMode = 1;
+		else if (mapGenerationSettings.victoryMeasurements.Exists((_vm) => { return _vm.typeId == ScenarioVictoryMeasurementId.VictoryPoints; }))
+			this.frontierScoreMode = 2;
+
+
+		// The passed mod list is copied, so inserting the DLC entry does not change the caller's
+		// list.
+		this.activeModIds = new List<string>(activeModIds);
+		if (isDLC1Enabled)
+        {
+			this.activeModIds.Insert(0, "**Core_DLC_1");
+		}
+
+		GenerateLatestCodex(true);
+		creationCodex = codex;
+		
+		// The market is always on for random maps, so the space port removal below never runs on
+		// this path.
+		isMarketEnabled = true;
+		isTerritoryEnabled = !mapGenerationSettings.isTerritoryDisabled;
+		this.isFogOfWar = isFogOfWar;
+		currentBundleVersion = ResourceSingleton<ProjectRomeSettings>.Instance.bundleVersion;
+		minFixedRoadLength = codex.globalInfo.minFixedRoadLength = CoreManager.instance.defaultMinFixedPathLength;
+		maxFixedRoadLength = codex.globalInfo.maxFixedRoadLength = CoreManager.instance.defaultMaxFixedPathLength;
+		scenarioData = new ScenarioData() { scenarioId = ScenarioID._RANDOM };
+		victoryData = new VictoryData();
+		victoryData.OnCreation(ScenarioDifficulty.NORMAL, mapGenerationSettings.victoryConditions, null, mapGenerationSettings.victoryMeasurements, null);
+		marketData = new MarketData();
+		marketData.OnCreation();
+
+		Debug.LogFormat("mapGenerationSettings.marketOverrideInfo: {0}", mapGenerationSettings.marketOverrideInfo);
+		if (mapGenerationSettings.marketOverrideInfo != null)
+		{
+			marketData.ProcessOverrides(mapGenerationSettings.marketOverrideInfo);
+		}
+
+		gameTickLimit = mapGenerationSettings.tickLimit;
+		if (gameTickLimit == 0)
+			gameTickLimit = int.MaxValue;
+
+		GenerateTerrain(mapGenerationSettings);
+		OnProcessTerrainLandMassIDs();
+		OnProcessNaturalResourceGroups();
+		OnProcessWaterContentGroups();
+		Debug.Log("-------  mapGenerationSettings.players:" + mapGenerationSettings.players.PrintList());
+		playerManager.CreateRandomPlayers(mapGenerationSettings.players, mapGenerationSettings.playerOverrideInfo, playerOverridesInfo);
+		if (mapGenerationSettings.techOverrideInfo != null)
+		{
+			foreach (TechOverrideTechInfo techInfo in mapGenerationSettings.techOverrideInfo.overrideTechs)
+			{
+				if (techInfo.presetType == TechOverrideTechInfo.TechPresetType.Researched)
+				{
+					foreach (Player player in playerManager.players)
+					{
+						player.AddResearchedTech(techInfo.techTypeId, null);
+					}
+				}
+			}
+		}
+
+		if (!this.isMarketEnabled)
+		{
+			foreach (Player player in this.playerManager.players)
+			{
+				player.buildingAvailabilityHash.Remove(BuildingID.Space_Port);
+				player.buildingAvailabilityHash.Remove(BuildingID.Space_Port_Large);
+			}
+		}
+
+		if (mapGenerationSettings.buildingOverrideInfo != null)
+		{
+			foreach (BuildingOverrideBuildingInfo buildingInfo in mapGenerationSettings.buildingOverrideInfo.overrideBuildings)
+			{
+				if (buildingInfo.presetState == BuildingOverrideBuildingInfo.BuildingPresetState.Disabled)
+				{
+					foreach (Player player in playerManager.players)
+					{
+						player.buildingAvailabilityHash.Remove(buildingInfo.buildingTypeId);
+					}
+				}
+			}
+		}
+
+		if (mapGenerationSettings.monumentBoostMultiplier > 1.0f)
+		{
+			foreach (Player player in playerManager.players)
+			{
+				player.proximityBoostMultipler = mapGenerationSettings.monumentBoostMultiplier;
+			}
+		}
+		
+		// Floor post-generation runs after players exist and their building overrides are applied.
+		floorData.OnPostGeneration();
+		List<TechInfo> preResearchedTechs = new List<TechInfo>();
+		codex.GetPreResearchedTechs(ref preResearchedTechs);
+		foreach (TechInfo techInfo in preResearchedTechs)
+		{
+			foreach (Player player in playerManager.players)
+			{
+				player.AddResearchedTech(techInfo.typeId, null);
+			}
+		}
+
+		OnProcessInitialTerritorySettings();
+		environmentVariables.SetFogOfWar(isFogOfWar);
+		yield break;
+	}
+
+	/// <summary>
+	/// Loads a multiplayer save. A connected host first tells the clients about the setup, then the
+	/// save is loaded, and the host waits for every client before continuing.
+	/// </summary>
+	public IEnumerator LoadMultiplayerSaveGameCo(MultiplayerGameSettings multiplayerGameSettings, SaveGame saveGame)
+	{
+		if (GameNetworkManager.instance.IsConnected() && GameNetworkManager.instance.IsHost())
+		{
+			GameNetworkManager.instance.SendGameSetup(true);
+		}
+
+		Debug.Log("MULTIPLAYER LOAD SAVE GAME");
+		Debug.LogFormat("MULTIPLAYER LOAD SAVE GAME - multiplayerGameSettings: {0}", multiplayerGameSettings.playerSpecs.PrintList());
+		this.multiplayerGameSettings = multiplayerGameSettings;
+		yield return CoreManager.instance.StartCoroutine(LoadSaveGameCo(saveGame, false, multiplayerGameSettings));
+
+		Debug.Log("MULTIPLAYER CHECK FOR CONTINUE");
+		if (GameNetworkManager.instance.IsHost())
+		{
+			Debug.Log("MULTIPLAYER WAITING FOR " + (playerManager.playerCount - playerManager.aiPlayerCount) + " players");
+			Debug.LogFormat("GameNetworkManager.instance.SetupPlayerCount : {0}, playerManager.playerCount: {1}, playerManager.aiPlayerCount: {2}", GameNetworkManager.instance.SetupPlayerCount, playerManager.playerCount, playerManager.aiPlayerCount);
+			// The host waits until every human player (player count minus AI count) has reported
+			// setup, but stops waiting at once if a resync starts, so a resync cannot leave this
+			// loop hanging.
+			while (!GameNetworkManager.instance.isResyncInProgress && GameNetworkManager.instance.SetupPlayerCount != playerManager.playerCount - playerManager.aiPlayerCount)
+			{
+				yield return null;
+			}
+
+			Debug.Log("MULTIPLAYER ALL CLIENTS SET UP, READY TO CONTINUE");
+		}
+		else
+		{
+			// Clients only reset the camera here; they do not report setup completion on this
+			// path.
+			CameraManager.instance.ResetPresetCam();
+		}
+	}
+
+	/// <summary>
+	/// Starts a new multiplayer game, either on a random map or on the active scenario. Clients
+	/// report setup completion once their local setup is done.
+	/// </summary>
+	public IEnumerator PlayMultiplayerScenarioCo(MultiplayerGameSettings multiplayerGameSettings)
+	{
+		Debug.Log("MULTIPLAYER SCENARIO");
+		if (GameNetworkManager.instance.IsConnected() && GameNetworkManager.instance.IsHost())
+		{
+			GameNetworkManager.instance.SendGameSetup(false);
+		}
+
+		if (multiplayerGameSettings.scenarioGameType == ScenarioGame.Type.Random)
+		{
+			yield return CoreManager.instance.StartCoroutine(PlayRandomGameCo(multiplayerGameSettings.mapGenerationSettings, "", multiplayerGameSettings.fogOfWar == GameSettingFogOfWar.ON, multiplayerGameSettings.modIds, multiplayerGameSettings.isDLC1Enabled));
+		}
+		else
+		{
+			yield return CoreManager.instance.StartCoroutine(PlayScenarioCo(ResourceSingleton<MultiplayerManager>.Instance.activeScenarioGame, ScenarioDifficulty.NORMAL, false, multiplayerGameSettings.scenarioPublishedFileId, multiplayerGameSettings.modIds, multiplayerGameSettings));
+		}
+
+		// This runs after the random or scenario setup, so the multiplayer time limit always
+		// replaces whatever tick limit that setup chose. At 50400 ticks per month, 0 months means
+		// no limit.
+		gameTickLimit = 50400 * multiplayerGameSettings.timeLimitInMonths;
+		if (gameTickLimit == 0)
+			gameTickLimit = int.MaxValue;
+
+		Debug.Log("MULTIPLAYER CHECK FOR START");
+		if (GameNetworkManager.instance.IsHost())
+		{
+			Debug.Log("WAITING FOR " + (playerManager.playerCount - playerManager.aiPlayerCount) + " players");
+			Debug.LogFormat("GameNetworkManager.instance.SetupPlayerCount : {0}, playerManager.playerCount: {1}, playerManager.aiPlayerCount: {2}", GameNetworkManager.instance.SetupPlayerCount, playerManager.playerCount, playerManager.aiPlayerCount);
+			// Unlike the save game path, this wait has no resync exit; it only ends when the setup
+			// count matches the number of human players exactly.
+			while (GameNetworkManager.instance.SetupPlayerCount != playerManager.playerCount - playerManager.aiPlayerCount)
+			{
+				yield return null;
+			}
+
+			Debug.Log("ALL CLIENTS SET UP, READY TO START");
+		}
+		else
+		{
+			GameNetworkManager.instance.SendClientSetupComplete();
+		}
+	}
+}
