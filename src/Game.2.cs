@@ -1,10 +1,7 @@
-using MiroRix.UI;
 using System;
 using System.Collections.Generic;
 using MiroRix.Network;
-using MiroRix.Utils;
 using UnityEngine;
-using RomeNetwork;
 
 #pragma warning disable 1591
 
@@ -996,7 +993,7 @@ public partial class Game
         // The cast throws InvalidCastException if a Lugger is not created as a TransportBoat. The
         // boat keeps the default UNDER_CONSTRUCTION state.
         TransportBoat boat = (TransportBoat)CreateBoat(BoatID.Lugger, port.occupierData.mainBaseLayer, port.occupierData.rotation, port.ownerData.owner);
-        Unit unit = CreateUnit(UnitID.CARRIER, port.occupierData.mainBaseLayer, port.ownerData.owner, null);
+        Unit unit = CreateUnit(UnitID.CARRIER, port.occupierData.mainBaseLayer, port.ownerData.owner, null, -1);
         // The carrier is parented and assigned to the boat before HeadToPort and DockAtPort run.
         unit.SetParentEntity(boat);
         boat.AddWorkerUnit(unit);

@@ -379,7 +379,7 @@ public partial class Game {
     }
 
     public bool IsValidBuildingPosition(Player player, FloorTileLayer useFloorTileLayer, BuildingID buildingTypeId, Age age, FloorIntVector2 buildingRotation, bool isFlipped, int userHeightOffset
-        , TerritoryOwnershipRequirementType territoryOwnershipRequirementType, bool shouldCheckPath, ref ValidityResult validityResult, HashSet<FloorIntVector2> bannedCoordsHash = null, HashSet<FloorIntVector2> resultCoordsHash = null, bool isImpermanentOccupyTest = false, List<FloorTileLayerDirections> matchTrackLayerDirs = null, Building matchBuilding = null) {
+        , TerritoryOwnershipRequirementType territoryOwnershipRequirementType, bool shouldCheckPath, ref ValidityResult validityResult, HashSet<FloorIntVector2> bannedCoordsHash = null, HashSet<FloorIntVector2> resultCoordsHash = null, bool isImpermanentOccupyTest = false, List<FloorTileLayerDirections> matchTrackLayerDirs = null, Building matchBuilding = null, bool isBypassWaterChecks = false) {
         validityResult.Reset();
 
         resultCoordsHash?.Clear();
@@ -685,7 +685,7 @@ public partial class Game {
                             if (matchTrackLayerDirs != null) {
                                 foreach (var item in matchTrackLayerDirs) {
                                     if (checkLayer.HasOccupier(out Track track)) {
-                                        if (track.typeId == BuildingID.Train_Station_Platform) {
+                                        if (track.typeId == TrackID.Train_Station_Platform) {
                                             if (item.dirHash.Contains(track.occupierData.rotation)) {
                                                 isMatching = true;
                                                 validityResult.resultHeight = item.layer.avgUpperHeight + 2;

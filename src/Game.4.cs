@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZenriVexHook;
 
 public partial class Game{    
 
@@ -307,7 +306,7 @@ public partial class Game{
                     return false;
                 }
 
-                if (offsetLayer.parentTile.GetFogOfWar(player) == FogOfWarStateId.Unexplored)
+                if (offsetLayer.parentTile.GetFogOfWar(player) == FloorTile.FogOfWar.NONE)
                 {
                     validityResult.type = ValidityResultType.Outside_Fog_Of_War;
                     return false;

@@ -3,16 +3,10 @@ using System.Collections.Generic;
 using System;
 
 using I2.Loc;
-using TMPro;
 using Newtonsoft.Json;
 
-using LibNoise;
-using LibNoise.Models.Composable;
-using LibNoise.Operator.Composable;
-using Painter;
 
 using Debug = UnityEngine.Debug;
-using Shapes2D;
 
 
 /**

@@ -1,17 +1,8 @@
 using System;
 using System.Collections.Generic;
-using ClipperLib;
 using MiroRix.Network;
-using MiroRix.Threading;
-using MiroRix.UI;
-using Cude.EDS;
-using Exodrifter.Rumor;
-using Exodrifter.Rumor.Engine;
-using Exodrifter.Rumor.Util;
-using Ionic.Zlib;
 using Newtonsoft.Json;
 using UnityEngine;
-using UnityEngine.Profiling;
 
 public partial class Game {
     public void CustomUpdate(int gameSpeed) {

@@ -1,5 +1,4 @@
 using MiroRix.Network;
-using Photon.Pun;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -611,4 +610,432 @@ public partial class Game
 			GameNetworkManager.instance.SendClientSetupComplete();
 		}
 	}
+
+	#region Game state
+
+	public enum Mode
+	{
+		GAME,
+		MAP_EDITOR,
+		DEV,
+	}
+
+	public enum NetworkMode
+	{
+		SINGLE_PLAYER,
+		NETWORKED,
+	}
+
+	/// <summary>
+	/// DEFAULT is normal play (also named NONE); REPLAY plays recorded commands back.
+	/// </summary>
+	public enum PlaybackMode
+	{
+		DEFAULT,
+		REPLAY,
+		NONE = DEFAULT,
+	}
+
+	public static Game instance;
+
+	public Mode mode = Mode.GAME;
+	public NetworkMode networkMode = NetworkMode.SINGLE_PLAYER;
+	public PlaybackMode playbackMode = PlaybackMode.DEFAULT;
+	public event Action<PlaybackMode> onPlaybackModeChanged;
+	public StartMode startMode;
+
+	public int gameTick;
+	/// <summary>
+	/// The tick at which time is up; each start coroutine sets it (int.MaxValue for no limit).
+	/// </summary>
+	public int gameTickLimit;
+
+	public Codex codex;
+	/// <summary>
+	/// The codex the game was created with; saved with the game.
+	/// </summary>
+	public Codex creationCodex;
+	public List<string> activeModIds = new List<string>();
+	public List<ModInstance> activeModInstances = new List<ModInstance>();
+
+	public int currentBundleVersion;
+	public int creationBundleVersion;
+	public int scenarioBundleVersion;
+	public bool hasRegisteredMismatch;
+
+	public GameSettings settings = new GameSettings();
+	public EnvironmentVariables environmentVariables = new EnvironmentVariables();
+	public PlayerManager playerManager = new PlayerManager();
+	/// <summary>
+	/// The game's own player overrides; null when there are none.
+	/// </summary>
+	public PlayerOverridesInfo playerOverridesInfo;
+	public FloorData floorData;
+
+	public ScenarioData scenarioData;
+	public ScenarioTerrainData scenarioTerrainData;
+	public byte[] scenarioTerrainDataBuffer;
+	public ScenarioGame editorCurrentScenarioGame;
+	public ScenarioGame currentGameplayScenarioGame;
+	public TutorialManager2 tutorialManager2;
+	public MapGenerationSettings mapGenerationSettings;
+	public SandboxGameSettings sandboxGameSettings;
+	public MultiplayerGameSettings multiplayerGameSettings;
+	public VictoryData victoryData;
+	public MarketData marketData;
+	public ulong publishedFileId;
+	public bool wasInitiatedAsAI;
+	public bool designMode;
+
+	public string activeFrontierId = "";
+	public bool isFrontierValid;
+	/// <summary>
+	/// 0 without a tick limit, 1 when scored on cash, 2 when scored on victory points.
+	/// </summary>
+	public int frontierScoreMode;
+	public bool hasShownChallengeCompleteScreen;
+	public bool isChallengeEnabled;
+
+	public bool isSandbox;
+	public bool isScenarioTest;
+	public bool isMarketEnabled;
+	public bool isTerritoryEnabled;
+	public bool isFogOfWar;
+	public bool isFreeConstruction;
+	public bool isFreeLandRoutes;
+	public bool isFreeResourceCreation;
+	public bool isSpacePortsUnlimited;
+	public bool isMonumentUnlimited;
+	public bool isElevatedRailUnrestricted;
+
+	public int minFixedRoadLength;
+	public int maxFixedRoadLength;
+
+	#endregion
+
+	#region Entities
+
+	public int currentEntityUId;
+	public int currentTransportConnectionUIdCounter;
+	public Dictionary<int, Entity> entityDict = new Dictionary<int, Entity>();
+	/// <summary>
+	/// Entities whose CustomUpdate runs every tick.
+	/// </summary>
+	public LinkedList<Entity> dirtyEntities = new LinkedList<Entity>();
+	/// <summary>
+	/// Uids of the dirty entities read from a save, resolved in OnPostDeserialise.
+	/// </summary>
+	public int[] ppDirtyEntitiesUIds = new int[0];
+
+	public List<Animal> animals = new List<Animal>();
+	public List<Boat> boats = new List<Boat>();
+	public List<Bridge> bridges = new List<Bridge>();
+	public List<Cliff> cliffs = new List<Cliff>();
+	public List<Flag> flags = new List<Flag>();
+	public List<Flora> floras = new List<Flora>();
+	public Dictionary<FloraID, List<Flora>> floraDict = new Dictionary<FloraID, List<Flora>>();
+	public List<MountainNaturalResourceMine> mountainNaturalResourceMines = new List<MountainNaturalResourceMine>();
+	public List<Ice> ices = new List<Ice>();
+	public List<LandRoute> landRoutes = new List<LandRoute>();
+	public List<NaturalResource> naturalResources = new List<NaturalResource>();
+	public List<Projectile> projectiles = new List<Projectile>();
+	public List<RoadBridge> roadBridges = new List<RoadBridge>();
+	public List<RoadBridgeSegment> roadBridgeSegments = new List<RoadBridgeSegment>();
+	public List<Structure> structures = new List<Structure>();
+	public List<Track> tracks = new List<Track>();
+	public List<Train> trains = new List<Train>();
+	public List<TrainEngine> trainEngines = new List<TrainEngine>();
+	public List<TrainHopper> trainHoppers = new List<TrainHopper>();
+	public List<Tunnel> tunnels = new List<Tunnel>();
+	public List<TunnelSegment> tunnelSegments = new List<TunnelSegment>();
+	public List<Utility> utilities = new List<Utility>();
+	public List<WaterContent> waterContents = new List<WaterContent>();
+	public List<Building> unownedBuildings = new List<Building>();
+	public List<Structure> unownedStructures = new List<Structure>();
+
+	public List<NaturalResourceGroup> naturalResourceGroups = new List<NaturalResourceGroup>();
+	public Dictionary<int, NaturalResourceGroup> naturalResourceGroupDict = new Dictionary<int, NaturalResourceGroup>();
+	public List<WaterContentGroup> waterContentGroups = new List<WaterContentGroup>();
+	public Dictionary<int, WaterContentGroup> waterContentGroupDict = new Dictionary<int, WaterContentGroup>();
+	public List<TrackTile> trackTiles = new List<TrackTile>();
+
+	/// <summary>
+	/// Player-owned buildings, units, items and unit demands read from a save; players take them
+	/// over in OnPostDeserialise.
+	/// </summary>
+	public List<Building> allLoadedBuildings = new List<Building>();
+	public List<Unit> allLoadedUnits = new List<Unit>();
+	public List<Item> allLoadedItems = new List<Item>();
+	public List<UnitDemand> allLoadedUnitDemands = new List<UnitDemand>();
+
+	/// <summary>
+	/// The players' buildings, units, items and unit demands gathered into flat lists while saving.
+	/// </summary>
+	public List<Building> serialiseAllBuildings = new List<Building>();
+	public List<Unit> serialiseAllUnits = new List<Unit>();
+	public List<Item> serialiseAllItems = new List<Item>();
+	public List<UnitDemand> serialiseAllUnitDemands = new List<UnitDemand>();
+
+	/// <summary>
+	/// Returns the entity with the given uid, or null when there is none or it is not a T.
+	/// </summary>
+	public T GetEntityByUId<T>(int uid) where T : Entity
+	{
+		Entity entity;
+		if (entityDict.TryGetValue(uid, out entity))
+		{
+			return entity as T;
+		}
+
+		return null;
+	}
+
+	/// <summary>
+	/// Makes a registered entity of the given type id: Entity.GenerateObject makes the class its
+	/// codex info names (e.g. TreeField), then it gets the next uid and is added to entityDict.
+	/// </summary>
+	public T CreateEntity<T>(byte typeId) where T : Entity
+	{
+		T entity = Entity.GenerateObject<T>(typeId);
+		RegisterNewEntity(entity);
+		return entity;
+	}
+
+	/// <summary>
+	/// As CreateEntity, with the structure info given by the caller.
+	/// </summary>
+	public T CreateEntity<T>(StructureInfo info, byte typeId) where T : Entity
+	{
+		T entity = Entity.GenerateObject<T>(info, typeId);
+		RegisterNewEntity(entity);
+		return entity;
+	}
+
+	/// <summary>
+	/// Makes an entity like CreateEntity but leaves it out of the game: it gets uid -1 and is not
+	/// registered (used for dummy flags and routes).
+	/// </summary>
+	public T CreateDummyEntity<T>(byte typeId) where T : Entity
+	{
+		T entity = Entity.GenerateObject<T>(typeId);
+		entity.uid = -1;
+		return entity;
+	}
+
+	/// <summary>
+	/// Unregisters a destroyed entity: it leaves entityDict and stops updating.
+	/// </summary>
+	public void OnEntityDestroyed(Entity entity)
+	{
+		entityDict.Remove(entity.uid);
+		dirtyEntities.Remove(entity);
+	}
+
+	void RegisterNewEntity(Entity entity)
+	{
+		entity.uid = ++currentEntityUId;
+		entityDict.Add(entity.uid, entity);
+	}
+
+	#endregion
+
+	#region Timestamps and demands
+
+	public Dictionary<int, List<EntityActionTimestamp>> entityActionTimestampDict = new Dictionary<int, List<EntityActionTimestamp>>();
+	/// <summary>
+	/// The current tick's entity actions, copied out so actions may schedule others while they run.
+	/// </summary>
+	public List<EntityActionTimestamp> processEntityActionTimestampList = new List<EntityActionTimestamp>();
+	public Dictionary<int, List<PlayerActionTimestamp>> playerActionTimestampDict = new Dictionary<int, List<PlayerActionTimestamp>>();
+	public Dictionary<int, List<BuildingActiveNeedTimestamp>> buildingActiveNeedsTimestamps = new Dictionary<int, List<BuildingActiveNeedTimestamp>>();
+	public Dictionary<int, List<ItemDemand>> itemDemandTimestampDict = new Dictionary<int, List<ItemDemand>>();
+	public Dictionary<int, List<ItemCategoryDemand>> itemCategoryDemandTimestamps = new Dictionary<int, List<ItemCategoryDemand>>();
+	public Dictionary<int, List<UnitDemand>> unitDemandTimestamps = new Dictionary<int, List<UnitDemand>>();
+
+	/// <summary>
+	/// Fills the sync check arrays: for each player, unitCount slots of unit uid and position and
+	/// itemCount slots of item uid and last storage tick.
+	/// </summary>
+	public void GetSyncCheckDataV2(int unitCount, int itemCount, ref int[] unitUIds, ref int[] unitPosXs, ref int[] unitPosYs, ref int[] itemUIds, ref int[] itemLastCurrentStorageAddedTicks)
+	{
+		throw new NotImplementedException("issue 6");
+	}
+
+	#endregion
+
+	#region User commands
+
+	public int currentUserCommandUId;
+	/// <summary>
+	/// Commands waiting to run, by the tick they run at.
+	/// </summary>
+	public Dictionary<int, List<UserCommand>> allUserCommandsTimestampDict = new Dictionary<int, List<UserCommand>>();
+	public List<UserCommand> processedUserCommands = new List<UserCommand>();
+	public List<UserCommand> sinceLastLoadProcessedUserCommands = new List<UserCommand>();
+	public List<UserCommand> sinceLastAutoSaveProcessedUserCommands = new List<UserCommand>();
+	public List<UserCommand> sinceOldestAutoSaveProcessedUserCommands = new List<UserCommand>();
+	public bool doesNeedToClearAutosaveCommands;
+	/// <summary>
+	/// Commands older than this tick leave sinceOldestAutoSaveProcessedUserCommands at the next
+	/// command; -1 when no trim is pending.
+	/// </summary>
+	public int clearOldestAutoSaveCommandTick = -1;
+	/// <summary>
+	/// The tick each autosave slot was last written at.
+	/// </summary>
+	public Dictionary<int, int> autosaveIdTickDict = new Dictionary<int, int>();
+	public byte[] lastSaveGameData;
+	public bool isReplayFollow;
+
+	public List<string> customLogs = new List<string>();
+
+	public void AddCustomLog(DebugGameCustomLogCommand.Entry entry)
+	{
+		customLogs.Add(entry.ToString());
+	}
+
+	#endregion
+
+	#region Multiplayer
+
+	/// <summary>
+	/// The last tick this peer may run to.
+	/// </summary>
+	public int mpMaxTick;
+	/// <summary>
+	/// Tick of each announced command, by command uid, until it arrives.
+	/// </summary>
+	public Dictionary<int, int> mpFutureUserCommandTimestampDict = new Dictionary<int, int>();
+	/// <summary>
+	/// The earliest tick an announced command is still awaited at; int.MaxValue when none is.
+	/// </summary>
+	public int mpNextFutureUserCommandTick = int.MaxValue;
+	/// <summary>
+	/// When waiting for an awaited command started; below -100 when not waiting.
+	/// </summary>
+	public float mpNextFutureUserCommandStartWaitTime = float.MinValue;
+	/// <summary>
+	/// Seconds to wait for an awaited command before reporting a timing desync.
+	/// </summary>
+	public float mpNextFutureUserCommandStartMaxWaitTime = 10f;
+	/// <summary>
+	/// A client's sync check data by tick, compared with the host's.
+	/// </summary>
+	public Dictionary<int, SyncCheckData> multiplayerSyncCheckDataDict = new Dictionary<int, SyncCheckData>();
+
+	#endregion
+
+	#region Game creation
+
+	/// <summary>
+	/// Builds codex from the info lists of the core game and the active mods.
+	/// </summary>
+	public void GenerateLatestCodex(bool isForced)
+	{
+		throw new NotImplementedException("issue 3");
+	}
+
+	public void GenerateTerrain(MapGenerationSettings mapGenerationSettings)
+	{
+		throw new NotImplementedException("issue 3");
+	}
+
+	public void OnProcessTerrainLandMassIDs()
+	{
+		throw new NotImplementedException("issue 3");
+	}
+
+	public void OnProcessNaturalResourceGroups()
+	{
+		throw new NotImplementedException("issue 3");
+	}
+
+	public void OnProcessWaterContentGroups()
+	{
+		throw new NotImplementedException("issue 3");
+	}
+
+	public void OnProcessInitialTerritorySettings()
+	{
+		throw new NotImplementedException("issue 3");
+	}
+
+	/// <summary>
+	/// Builds the floor from scenarioTerrainData.
+	/// </summary>
+	public void CreateTerrainFromScenarioData()
+	{
+		throw new NotImplementedException("issue 8");
+	}
+
+	/// <summary>
+	/// Starts a scenario game (also the scenario path of a multiplayer game).
+	/// </summary>
+	public IEnumerator PlayScenarioCo(ScenarioGame scenarioGame, ScenarioDifficulty difficulty, bool isScenarioTest, ulong publishedFileId, List<string> injActiveModIds, MultiplayerGameSettings multiplayerGameSettings)
+	{
+		throw new NotImplementedException("issue 8");
+	}
+
+	#endregion
+
+	#region Save and load
+
+	/// <summary>
+	/// Reads what Serialise writes.
+	/// </summary>
+	public void Deserialise(byte[] buffer)
+	{
+		throw new NotImplementedException("issue 9");
+	}
+
+	public IEnumerator LoadSaveGameCo(SaveGame saveGame, bool isReplay, MultiplayerGameSettings multiplayerGameSettings)
+	{
+		throw new NotImplementedException("issue 9");
+	}
+
+	#endregion
+
+	#region Placement
+
+	/// <summary>
+	/// Default requirements added to building base offsets that list no terrain
+	/// requirement: the layer must be LAND, and must not be of the Mud terrain category (an
+	/// IsTerrainCategory requirement with amount 0 means "not this category").
+	/// </summary>
+	public Requirement defaultBuildingLandReq = new Requirement() { type = Requirement.Type.Terrain_Type, targetId = (int)FloorTileLayer.Type.LAND };
+	public Requirement defaultBuildingIsNotMudReq = new Requirement() { type = Requirement.Type.IsTerrainCategory, targetId = (int)TerrainCategory.Mud, amount = 0 };
+
+	public BuildingInfo tempBuildingInfo;
+	public FloorTileLayer tempLayer;
+	public List<FloorTileLayer> tempLayers = new List<FloorTileLayer>();
+	public HashSet<FloorIntVector2> tempCoordHash = new HashSet<FloorIntVector2>();
+	public List<Requirement> tempRequirements = new List<Requirement>();
+	public List<Requirement> tempTerrainRequirements = new List<Requirement>();
+	/// <summary>
+	/// Occupier uid → number of checked tiles it occupies.
+	/// </summary>
+	public Dictionary<int, int> tempOccupierUIdCountDict = new Dictionary<int, int>();
+	/// <summary>
+	/// The corner indices a sculpt moves.
+	/// </summary>
+	public List<int> sculptingCorners = new List<int>();
+	/// <summary>
+	/// Set when a land route was drawn onto an existing road, splitting it with a new flag.
+	/// </summary>
+	public bool hasSplitPath;
+
+	/// <summary>
+	/// Adjusts the heights of the layers so a land route can run over them; false when it cannot.
+	/// </summary>
+	public bool AutoAdjustLayersForLandRoute(Player player, List<FloorTileLayer> layers)
+	{
+		throw new NotImplementedException("issue 4");
+	}
+
+	public bool IsValidUtilityPosition(UtilityID utilityTypeId, FloorTileLayer mainFloorTileLayer, FloorIntVector2 rotation, ref ValidityResult validityResult)
+	{
+		throw new NotImplementedException("issue 5");
+	}
+
+	#endregion
 }

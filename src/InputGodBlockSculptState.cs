@@ -1,4 +1,3 @@
-using HQ;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -72,7 +71,7 @@ public class InputGodBlockSculptState : InputBaseState {
         }
 
         string buildFailureReason = "";
-        if (currentHitType == InputManager.InputHitType.TERRAIN && currentFloorTileLayer.CanGodBlockSculpt(ref buildFailureReason)) {
+        if (currentHitType == InputManager.TerrainHitType.FLOOR && currentFloorTileLayer.CanGodBlockSculpt(ref buildFailureReason)) {
             StartSculpt();
         }
     }
@@ -424,7 +423,7 @@ public class InputGodBlockSculptState : InputBaseState {
         if (currentFloorTileLayer == null) {
             return;
         }
-        if (currentHitType != InputManager.InputHitType.TERRAIN) {
+        if (currentHitType != InputManager.TerrainHitType.FLOOR) {
             return;
         }
         if (currentFloorTileLayer.CanGodBlockSculpt()) {
@@ -614,7 +613,7 @@ public class InputGodBlockSculptState : InputBaseState {
             floorTileLayer.ClearStoredHeight();
         }
 
-        if (Game.instance.mode == Game.GameMode.DEV) {
+        if (Game.instance.mode == Game.Mode.DEV) {
             Game.instance.RecordUserCommand(new DoSculptUserCommand(sculptRefs), Player.me);
         }
         else {

@@ -1,4 +1,3 @@
-using HQ;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

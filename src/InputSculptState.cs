@@ -859,7 +859,7 @@ public class InputSculptState : InputBaseState
             floorTileLayer.ClearStoredHeight();
         }
 
-        if (Game.instance.mode == Game.Mode.LIVE)
+        if (Game.instance.mode == Game.Mode.GAME)
         {
             Game.instance.RecordUserCommand(new DoSculptUserCommand(floorTileLayerHeightRefs), Player.me);
         }

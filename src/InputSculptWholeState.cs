@@ -196,7 +196,7 @@ public class InputSculptWholeState : InputBaseState
             floorTileLayer.ClearStoredHeight();
         }
 
-        if (Game.instance.mode == Game.Mode.LIVE)
+        if (Game.instance.mode == Game.Mode.GAME)
         {
             Game.instance.RecordUserCommand(new DoSculptUserCommand(floorTileLayerHeightRefs), Player.me);
         }

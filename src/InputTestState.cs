@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 /// <summary>
 /// Input mode for testing; a left click reads the hovered tile layer and does nothing else.

@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using UnityEngine.Networking;
 
 #if UNITY_STANDALONE && !UNITY_EDITOR_OSX
 using Steamworks;

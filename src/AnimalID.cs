@@ -1,0 +1,7 @@
+/// <summary>
+/// The animals a building's structure can keep.
+/// </summary>
+public enum AnimalID : byte
+{
+	Sheep,
+}

@@ -1,0 +1,33 @@
+/// <summary>
+/// A boat on the water layers, built at and sailing from a port.
+/// </summary>
+public class Boat : Entity
+{
+	public enum State
+	{
+		UNDER_CONSTRUCTION,
+	}
+
+	public BoatID typeId
+	{
+		get { return (BoatID)byteTypeId; }
+		set { byteTypeId = (byte)value; }
+	}
+
+	public void OnCreation(Player owner, FloorTileLayer layer, FloorIntVector2 direction, State initialState)
+	{
+		throw new System.NotImplementedException("issue 5");
+	}
+
+#region Overrides
+	public override void OnPostDeserialise()
+	{
+		throw new System.NotImplementedException("issue 9");
+	}
+
+	public override string ToString()
+	{
+		return "Boat[{0}] {1}".FormatString(uid, typeId);
+	}
+#endregion
+}

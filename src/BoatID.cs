@@ -1,0 +1,7 @@
+/// <summary>
+/// The boat types.
+/// </summary>
+public enum BoatID : byte
+{
+	Lugger,
+}

@@ -1,0 +1,20 @@
+/// <summary>
+/// A track bridge, with its own bridge layers above the land. A supported bridge stands on
+/// pillars, so nothing can pass beneath it.
+/// </summary>
+public class Bridge : Entity
+{
+	public bool isSupported;
+
+#region Overrides
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		throw new System.NotImplementedException("issue 9");
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		throw new System.NotImplementedException("issue 9");
+	}
+#endregion
+}

@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// A kind of building: its footprint, entrances, requirements and the infos of its data
+/// components, some of which differ by age.
+/// </summary>
+public class BuildingInfo : EntityInfo
+{
+	public BuildingID typeId;
+	public List<BuildingBaseOffset> baseOffsets = new List<BuildingBaseOffset>();
+	/// <summary>
+	/// Entrances relative to the base origin; empty means the single tile in front. An entry with
+	/// the INVALID coord marks that the base sits on the main tile itself.
+	/// </summary>
+	public List<FloorIntVector2Direction> customEntranceDirections = new List<FloorIntVector2Direction>();
+	public List<Requirement> requirements = new List<Requirement>();
+
+	/// <summary>
+	/// Component infos shared by every age.
+	/// </summary>
+	public List<EntityDataComponentInfo> compInfos = new List<EntityDataComponentInfo>();
+	/// <summary>
+	/// Component infos of one age; they take precedence over compInfos for that age.
+	/// </summary>
+	public Dictionary<Age, List<EntityDataComponentInfo>> ageCompInfoDict = new Dictionary<Age, List<EntityDataComponentInfo>>();
+
+	public override byte byteTypeId
+	{
+		get => (byte)typeId;
+		set => typeId = (BuildingID)value;
+	}
+
+	/// <summary>
+	/// The age-independent component info of that type, or null when the building has none.
+	/// </summary>
+	public T GetCompInfo<T>(EntityDataComponent.TypeID compTypeId) where T : EntityDataComponentInfo
+	{
+		return FindCompInfo<T>(compInfos, compTypeId);
+	}
+
+	/// <summary>
+	/// The component info for the age, falling back to the age-independent ones; null when the
+	/// building has none. With no compTypeId given, the first info of class T is taken.
+	/// </summary>
+	public T GetAgeCompInfo<T>(Age age, EntityDataComponent.TypeID compTypeId = EntityDataComponent.TypeID._NONE) where T : EntityDataComponentInfo
+	{
+		T result = null;
+		if(ageCompInfoDict.TryGetValue(age, out List<EntityDataComponentInfo> ageCompInfos))
+		{
+			result = FindCompInfo<T>(ageCompInfos, compTypeId);
+		}
+		return result ?? FindCompInfo<T>(compInfos, compTypeId);
+	}
+
+	static T FindCompInfo<T>(List<EntityDataComponentInfo> list, EntityDataComponent.TypeID compTypeId) where T : EntityDataComponentInfo
+	{
+		for(int i = 0, iLen = list.Count; i < iLen; i++)
+		{
+			if(list[i] is T match && (compTypeId == EntityDataComponent.TypeID._NONE || match.typeId == compTypeId))
+			{
+				return match;
+			}
+		}
+		return null;
+	}
+}

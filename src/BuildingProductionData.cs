@@ -1,0 +1,17 @@
+/// <summary>
+/// A building's production process.
+/// </summary>
+public class BuildingProductionData : EntityDataComponent
+{
+	public BuildingProductionData() : base(TypeID.Building_Production)
+	{
+	}
+
+	/// <summary>
+	/// Called when the processing a worker was doing for the building is cancelled.
+	/// </summary>
+	public void OnCancelBuildingProcessing()
+	{
+		throw new System.NotImplementedException("issue 4");
+	}
+}

@@ -1,0 +1,22 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// A building that boosts the tiles around it; targetCoordHash holds the boosted coords.
+/// </summary>
+public class BuildingProximityBoostData : EntityDataComponent
+{
+	public HashSet<FloorIntVector2> targetCoordHash = new HashSet<FloorIntVector2>();
+
+	public BuildingProximityBoostData() : base(TypeID.Building_Proximity_Boost)
+	{
+	}
+
+	/// <summary>
+	/// The boost info of the building's type at its current age.
+	/// </summary>
+	public BuildingProximityBoostDataInfo GetInfo()
+	{
+		Building building = (Building)entity;
+		return building.GetInfo<BuildingInfo>().GetAgeCompInfo<BuildingProximityBoostDataInfo>(building.age, TypeID.Building_Proximity_Boost);
+	}
+}

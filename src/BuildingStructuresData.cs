@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The structures (fields, piers, platforms) a building has placed around itself.
+/// </summary>
+public class BuildingStructuresData : EntityDataComponent
+{
+	public List<Structure> structures = new List<Structure>();
+	public int maxStructuresPlaced;
+
+	public BuildingStructuresData() : base(TypeID.Building_Structures)
+	{
+	}
+
+	/// <summary>
+	/// Whether the building can take structures now (whatever the count).
+	/// </summary>
+	public bool CanPlaceStructure()
+	{
+		throw new System.NotImplementedException("issue 4");
+	}
+
+	public bool IsAtStructureLimit()
+	{
+		return structures.Count >= maxStructuresPlaced;
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A cliff face between land layers.
+/// </summary>
+public class Cliff : Entity
+{
+}

@@ -1,0 +1,112 @@
+using UnityEngine;
+
+/// <summary>
+/// The game's start object: creates Game.instance, keeps the game speed, and advances the game
+/// tick from its Update.
+/// </summary>
+public class CoreManager : MonoBehaviour
+{
+	public static CoreManager instance;
+
+	/// <summary>
+	/// Game ticks per second of play at speed 1.
+	/// </summary>
+	public static float ticksPerSecond = 10;
+
+	/// <summary>
+	/// The frame rate the host runs at; Update spreads the ticks of a second over this many frames.
+	/// </summary>
+	const int framesPerSecond = 30;
+
+	/// <summary>
+	/// Tick multiplier per speed index; index 0 is paused.
+	/// </summary>
+	static readonly int[] gameSpeeds = new int[] { 0, 1, 2, 3 };
+
+	/// <summary>
+	/// The bundle version of the data being read; set before a save is deserialised.
+	/// </summary>
+	public int currentDeserialiseBundleVersion;
+	/// <summary>
+	/// The vsync count to restore after a networked game (which turns vsync off); -1 when unchanged.
+	/// </summary>
+	public int prevVSyncCount = -1;
+	public int defaultFogOfWar = 16;
+	public int defaultMinFixedPathLength = 2;
+	public int defaultMaxFixedPathLength = 8;
+
+	int gameSpeedIndex = 1;
+
+	/// <summary>
+	/// Tick credit carried between frames, in ticks × framesPerSecond, so the tick rate is exact
+	/// with integer maths.
+	/// </summary>
+	int tickCredit;
+
+	void Awake()
+	{
+		instance = this;
+		Game.instance = new Game();
+	}
+
+	/// <summary>
+	/// Once a game runs (GAME mode with terrain and players), each frame adds speed ×
+	/// ticksPerSecond to the credit and runs one CustomUpdate per framesPerSecond of credit. At 10
+	/// ticks per second and 30 frames per second, speed 1 ticks every third frame and speed 3 ticks
+	/// every frame.
+	/// </summary>
+	void Update()
+	{
+		Game game = Game.instance;
+		if (game == null || game.mode != Game.Mode.GAME || game.floorData == null || game.playerManager.playerCount == 0)
+		{
+			return;
+		}
+
+		int gameSpeed = GetGameSpeed();
+		if (gameSpeed == 0)
+		{
+			return;
+		}
+
+		tickCredit += gameSpeed * (int)ticksPerSecond;
+		while (tickCredit >= framesPerSecond)
+		{
+			tickCredit -= framesPerSecond;
+			game.CustomUpdate(gameSpeed);
+		}
+	}
+
+	/// <summary>
+	/// Sets the speed by index (0 pauses). isUserChange is true when the player chose it; the change
+	/// is logged either way.
+	/// </summary>
+	public void SetGameSpeed(int speedIndex, bool isUserChange)
+	{
+		gameSpeedIndex = System.Math.Clamp(speedIndex, 0, gameSpeeds.Length - 1);
+		if (gameSpeedIndex == 0)
+		{
+			tickCredit = 0;
+		}
+
+		Debug.LogFormat("SetGameSpeed - index: {0}, speed: {1}, isUserChange: {2}", gameSpeedIndex, gameSpeeds[gameSpeedIndex], isUserChange);
+	}
+
+	/// <summary>
+	/// The tick multiplier of the current speed; 0 while paused.
+	/// </summary>
+	public int GetGameSpeed()
+	{
+		return gameSpeeds[gameSpeedIndex];
+	}
+
+	public int GetGameSpeedIndex()
+	{
+		return gameSpeedIndex;
+	}
+
+	public bool IsPaused()
+	{
+		return gameSpeedIndex == 0;
+	}
+}

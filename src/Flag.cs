@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// A flag on a layer: the end of land routes, where carriers hand items on and where buildings
+/// connect to the road network.
+/// </summary>
+public class Flag : Entity
+{
+	public enum State
+	{
+		ACTIVE,
+		/// <summary>
+		/// A dummy flag shown while a road is being drawn.
+		/// </summary>
+		PLACEHOLDER,
+	}
+
+	public State state;
+	public FloorTileLayer layer;
+	/// <summary>
+	/// The buildings whose entrance is at this flag.
+	/// </summary>
+	public List<Building> ownerBuildings = new List<Building>();
+
+	public void OnCreation(Player owner, FloorTileLayer layer)
+	{
+		throw new System.NotImplementedException("issue 4");
+	}
+
+	/// <summary>
+	/// Recomputes the routes of the items waiting at or heading through this flag.
+	/// </summary>
+	public void RefreshAllItemRoutes()
+	{
+		throw new System.NotImplementedException("issue 6");
+	}
+}

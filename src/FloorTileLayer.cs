@@ -1,0 +1,619 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// One layer of a floor tile (land, water, ice, pier, bridge…) with four corner heights, the
+/// entities that occupy it and the land route on it.
+/// Corner indices: 0 = north-west, 1 = north-east, 2 = south-west, 3 = south-east (y grows north).
+/// </summary>
+public class FloorTileLayer
+{
+	/// <summary>
+	/// LAND is 0: a Terrain_Type requirement with targetId 0 asks for land.
+	/// </summary>
+	public enum Type
+	{
+		LAND = 0,
+		WATER,
+		MARSH,
+		ICE,
+		PIER,
+		BRIDGE,
+		ROAD_BRIDGE,
+		ROAD_BRIDGE_CONSTRUCTION,
+		_NONE = 255,
+	}
+
+	/// <summary>
+	/// HARD occupiers fill the layer alone; SEMI_HARD ones share it with other semi-hard ones;
+	/// SOFT ones (e.g. grass) lie under anything.
+	/// </summary>
+	public enum OccupierType
+	{
+		HARD,
+		SEMI_HARD,
+		SOFT,
+	}
+
+	public enum LandRouteSetType
+	{
+		ADD_PATH,
+	}
+
+	public FloorIntVector2 coord;
+	public FloorTile parentTile;
+	public Type type;
+
+	#region heights
+	/// <summary>
+	/// Confirmed corner heights of the layer's top surface.
+	/// </summary>
+	public int[] upperHeightData = new int[4];
+	/// <summary>
+	/// Corner heights of the layer's underside.
+	/// </summary>
+	public int[] lowerHeightData = new int[4];
+	/// <summary>
+	/// Corner heights as shown, which differ from upperHeightData while a sculpt is previewed.
+	/// </summary>
+	public int[] renderUpperHeightData = new int[4];
+	/// <summary>
+	/// Corner heights saved when a sculpt starts; every sculpt step is applied relative to them.
+	/// </summary>
+	public int[] storedHeightData = new int[4];
+	public int storedTopHeight;
+	public int storedLowHeight;
+
+	/// <summary>
+	/// Highest upper corner.
+	/// </summary>
+	public int topHeight
+	{
+		get { return Max(upperHeightData); }
+	}
+
+	/// <summary>
+	/// Lowest upper corner.
+	/// </summary>
+	public int lowHeight
+	{
+		get { return Min(upperHeightData); }
+	}
+
+	/// <summary>
+	/// Mean of the upper corners, rounded down.
+	/// </summary>
+	public int avgUpperHeight
+	{
+		get { return Sum(upperHeightData) / 4; }
+	}
+
+	/// <summary>
+	/// Mean of the lower corners, rounded down.
+	/// </summary>
+	public int avgLowerHeight
+	{
+		get { return Sum(lowerHeightData) / 4; }
+	}
+
+	/// <summary>
+	/// Difference between the highest and lowest upper corner.
+	/// </summary>
+	public float maxSlope
+	{
+		get { return Max(upperHeightData) - Min(upperHeightData); }
+	}
+
+	/// <summary>
+	/// Clear height from this layer's top to the underside of the layer above; int.MaxValue when
+	/// nothing is above.
+	/// </summary>
+	public int upperHeightLeeway
+	{
+		get { return layerAbove == null ? int.MaxValue : Min(layerAbove.lowerHeightData) - topHeight; }
+	}
+
+	static int Max(int[] values)
+	{
+		int result = values[0];
+		for (int i = 1; i < values.Length; i++)
+		{
+			if (values[i] > result) result = values[i];
+		}
+		return result;
+	}
+
+	static int Min(int[] values)
+	{
+		int result = values[0];
+		for (int i = 1; i < values.Length; i++)
+		{
+			if (values[i] < result) result = values[i];
+		}
+		return result;
+	}
+
+	static int Sum(int[] values)
+	{
+		int result = 0;
+		for (int i = 0; i < values.Length; i++)
+		{
+			result += values[i];
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Any corner under the sea.
+	/// </summary>
+	public bool IsBelowWater()
+	{
+		return lowHeight < FloorData.seaLevel;
+	}
+
+	/// <summary>
+	/// Every corner under the sea.
+	/// </summary>
+	public bool IsFullyBelowSeaLevel()
+	{
+		return topHeight < FloorData.seaLevel;
+	}
+
+	/// <summary>
+	/// Any corner at or under the sea.
+	/// </summary>
+	public bool IsBelowOrEqualSeaLevel()
+	{
+		return lowHeight <= FloorData.seaLevel;
+	}
+	#endregion
+
+	#region occupiers
+	public Entity occupier;
+	/// <summary>
+	/// Reserved by a placement that has not been built yet.
+	/// </summary>
+	public Entity preparedOccupier;
+	public List<Entity> semiHardOccupiers = new List<Entity>();
+	public List<Entity> softOccupiers = new List<Entity>();
+	public Flag flag;
+	public bool isPassable = true;
+
+	public bool IsOccupied()
+	{
+		return occupier != null;
+	}
+
+	/// <summary>
+	/// No hard and no semi-hard occupier.
+	/// </summary>
+	public bool IsUnoccupied()
+	{
+		return occupier == null && semiHardOccupiers.Count == 0;
+	}
+
+	public bool IsPreparedOccupied()
+	{
+		return preparedOccupier != null;
+	}
+
+	/// <summary>
+	/// Any hard, semi-hard or soft occupier.
+	/// </summary>
+	public bool IsOccupiedIncSoft()
+	{
+		return occupier != null || semiHardOccupiers.Count > 0 || softOccupiers.Count > 0;
+	}
+
+	/// <summary>
+	/// True when the hard occupier is a T, given in result.
+	/// </summary>
+	public bool HasOccupier<T>(out T result) where T : Entity
+	{
+		result = occupier as T;
+		return result != null;
+	}
+
+	/// <summary>
+	/// True when the hard occupier is a natural resource of that type.
+	/// </summary>
+	public bool HasOccupier(NaturalResourceID naturalResourceId)
+	{
+		return occupier is NaturalResource naturalResource && naturalResource.typeId == naturalResourceId;
+	}
+
+	/// <summary>
+	/// True when a bridge occupies this layer in any way (hard, semi-hard or soft).
+	/// </summary>
+	public bool HasBridge(out Bridge bridge)
+	{
+		bridge = occupier as Bridge;
+		if (bridge != null)
+		{
+			return true;
+		}
+		for (int i = 0; i < semiHardOccupiers.Count; i++)
+		{
+			bridge = semiHardOccupiers[i] as Bridge;
+			if (bridge != null)
+			{
+				return true;
+			}
+		}
+		for (int i = 0; i < softOccupiers.Count; i++)
+		{
+			bridge = softOccupiers[i] as Bridge;
+			if (bridge != null)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// The first soft, then semi-hard, occupier that is in the given set.
+	/// </summary>
+	public bool HasEnvironmentOccupier(HashSet<Entity> entities, out Entity environmentOccupier)
+	{
+		for (int i = 0; i < softOccupiers.Count; i++)
+		{
+			if (entities.Contains(softOccupiers[i]))
+			{
+				environmentOccupier = softOccupiers[i];
+				return true;
+			}
+		}
+		for (int i = 0; i < semiHardOccupiers.Count; i++)
+		{
+			if (entities.Contains(semiHardOccupiers[i]))
+			{
+				environmentOccupier = semiHardOccupiers[i];
+				return true;
+			}
+		}
+		environmentOccupier = null;
+		return false;
+	}
+
+	public void SetIsPassable(bool isPassable)
+	{
+		this.isPassable = isPassable;
+	}
+
+	/// <summary>
+	/// Shows or hides the soft and semi-hard occupiers, e.g. while the layer is being sculpted.
+	/// </summary>
+	public void SetEnvironmentOccupierVisibility(bool isVisible)
+	{
+		throw new System.NotImplementedException("issue 7");
+	}
+
+	/// <summary>
+	/// Destroys the occupiers whose entity type is in typeHash (flora only if its category is in
+	/// floraCategoryHash).
+	/// </summary>
+	public void ClearAllOccupiers(HashSet<EntityInfo.Type> typeHash, HashSet<Flora.Category> floraCategoryHash)
+	{
+		throw new System.NotImplementedException("issue 8");
+	}
+
+	/// <summary>
+	/// Reserves clear height above the layer for what stands on it.
+	/// </summary>
+	public void SetHeightOccupation(int heightOccupation)
+	{
+		throw new System.NotImplementedException("issue 4");
+	}
+
+	public bool CanPlaceTrack()
+	{
+		throw new System.NotImplementedException("issue 5");
+	}
+
+	public void RecheckForSecondaryBuildingEntrances()
+	{
+		throw new System.NotImplementedException("issue 4");
+	}
+	#endregion
+
+	#region land routes
+	public List<LandRoute> roads = new List<LandRoute>();
+	public LandRouteID landRouteTypeId = LandRouteID._None;
+	public int landRouteNeighbourStatus;
+	public int landRouteNeighbourRotation;
+	/// <summary>
+	/// Offsets to the previous and next tile of each path through this layer; null until a path
+	/// joins it.
+	/// </summary>
+	public HashSet<FloorIntVector2> pathDirectionHash;
+
+	public bool HasAnyLandRoutes()
+	{
+		return landRouteTypeId != LandRouteID._None || roads.Count > 0;
+	}
+
+	public int GetRoadCount()
+	{
+		return roads.Count;
+	}
+
+	public void AddRoad(LandRoute landRoute)
+	{
+		throw new System.NotImplementedException("issue 4");
+	}
+
+	public void RefreshLandRoute()
+	{
+		throw new System.NotImplementedException("issue 4");
+	}
+
+	public void SetLandRoute(LandRouteID landRouteTypeId, LandRouteSetType landRouteSetType)
+	{
+		throw new System.NotImplementedException("issue 4");
+	}
+
+	public void RemoveDrawingLandRoute()
+	{
+		throw new System.NotImplementedException("issue 4");
+	}
+	#endregion
+
+	#region neighbours
+	public FloorTileLayer layerAbove;
+	public FloorTileLayer layerBelow;
+	/// <summary>
+	/// Directions in which this layer joins no neighbour, e.g. the closed sides of a pier.
+	/// </summary>
+	public List<FloorIntVector2> bannedNeighbourDirections = new List<FloorIntVector2>();
+
+	public void AddBannedNeighbourDirection(FloorIntVector2 direction)
+	{
+		if (!bannedNeighbourDirections.Contains(direction))
+		{
+			bannedNeighbourDirections.Add(direction);
+		}
+	}
+
+	/// <summary>
+	/// The layers on the tiles north, east, south and west that this layer joins: their shared edge
+	/// has the same two upper corner heights, both are water or both are not, and neither side bans
+	/// that direction. The result list, when given, is cleared and filled.
+	/// </summary>
+	public List<FloorTileLayer> GetNeighbours(List<FloorTileLayer> result = null)
+	{
+		if (result == null)
+		{
+			result = new List<FloorTileLayer>();
+		}
+		else
+		{
+			result.Clear();
+		}
+
+		FloorData floorData = Game.instance.floorData;
+		List<FloorIntVector2> directions = FloorIntVector2.GetDirections();
+		for (int d = 0; d < directions.Count; d++)
+		{
+			FloorIntVector2 direction = directions[d];
+			if (bannedNeighbourDirections.Contains(direction))
+			{
+				continue;
+			}
+			FloorTile tile = floorData.GetFloorTile(coord + direction);
+			if (tile == null)
+			{
+				continue;
+			}
+			for (int i = 0, iLen = tile.layers.Count; i < iLen; i++)
+			{
+				FloorTileLayer other = tile.layers[i];
+				if (IsJoinedTo(other, direction))
+				{
+					result.Add(other);
+				}
+			}
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Whether the layer is one of GetNeighbours.
+	/// </summary>
+	public bool HasNeighbour(FloorTileLayer layer)
+	{
+		if (layer == null || layer == this)
+		{
+			return false;
+		}
+		FloorIntVector2 direction = layer.coord - coord;
+		if (direction != FloorIntVector2.NORTH && direction != FloorIntVector2.EAST && direction != FloorIntVector2.SOUTH && direction != FloorIntVector2.WEST)
+		{
+			return false;
+		}
+		return !bannedNeighbourDirections.Contains(direction) && IsJoinedTo(layer, direction);
+	}
+
+	/// <summary>
+	/// Adds the land layers of the tiles north, east, south and west, joined or not.
+	/// </summary>
+	public void GetNonConnectedTopLandNeighbours(List<FloorTileLayer> result)
+	{
+		FloorData floorData = Game.instance.floorData;
+		List<FloorIntVector2> directions = FloorIntVector2.GetDirections();
+		for (int d = 0; d < directions.Count; d++)
+		{
+			FloorTileLayer landLayer = floorData.GetLandLayer(coord + directions[d]);
+			if (landLayer != null)
+			{
+				result.Add(landLayer);
+			}
+		}
+	}
+
+	/// <summary>
+	/// other lies one step in direction from this layer; they join when the edge between them has
+	/// the same corner heights on both sides.
+	/// </summary>
+	bool IsJoinedTo(FloorTileLayer other, FloorIntVector2 direction)
+	{
+		if ((type == Type.WATER) != (other.type == Type.WATER))
+		{
+			return false;
+		}
+		if (other.bannedNeighbourDirections.Contains(FloorIntVector2.Reverse(direction)))
+		{
+			return false;
+		}
+		int[] mine = upperHeightData;
+		int[] theirs = other.upperHeightData;
+		if (direction == FloorIntVector2.NORTH)
+		{
+			return mine[0] == theirs[2] && mine[1] == theirs[3];
+		}
+		if (direction == FloorIntVector2.EAST)
+		{
+			return mine[1] == theirs[0] && mine[3] == theirs[2];
+		}
+		if (direction == FloorIntVector2.SOUTH)
+		{
+			return mine[2] == theirs[0] && mine[3] == theirs[1];
+		}
+		if (direction == FloorIntVector2.WEST)
+		{
+			return mine[0] == theirs[1] && mine[2] == theirs[3];
+		}
+		return false;
+	}
+
+	public FloorTileLayerRef GetRef()
+	{
+		return new FloorTileLayerRef(this);
+	}
+	#endregion
+
+	#region sculpting
+	public bool CanSculpt()
+	{
+		string reason = "";
+		return CanSculpt(ref reason);
+	}
+
+	/// <summary>
+	/// Whether a player may sculpt this layer; on refusal reason says why.
+	/// </summary>
+	public bool CanSculpt(ref string reason)
+	{
+		throw new System.NotImplementedException("issue 7");
+	}
+
+	public bool CanGodBlockSculpt()
+	{
+		string reason = "";
+		return CanGodBlockSculpt(ref reason);
+	}
+
+	/// <summary>
+	/// Whether the map editor may sculpt this layer; on refusal reason says why.
+	/// </summary>
+	public bool CanGodBlockSculpt(ref string reason)
+	{
+		throw new System.NotImplementedException("issue 7");
+	}
+
+	/// <summary>
+	/// Whether the corner (or every corner for -1) may be moved to the height (-1: any height).
+	/// </summary>
+	public bool CanSetToHeight(int cornerIndex = -1, int height = -1, bool isGod = false)
+	{
+		throw new System.NotImplementedException("issue 7");
+	}
+
+	public void StoreCurrentHeight(bool isPlayerSculpt = false)
+	{
+		throw new System.NotImplementedException("issue 7");
+	}
+
+	public void ClearStoredHeight()
+	{
+		throw new System.NotImplementedException("issue 7");
+	}
+
+	public void ResetFromStoredHeight()
+	{
+		throw new System.NotImplementedException("issue 7");
+	}
+
+	public void SetToStoredHeight()
+	{
+		throw new System.NotImplementedException("issue 7");
+	}
+
+	public void AdjustCornerHeightFromStored(int cornerIndex, int heightChange, bool isGod = false, bool isAutoTerrain = false)
+	{
+		throw new System.NotImplementedException("issue 7");
+	}
+
+	public void AdjustCornerHeightFromStored(List<int> cornerIndices, List<int> heightChanges, bool isGod = false, bool isAutoTerrain = false)
+	{
+		throw new System.NotImplementedException("issue 7");
+	}
+
+	public void AdjustSideHeightFromStored(int sideIndex, int heightChange, bool isGod = false)
+	{
+		throw new System.NotImplementedException("issue 7");
+	}
+
+	public void AdjustWholeHeightFromStored(int heightChange, bool isAlt = false, bool isGod = false, bool isAutoTerrain = false)
+	{
+		throw new System.NotImplementedException("issue 7");
+	}
+
+	public void Flatten(int height, bool isAlt = false, bool isAutoTerrain = false)
+	{
+		throw new System.NotImplementedException("issue 7");
+	}
+
+	public void SetTileHeight(int height)
+	{
+		throw new System.NotImplementedException("issue 7");
+	}
+
+	public void SetCoreCornerHeight(int cornerIndex, int height, bool isForce)
+	{
+		throw new System.NotImplementedException("issue 7");
+	}
+
+	/// <summary>
+	/// Makes the shown heights the layer's confirmed heights.
+	/// </summary>
+	public void ConfirmUpperHeights(bool isRefreshNeighbours = false, bool isForce = false)
+	{
+		throw new System.NotImplementedException("issue 7");
+	}
+
+	/// <summary>
+	/// Makes the given corner heights the layer's confirmed heights.
+	/// </summary>
+	public void ConfirmUpperHeights(int[] cornerHeights, bool isRefreshNeighbours = false)
+	{
+		throw new System.NotImplementedException("issue 7");
+	}
+
+	/// <summary>
+	/// Makes the current heights the layer's original heights, e.g. after levelling the
+	/// headquarters.
+	/// </summary>
+	public void SetOriginalHeights()
+	{
+		throw new System.NotImplementedException("issue 4");
+	}
+	#endregion
+
+	/// <summary>
+	/// Tells the layer's render what changed.
+	/// </summary>
+	public void OnChanged(FloorTileLayerRender.RefreshTypes refreshType)
+	{
+		throw new System.NotImplementedException("issue 4");
+	}
+}

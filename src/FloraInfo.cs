@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// A kind of flora: the cells it covers (relative to its main cell, unrotated), its category and
+/// how firmly it occupies its layers.
+/// </summary>
+public class FloraInfo : EntityInfo
+{
+	/// <summary>
+	/// One cell a flora covers, relative to its main cell.
+	/// </summary>
+	public class BaseOffset : ISerialisable
+	{
+		public FloorIntVector2 coord;
+
+		public int Serialise(byte[] buffer, int offset)
+		{
+			return DataEncoder.EncodeObj(coord, buffer, offset);
+		}
+
+		public int Deserialise(byte[] buffer, int offset)
+		{
+			return DataEncoder.DecodeObj<FloorIntVector2>(out coord, buffer, offset);
+		}
+	}
+
+	public FloraID typeId;
+	public List<BaseOffset> baseOffsets = new List<BaseOffset>();
+
+	public Flora.Category category;
+	public FloorTileLayer.OccupierType occupierType;
+
+#region Overrides
+	public override byte byteTypeId
+	{
+		get => (byte)typeId;
+		set => typeId = (FloraID)value;
+	}
+
+	/// <summary>
+	/// Own fields are written before the base class fields; the enums go as ints.
+	/// </summary>
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.EncodeList(baseOffsets,     buffer, offset);
+		offset = DataEncoder.Encode((int)category,     buffer, offset);
+		offset = DataEncoder.Encode((int)occupierType, buffer, offset);
+
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		int value;
+		offset = DataEncoder.DecodeList(out baseOffsets, buffer, offset);
+		offset = DataEncoder.Decode(out value, buffer, offset);
+		category = (Flora.Category)value;
+		offset = DataEncoder.Decode(out value, buffer, offset);
+		occupierType = (FloorTileLayer.OccupierType)value;
+
+		return base.Deserialise(buffer, offset);
+	}
+#endregion
+}

@@ -1,0 +1,15 @@
+/// <summary>
+/// The options a game is saved with, written first in the save.
+/// </summary>
+public class GameSettings : ISerialisable
+{
+	public int Serialise(byte[] buffer, int offset)
+	{
+		throw new System.NotImplementedException("issue 9");
+	}
+
+	public int Deserialise(byte[] buffer, int offset)
+	{
+		throw new System.NotImplementedException("issue 9");
+	}
+}

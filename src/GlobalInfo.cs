@@ -1,0 +1,20 @@
+/// <summary>
+/// Game-wide tuning values of the codex.
+/// </summary>
+public class GlobalInfo
+{
+	public int minFixedRoadLength = 2;
+	public int maxFixedRoadLength = 8;
+	/// <summary>
+	/// Ticks between sync checks; must not be 0.
+	/// </summary>
+	public int syncCheckInterval = 300;
+	/// <summary>
+	/// Seconds before an unmet unit demand is checked again.
+	/// </summary>
+	public float unitDemandRecheckFrequency = 2.5f;
+	/// <summary>
+	/// Height a track needs below an unsupported bridge.
+	/// </summary>
+	public int trackHeightLeewayNeeded = 4;
+}

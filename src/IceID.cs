@@ -1,0 +1,7 @@
+/// <summary>
+/// The ice types that can cover a water layer.
+/// </summary>
+public enum IceID : byte
+{
+	Ice,
+}

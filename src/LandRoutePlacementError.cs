@@ -1,0 +1,7 @@
+/// <summary>
+/// Why a land route cannot start or run on a layer.
+/// </summary>
+public enum LandRoutePlacementError
+{
+	None,
+}

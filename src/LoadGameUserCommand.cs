@@ -1,0 +1,14 @@
+/// <summary>
+/// Marks the point where a saved game was loaded; kept out of the since-load histories.
+/// </summary>
+public class LoadGameUserCommand : UserCommand
+{
+	public LoadGameUserCommand()
+	{
+	}
+
+	public override bool Process()
+	{
+		throw new System.NotImplementedException("issue 9");
+	}
+}

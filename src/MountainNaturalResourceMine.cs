@@ -1,0 +1,14 @@
+/// <summary>
+/// A mountain deposit (a flora of category MountainMine) that a shaft mine is built against.
+/// </summary>
+public class MountainNaturalResourceMine : Flora
+{
+	/// <summary>
+	/// Marks the mine as unreachable (true) or reachable (false) after the map editor's scenario
+	/// verification.
+	/// </summary>
+	public void SetInvalidity(bool isInvalid)
+	{
+		throw new System.NotImplementedException("issue 8");
+	}
+}

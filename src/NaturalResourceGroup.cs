@@ -1,0 +1,22 @@
+/// <summary>
+/// A group of touching natural resources of one kind, made after generation or load.
+/// </summary>
+public class NaturalResourceGroup : ISerialisable
+{
+	public int id;
+
+	public void OnPostDeserialise()
+	{
+		throw new System.NotImplementedException("issue 9");
+	}
+
+	public int Serialise(byte[] buffer, int offset)
+	{
+		throw new System.NotImplementedException("issue 9");
+	}
+
+	public int Deserialise(byte[] buffer, int offset)
+	{
+		throw new System.NotImplementedException("issue 9");
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// What a military building fires.
+/// </summary>
+public enum ProjectileID : byte
+{
+	Cannonball,
+}

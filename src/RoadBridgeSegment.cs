@@ -1,0 +1,6 @@
+/// <summary>
+/// One cell of a road bridge.
+/// </summary>
+public class RoadBridgeSegment : Entity
+{
+}

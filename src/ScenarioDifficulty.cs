@@ -1,0 +1,6 @@
+public enum ScenarioDifficulty
+{
+	CASUAL,
+	NORMAL,
+	HARD,
+}

@@ -1,0 +1,5 @@
+public enum ScenarioVictoryMeasurementId
+{
+	CashMoney,
+	VictoryPoints,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// The researchable techs.
+/// </summary>
+public enum TechID : byte
+{
+	Forestry,
+	Masonry,
+	Shipbuilding,
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Which territory owner a placement accepts.
+/// </summary>
+public enum TerritoryOwnershipRequirementType
+{
+	Any,
+	PlayerOwned,
+	PlayerOwnerOnly,
+	PlayerOwnerOrUnowned,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The train engine types.
+/// </summary>
+public enum TrainEngineID : byte
+{
+	Steam_Engine,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The train hopper types.
+/// </summary>
+public enum TrainHopperID : byte
+{
+	Hopper,
+}

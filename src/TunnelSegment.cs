@@ -1,0 +1,6 @@
+/// <summary>
+/// One cell of a tunnel.
+/// </summary>
+public class TunnelSegment : Entity
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The map editor's utility markers.
+/// </summary>
+public enum UtilityID : byte
+{
+	Scenario_Player_Start_Marker,
+}

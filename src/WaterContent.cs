@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Fish and the like, living in the top water layers it covers.
+/// </summary>
+public class WaterContent : Entity
+{
+	public WaterContentID typeId
+	{
+		get { return (WaterContentID)byteTypeId; }
+		set { byteTypeId = (byte)value; }
+	}
+
+	public void OnCreation(FloorTileLayer mainBaseLayer, List<FloorTileLayer> waterTileLayers, FloorIntVector2 rotation)
+	{
+		throw new System.NotImplementedException("issue 5");
+	}
+
+#region Overrides
+	public override void OnPostDeserialise()
+	{
+		throw new System.NotImplementedException("issue 9");
+	}
+#endregion
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// What lives in the water.
+/// </summary>
+public enum WaterContentID : byte
+{
+	Fish,
+}

@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// A kind of water content (a fish shoal): the cells of water it covers, relative to its main
+/// cell.
+/// </summary>
+public class WaterContentInfo : EntityInfo
+{
+	/// <summary>
+	/// One cell a water content covers, relative to its main cell.
+	/// </summary>
+	public class BaseOffset : ISerialisable
+	{
+		public FloorIntVector2 coord;
+
+		public int Serialise(byte[] buffer, int offset)
+		{
+			return DataEncoder.EncodeObj(coord, buffer, offset);
+		}
+
+		public int Deserialise(byte[] buffer, int offset)
+		{
+			return DataEncoder.DecodeObj<FloorIntVector2>(out coord, buffer, offset);
+		}
+	}
+
+	public WaterContentID typeId;
+	public List<BaseOffset> baseOffsets = new List<BaseOffset>();
+
+#region Overrides
+	public override byte byteTypeId
+	{
+		get => (byte)typeId;
+		set => typeId = (WaterContentID)value;
+	}
+
+	/// <summary>
+	/// Own fields are written before the base class fields.
+	/// </summary>
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.EncodeList(baseOffsets, buffer, offset);
+
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.DecodeList(out baseOffsets, buffer, offset);
+
+		return base.Deserialise(buffer, offset);
+	}
+#endregion
+}

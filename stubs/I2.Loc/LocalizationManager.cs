@@ -1,0 +1,11 @@
+// Stand-in for I2 Localization's LocalizationManager (I2.Loc): there is no translation table, so a term translates to itself.
+namespace I2.Loc
+{
+	public static class LocalizationManager
+	{
+		public static string GetTranslation(string Term)
+		{
+			return Term;
+		}
+	}
+}
