@@ -248,10 +248,14 @@ public static class Program
 	{
 		object target = ResolveTarget(targetName, out Type targetType);
 
-		List<MethodInfo> candidates = targetType
-			.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
-			.Where(m => m.Name == methodName && !m.IsGenericMethodDefinition && AcceptsCount(m, args.Count))
-			.ToList();
+		List<MethodInfo> candidates = FindMethods(targetType, methodName, args.Count);
+		// What the active input state offers (e.g. ChangeStructure, SetEntities) is reached through InputManager.
+		if (candidates.Count == 0 && target is InputManager inputManager && inputManager.currentState != null)
+		{
+			target = inputManager.currentState;
+			targetType = target.GetType();
+			candidates = FindMethods(targetType, methodName, args.Count);
+		}
 		if (candidates.Count == 0)
 		{
 			throw new MissingMethodException(targetType.Name + " has no method " + methodName + " taking " + args.Count + " argument(s)");
@@ -292,6 +296,14 @@ public static class Program
 			{
 				Debug.Log("call " + targetName + "." + methodName + " returned: " + FormatValue(result));
 			}
+			ParameterInfo[] parameters = method.GetParameters();
+			for (int i = 0; i < parameters.Length; i++)
+			{
+				if (parameters[i].ParameterType.IsByRef)
+				{
+					Debug.Log("  " + parameters[i].Name + ": " + JsonConvert.SerializeObject(values[i], new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore, MaxDepth = 2 }));
+				}
+			}
 			return;
 		}
 		throw new ArgumentException("cannot convert the arguments of " + methodName + ": " + conversionError.Message);
@@ -319,6 +331,13 @@ public static class Program
 		}
 		PropertyInfo instanceProperty = typeof(ResourceSingleton<>).MakeGenericType(targetType).GetProperty("Instance", BindingFlags.Public | BindingFlags.Static);
 		return instanceProperty.GetValue(null);
+	}
+
+	static List<MethodInfo> FindMethods(Type type, string methodName, int count)
+	{
+		return type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+			.Where(m => m.Name == methodName && !m.IsGenericMethodDefinition && AcceptsCount(m, count))
+			.ToList();
 	}
 
 	static bool AcceptsCount(MethodInfo method, int count)
@@ -358,6 +377,16 @@ public static class Program
 		catch (JsonReaderException)
 		{
 			token = new JValue(arg);
+		}
+		// A list argument may hold references, e.g. ["@3,4","@4,4"] for the layers of a road.
+		if (token is JArray array && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+		{
+			IList list = (IList)Activator.CreateInstance(type);
+			foreach (JToken element in array)
+			{
+				list.Add(ConvertArgument(element.Type == JTokenType.String ? (string)element : element.ToString(), type.GetGenericArguments()[0]));
+			}
+			return list;
 		}
 		return token.ToObject(type);
 	}
@@ -453,6 +482,21 @@ public static class Program
 			summary.Append("  buildings: ").AppendLine(string.Join(", ", player.buildings.Select(b => b.GetName() + " #" + b.uid)));
 			summary.Append("  units: ").AppendLine(CountByName(player.units));
 			summary.Append("  items: ").AppendLine(CountByName(player.items));
+			int[] fogCounts = new int[3];
+			int ownedCount = 0;
+			foreach (FloorTile tile in game.floorData.tiles)
+			{
+				fogCounts[(int)tile.GetFogOfWar(player)]++;
+				ownedCount += tile.owner == player ? 1 : 0;
+			}
+			summary.Append("  territory: ").Append(ownedCount).Append(" tiles, headquarters on own land: ").Append(player.headquarters != null && player.headquarters.occupierData.mainBaseLayer.parentTile.owner == player).AppendLine();
+			summary.Append("  buildable: ").AppendLine(string.Join(", ", player.buildingAvailabilityHash.OrderBy(b => b)));
+			summary.Append("  techs: ").AppendLine(string.Join(", ", player.researchedTechCountDict.OrderBy(kv => kv.Key).Select(kv => kv.Key + " x" + kv.Value)));
+			summary.Append("  fog: visible ").Append(fogCounts[2]).Append(", explored ").Append(fogCounts[1]).Append(", unexplored ").Append(fogCounts[0]).AppendLine();
+		}
+		if (game.codex != null)
+		{
+			summary.Append("codex: ").Append(string.Join(", ", game.codex.infoDict.OrderBy(kv => kv.Key.ToString(), StringComparer.Ordinal).Select(kv => kv.Key + " " + kv.Value.Count))).Append(", TECH ").Append(game.codex.techInfos.Count).AppendLine();
 		}
 		summary.Append("entities: ").Append(string.Join(", ", game.entityDict.Values
 			.GroupBy(e => e.type.ToString())

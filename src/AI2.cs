@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// The computer player of an AI-controlled Player. It reserves coords for what it plans to build,
 /// and other placements must keep off them.
@@ -9,14 +11,20 @@ public class AI2
 	/// </summary>
 	public bool IsCoordReservationBlockingRoadPath(FloorIntVector2 coord)
 	{
-		throw new System.NotImplementedException("issue 4");
+		return roadPathReservedCoordHash.Contains(coord);
 	}
+
+	/// <summary>
+	/// Coords kept free for planned roads and paths, and coords kept for a planned building type.
+	/// </summary>
+	public HashSet<FloorIntVector2> roadPathReservedCoordHash = new HashSet<FloorIntVector2>();
+	public Dictionary<FloorIntVector2, BuildingID> buildingReservedCoordDict = new Dictionary<FloorIntVector2, BuildingID>();
 
 	/// <summary>
 	/// Whether a coord is reserved so that a building of the given type may not use it.
 	/// </summary>
 	public bool IsCoordReservationBlocking(FloorIntVector2 coord, BuildingID buildingTypeId)
 	{
-		throw new System.NotImplementedException("issue 4");
+		return roadPathReservedCoordHash.Contains(coord) || (buildingReservedCoordDict.TryGetValue(coord, out BuildingID reservedTypeId) && reservedTypeId != buildingTypeId);
 	}
 }

@@ -9,9 +9,16 @@ public class Animal : Entity
 		set { byteTypeId = (byte)value; }
 	}
 
+	public Building ownerBuilding;
+	public Structure parentStructure;
+	public FloorTileLayer layer;
+
 	public void OnCustomCreation(Building ownerBuilding, Structure parentStructure, FloorTileLayer layer)
 	{
-		throw new System.NotImplementedException("issue 5");
+		this.ownerBuilding = ownerBuilding;
+		this.parentStructure = parentStructure;
+		this.layer = layer;
+		AddDataComponent(new EntityOwnerData() { owner = ownerBuilding.ownerData.owner });
 	}
 
 #region Overrides

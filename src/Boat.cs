@@ -14,9 +14,16 @@ public class Boat : Entity
 		set { byteTypeId = (byte)value; }
 	}
 
+	public State state;
+	public FloorTileLayer layer;
+	public FloorIntVector2 direction;
+
 	public void OnCreation(Player owner, FloorTileLayer layer, FloorIntVector2 direction, State initialState)
 	{
-		throw new System.NotImplementedException("issue 5");
+		this.layer = layer;
+		this.direction = direction;
+		state = initialState;
+		AddDataComponent(new EntityOwnerData() { owner = owner });
 	}
 
 #region Overrides

@@ -59,20 +59,113 @@ public class Building : Entity
 	public void OnCustomCreation(Player owner, Age age, State initialState, FloorIntVector2 rotation, FloorTileLayer baseLayer, FloorIntVector2 baseCoord, List<FloorTileLayer> additionalBaseLayers,
 		List<FloorTileLayer> entranceLayers, bool isFlipped, List<Flag> createdFlags, bool isConstructionPaused)
 	{
-		throw new System.NotImplementedException("issue 4");
+		this.age = age;
+		state = initialState;
+		this.isFlipped = isFlipped;
+		this.entranceLayers = entranceLayers;
+		AddDataComponent(new EntityOwnerData() { owner = owner });
+		AddDataComponent(new EntityOccupierData());
+		occupierData.OccupyLayers(baseLayer, additionalBaseLayers, rotation, FloorTileLayer.OccupierType.HARD);
+		AddDataComponent(new EntityStorageData());
+		storageData.onAddItem += OnStorageAddItem;
+		// The headquarters makes every unit and starts with the codex's stock.
+		if(typeId == BuildingID.Headquarters)
+		{
+			AddDataComponent(new BuildingBotCreationData());
+			foreach(ItemAmount itemAmount in Game.instance.codex.globalInfo.headquartersStartItems)
+			{
+				storageData.AddCount(itemAmount.itemTypeId, itemAmount.amount);
+			}
+		}
+
+		BuildingInfo buildingInfo = GetInfo<BuildingInfo>();
+		BuildingStructuresDataInfo structuresInfo = buildingInfo.GetAgeCompInfo<BuildingStructuresDataInfo>(age, EntityDataComponent.TypeID.Building_Structures);
+		if(structuresInfo != null)
+		{
+			AddDataComponent(new BuildingStructuresData() { maxStructuresPlaced = structuresInfo.maxStructuresPlaced });
+		}
+		if(buildingInfo.GetCompInfo<BuildingTrainStationDataInfo>(EntityDataComponent.TypeID.Building_Train_Station) != null)
+		{
+			AddDataComponent(new BuildingTrainStationData());
+		}
+		if(createdFlags != null && createdFlags.Count > 0)
+		{
+			flag = createdFlags[0];
+			flag.ownerBuildings.Add(this);
+		}
+		else
+		{
+			ReassignTransportConnections();
+		}
 	}
 
 	/// <summary>
-	/// Runs once the building and its additional structures exist.
+	/// Where the building's entrance paths start, as CreateBuilding resolved them.
+	/// </summary>
+	public List<FloorTileLayer> entranceLayers = new List<FloorTileLayer>();
+
+	/// <summary>
+	/// Runs once the building and its additional structures exist: a building asked to activate at
+	/// creation becomes active.
 	/// </summary>
 	public void OnPostCreation()
 	{
-		throw new System.NotImplementedException("issue 4");
+		if(state == State.AUTO_ACTIVATE || state == State.AUTO_UPGRADED)
+		{
+			SetState(State.ACTIVE);
+		}
+		// A construction site asks for its costs; a built one for its workers.
+		if(state == State.UNDER_CONSTRUCTION)
+		{
+			foreach(ItemAmount cost in GetInfo<BuildingInfo>().GetAgeCompInfo<BuildingConstructionDataInfo>(age).costs)
+			{
+				Game.instance.MarkItemDemand(new ItemDemand() { itemTypeId = cost.itemTypeId, amount = cost.amount, sourcingBuilding = this }, Game.instance.gameTick + 1);
+			}
+		}
+		else if(!IsUnderConstruction())
+		{
+			DemandWorkers();
+		}
+	}
+
+	void DemandWorkers()
+	{
+		for(int i = 0; i < GetInfo<BuildingInfo>().workerCount; i++)
+		{
+			Game.instance.DemandUnit(UnitID.WORKER, this, ownerData.owner, i);
+		}
+	}
+
+	/// <summary>
+	/// A construction site whose storage holds all its costs uses them up and becomes active.
+	/// </summary>
+	void OnStorageAddItem(EntityStorageData storage, Item item)
+	{
+		if(state != State.UNDER_CONSTRUCTION)
+		{
+			return;
+		}
+		List<ItemAmount> costs = GetInfo<BuildingInfo>().GetAgeCompInfo<BuildingConstructionDataInfo>(age).costs;
+		if(!costs.TrueForAll(_cost => storage.GetCount(_cost.itemTypeId) >= _cost.amount))
+		{
+			return;
+		}
+		foreach(ItemAmount cost in costs)
+		{
+			for(int i = 0; i < cost.amount; i++)
+			{
+				Game.instance.ConsumeItem(ownerData.owner, storage.items.Find(_item => _item.typeId == cost.itemTypeId));
+			}
+		}
+		SetState(State.ACTIVE);
+		UnityEngine.Debug.Log(GetName() + " #" + uid + " built from its delivered costs, tick " + Game.instance.gameTick);
+		DemandWorkers();
 	}
 
 	public void SetState(State newState)
 	{
-		throw new System.NotImplementedException("issue 4");
+		state = newState;
+		AddEvent(EntityEvent.Type.StateChange);
 	}
 
 	public bool IsUnderConstruction()
@@ -85,20 +178,37 @@ public class Building : Entity
 	/// </summary>
 	public bool CanCreateUnit()
 	{
-		throw new System.NotImplementedException("issue 6");
+		return botCreationData != null;
 	}
 
 	public void CreateAndDeployUnit(UnitDemand unitDemand, Flag sourceFlag)
 	{
-		throw new System.NotImplementedException("issue 6");
+		botCreationData.CreateAndDeployUnit(unitDemand, sourceFlag);
 	}
 
 	/// <summary>
-	/// Gives work to idle worker units, e.g. when a field has grown.
+	/// Gives work to idle worker units, e.g. when a field has grown: each idle worker of the
+	/// building harvests a grown field no one is assigned to.
 	/// </summary>
 	public void CheckForIdleWorkerUnits()
 	{
-		throw new System.NotImplementedException("issue 6");
+		if(structuresData == null)
+		{
+			return;
+		}
+		foreach(Unit unit in ownerData.owner.units)
+		{
+			if(unit.workBuilding != this || unit.workStructure != null)
+			{
+				continue;
+			}
+			TreeField field = (TreeField)structuresData.structures.Find(_structure => _structure is TreeField _field && _field.IsFullyGrown() && _field.assignedUnit == null);
+			if(field == null)
+			{
+				return;
+			}
+			unit.StartHarvest(field);
+		}
 	}
 
 	public void AddUnitDemand(UnitDemand unitDemand)
@@ -116,7 +226,52 @@ public class Building : Entity
 	/// </summary>
 	public void ReassignTransportConnections()
 	{
-		throw new System.NotImplementedException("issue 4");
+		Flag newFlag = null;
+		foreach(FloorTileLayer layer in entranceLayers)
+		{
+			if(layer.flag != null && layer.flag.uid > 0)
+			{
+				newFlag = layer.flag;
+				break;
+			}
+		}
+		if(newFlag == flag)
+		{
+			return;
+		}
+		flag?.ownerBuildings.Remove(this);
+		flag = newFlag;
+		flag?.ownerBuildings.Add(this);
+	}
+
+	/// <summary>
+	/// Leaves its flag and its structures: those that go with the building are destroyed, the
+	/// others (fields) stay behind unowned.
+	/// </summary>
+	protected override void OnDestroy()
+	{
+		flag?.ownerBuildings.Remove(this);
+		if(structuresData != null)
+		{
+			foreach(Structure structure in structuresData.structures.ToArray())
+			{
+				if(structure.ShouldDestroyOnLose())
+				{
+					Game.instance.DestroyStructure(structure);
+				}
+				else
+				{
+					structure.OnLose();
+				}
+			}
+		}
+		base.OnDestroy();
+	}
+
+	public override string ToString()
+	{
+		return ReusableData.FormatString("{0}[#{1}] {2} at {3}, flag {4}, heights {5}", typeId, uid, state, occupierData?.mainBaseLayer?.coord, flag != null ? flag.layer.coord.ToString() : "-",
+			occupierData != null ? occupierData.additionalBaseLayers.ConvertAll(_layer => _layer.avgUpperHeight).PrintList() : "-");
 	}
 
 #region Overrides

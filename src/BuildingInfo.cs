@@ -14,6 +14,10 @@ public class BuildingInfo : EntityInfo
 	/// </summary>
 	public List<FloorIntVector2Direction> customEntranceDirections = new List<FloorIntVector2Direction>();
 	public List<Requirement> requirements = new List<Requirement>();
+	/// <summary>
+	/// Worker units the building asks for once built.
+	/// </summary>
+	public int workerCount;
 
 	/// <summary>
 	/// Component infos shared by every age.

@@ -17,7 +17,7 @@ public class BuildingStructuresData : EntityDataComponent
 	/// </summary>
 	public bool CanPlaceStructure()
 	{
-		throw new System.NotImplementedException("issue 4");
+		return !((Building)entity).IsUnderConstruction();
 	}
 
 	public bool IsAtStructureLimit()

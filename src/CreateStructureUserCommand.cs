@@ -20,9 +20,25 @@ public class CreateStructureUserCommand : UserCommand
 		layerRef = layer.GetRef();
 	}
 
+	/// <summary>
+	/// Places the structure if its building can still take one and the spot is still valid.
+	/// </summary>
 	public override bool Process()
 	{
-		throw new System.NotImplementedException("issue 4");
+		Game game = Game.instance;
+		Building parentBuilding = game.GetEntityByUId<Building>(parentBuildingUId);
+		FloorTileLayer layer = layerRef.GetLayer();
+		if (parentBuilding == null || layer == null || !parentBuilding.structuresData.CanPlaceStructure() || parentBuilding.structuresData.IsAtStructureLimit())
+		{
+			return false;
+		}
+		FloorIntVector2 structureRotation = FloorIntVector2.Rotate(FloorIntVector2.DEFAULT_ROTATION, rotation);
+		if (!game.IsValidStructurePosition(parentBuilding.ownerData.owner, structureTypeId, parentBuilding, layer, structureRotation, parentBuilding.structuresData.structures.Count == 0, ref ReusableData.tempValidityResult))
+		{
+			return false;
+		}
+		game.CreateStructure(structureTypeId, layer, structureRotation, parentBuilding.ownerData.owner, parentBuilding);
+		return true;
 	}
 
 	public override FloorTileLayer GetFocusLayer()

@@ -14,9 +14,18 @@ public class DestroyStructureUserCommand : UserCommand
 		structureUId = structure.uid;
 	}
 
+	/// <summary>
+	/// Takes the structure down if it still exists and may be removed.
+	/// </summary>
 	public override bool Process()
 	{
-		throw new System.NotImplementedException("issue 4");
+		Structure structure = Game.instance.GetEntityByUId<Structure>(structureUId);
+		if (structure == null || !structure.CanRemove(out _))
+		{
+			return false;
+		}
+		structure.StartDestruction(structure.ownerData.owner);
+		return Game.instance.DestroyStructure(structure);
 	}
 
 	public override int Serialise(byte[] buffer, int offset)

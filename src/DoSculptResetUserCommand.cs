@@ -16,7 +16,13 @@ public class DoSculptResetUserCommand : UserCommand
 
 	public override bool Process()
 	{
-		throw new System.NotImplementedException("issue 7");
+		FloorTileLayer layer = layerRef.GetLayer();
+		if (layer == null)
+		{
+			return false;
+		}
+		Game.instance.SculptFloorTileLayer(new FloorTileLayerHeightRef() { layerRef = layerRef, cornerHeights = (int[])layer.originalHeightData.Clone() });
+		return true;
 	}
 
 	public override FloorTileLayer GetFocusLayer()

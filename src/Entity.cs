@@ -239,11 +239,12 @@ public class Entity : ISerialisable
 	#region Game loop
 
 	/// <summary>
-	/// Runs each tick while the entity is in Game.dirtyEntities.
+	/// Runs each tick while the entity is in Game.dirtyEntities. The base entity has nothing left
+	/// to update, so it leaves the list.
 	/// </summary>
 	public virtual void CustomUpdate()
 	{
-		throw new NotImplementedException("issue 6");
+		Game.instance.dirtyEntities.Remove(this);
 	}
 
 	/// <summary>
@@ -260,7 +261,19 @@ public class Entity : ISerialisable
 	/// </summary>
 	protected virtual void OnDestroy()
 	{
-		throw new NotImplementedException("issue 4");
+		if(occupierData != null)
+		{
+			occupierData.ReleaseLayers();
+		}
+		DestroyRender();
+	}
+
+	/// <summary>
+	/// Runs OnDestroy; Game.OnEntityDestroyed calls it when the entity leaves the game.
+	/// </summary>
+	public void Destroy()
+	{
+		OnDestroy();
 	}
 
 	#endregion

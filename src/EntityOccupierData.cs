@@ -16,6 +16,61 @@ public class EntityOccupierData : EntityDataComponent
 	}
 
 	/// <summary>
+	/// Stands the entity on its layers: main and every additional layer get it as occupier of its
+	/// occupierType.
+	/// </summary>
+	public void OccupyLayers(FloorTileLayer mainBaseLayer, List<FloorTileLayer> layers, FloorIntVector2 rotation, FloorTileLayer.OccupierType occupierType)
+	{
+		this.mainBaseLayer = mainBaseLayer;
+		additionalBaseLayers = layers;
+		this.rotation = rotation;
+		this.occupierType = occupierType;
+		Occupy(mainBaseLayer);
+		foreach (FloorTileLayer layer in layers)
+		{
+			Occupy(layer);
+		}
+	}
+
+	void Occupy(FloorTileLayer layer)
+	{
+		List<Entity> occupiers = occupierType == FloorTileLayer.OccupierType.SOFT ? layer.softOccupiers : layer.semiHardOccupiers;
+		if (occupierType == FloorTileLayer.OccupierType.HARD)
+		{
+			layer.occupier = entity;
+		}
+		else if (!occupiers.Contains(entity))
+		{
+			occupiers.Add(entity);
+		}
+	}
+
+	/// <summary>
+	/// Takes the entity off every layer it occupies.
+	/// </summary>
+	public void ReleaseLayers()
+	{
+		foreach (FloorTileLayer layer in additionalBaseLayers)
+		{
+			Release(layer);
+		}
+		if (mainBaseLayer != null)
+		{
+			Release(mainBaseLayer);
+		}
+	}
+
+	void Release(FloorTileLayer layer)
+	{
+		if (layer.occupier == entity)
+		{
+			layer.occupier = null;
+		}
+		layer.semiHardOccupiers.Remove(entity);
+		layer.softOccupiers.Remove(entity);
+	}
+
+	/// <summary>
 	/// Redraws the floor under the entity: its main layer and every occupied layer.
 	/// </summary>
 	public void RefreshFloor()

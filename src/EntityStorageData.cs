@@ -1,12 +1,18 @@
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// Items an entity holds. A building has one for its stock (Storage) and one for items on their
-/// way to it (Incoming_Storage).
+/// way to it (Incoming_Storage). Stock is counted per item type; a count may stand for no item
+/// entity (the headquarters' start stock), and item entities put here are kept in items.
 /// </summary>
 public class EntityStorageData : EntityDataComponent
 {
 	public event Action<EntityStorageData, Item> onAddItem;
+
+	public Dictionary<ItemID, int> itemCountDict = new Dictionary<ItemID, int>();
+	public List<Item> items = new List<Item>();
+	public int capacity = int.MaxValue;
 
 	public EntityStorageData(TypeID typeId = TypeID.Storage) : base(typeId)
 	{
@@ -17,6 +23,57 @@ public class EntityStorageData : EntityDataComponent
 	/// </summary>
 	public bool HasRoom()
 	{
-		throw new NotImplementedException("issue 6");
+		int count = 0;
+		foreach (int itemCount in itemCountDict.Values)
+		{
+			count += itemCount;
+		}
+		return count < capacity;
+	}
+
+	public int GetCount(ItemID itemTypeId)
+	{
+		itemCountDict.TryGetValue(itemTypeId, out int count);
+		return count;
+	}
+
+	/// <summary>
+	/// Adds stock with no item entities behind it.
+	/// </summary>
+	public void AddCount(ItemID itemTypeId, int amount)
+	{
+		itemCountDict[itemTypeId] = GetCount(itemTypeId) + amount;
+	}
+
+	public void AddItem(Item item)
+	{
+		AddCount(item.typeId, 1);
+		items.Add(item);
+		item.currentStorage = this;
+		item.lastCurrentStorageAddedTick = Game.instance.gameTick;
+		onAddItem?.Invoke(this, item);
+	}
+
+	public void RemoveItem(Item item)
+	{
+		AddCount(item.typeId, -1);
+		items.Remove(item);
+		item.currentStorage = null;
+	}
+
+	/// <summary>
+	/// Takes one item of the type out: a stored item entity, or else a new item made from the
+	/// counted stock for owner.
+	/// </summary>
+	public Item TakeItem(ItemID itemTypeId, Player owner)
+	{
+		Item item = items.Find(_item => _item.typeId == itemTypeId);
+		if (item != null)
+		{
+			RemoveItem(item);
+			return item;
+		}
+		AddCount(itemTypeId, -1);
+		return Game.instance.CreateItem(itemTypeId, owner, entity as Building);
 	}
 }

@@ -21,7 +21,7 @@ public class EnvironmentVariables
 	/// </summary>
 	public bool IsPlayerTerritoryVisible(Player player)
 	{
-		throw new System.NotImplementedException("issue 3");
+		return player.gameplayState == GameplayState.NORMAL_PLAY;
 	}
 
 	/// <summary>
@@ -29,7 +29,7 @@ public class EnvironmentVariables
 	/// </summary>
 	public void Apply()
 	{
-		throw new System.NotImplementedException("issue 3");
+		Game.instance.isFogOfWar = isFogOfWar;
 	}
 
 	/// <summary>
@@ -37,7 +37,7 @@ public class EnvironmentVariables
 	/// </summary>
 	public void Refresh()
 	{
-		throw new System.NotImplementedException("issue 9");
+		isFogOfWar = Game.instance.isFogOfWar;
 	}
 
 	public int Serialise(byte[] buffer, int offset)

@@ -24,7 +24,20 @@ public class Flag : Entity
 
 	public void OnCreation(Player owner, FloorTileLayer layer)
 	{
-		throw new System.NotImplementedException("issue 4");
+		this.layer = layer;
+		layer.flag = this;
+		AddDataComponent(new EntityOwnerData() { owner = owner });
+		AddDataComponent(new EntityOccupierData());
+		occupierData.OccupyLayers(layer, new List<FloorTileLayer>(), FloorIntVector2.DEFAULT_ROTATION, FloorTileLayer.OccupierType.HARD);
+	}
+
+	protected override void OnDestroy()
+	{
+		if(layer.flag == this)
+		{
+			layer.flag = null;
+		}
+		base.OnDestroy();
 	}
 
 	/// <summary>
@@ -32,6 +45,6 @@ public class Flag : Entity
 	/// </summary>
 	public void RefreshAllItemRoutes()
 	{
-		throw new System.NotImplementedException("issue 6");
+		// No item waits at or travels through a flag until item transport (issue 6) exists.
 	}
 }

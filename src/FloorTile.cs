@@ -20,6 +20,10 @@ public class FloorTile
 	public List<FloorTileLayer> layers = new List<FloorTileLayer>();
 	public FloorTileLayer landLayer;
 	public Player owner;
+	/// <summary>
+	/// Which connected piece of dry land the tile is on; -1 for water.
+	/// </summary>
+	public int landMassId = -1;
 
 	public FloorTileLayer GetLandLayer()
 	{
@@ -82,7 +86,20 @@ public class FloorTile
 	/// </summary>
 	public FloorTileLayer AddPierLayer(int height, int[] partialCorners)
 	{
-		throw new System.NotImplementedException("issue 4");
+		FloorTileLayer pier = new FloorTileLayer() { coord = coord, parentTile = this, type = FloorTileLayer.Type.PIER };
+		for (int i = 0; i < 4; i++)
+		{
+			pier.upperHeightData[i] = pier.renderUpperHeightData[i] = pier.lowerHeightData[i] = partialCorners != null ? partialCorners[i] : height;
+		}
+		// The pier sits on top of the tile's stack.
+		FloorTileLayer top = layers.Count > 0 ? layers[layers.Count - 1] : null;
+		if (top != null)
+		{
+			top.layerAbove = pier;
+			pier.layerBelow = top;
+		}
+		layers.Add(pier);
+		return pier;
 	}
 
 	/// <summary>
@@ -90,18 +107,47 @@ public class FloorTile
 	/// </summary>
 	public void RemoveLayer(FloorTileLayer sourceLayer, FloorTileLayer layer)
 	{
-		throw new System.NotImplementedException("issue 7");
+		layers.Remove(layer);
+		if (layer.layerBelow != null)
+		{
+			layer.layerBelow.layerAbove = layer.layerAbove;
+		}
+		if (layer.layerAbove != null)
+		{
+			layer.layerAbove.layerBelow = layer.layerBelow;
+		}
+		if (landLayer == layer)
+		{
+			landLayer = null;
+		}
 	}
 
 	#region fog of war
+	/// <summary>
+	/// Each player's fog state, by gameId.
+	/// </summary>
+	public FogOfWar[] fogOfWars = new FogOfWar[0];
+
+	/// <summary>
+	/// With fog of war off every tile is visible.
+	/// </summary>
 	public FogOfWar GetFogOfWar(Player player)
 	{
-		throw new System.NotImplementedException("issue 3");
+		if (!Game.instance.environmentVariables.IsFogWar())
+			return FogOfWar.VISIBLE;
+		return player.gameId < fogOfWars.Length ? fogOfWars[player.gameId] : FogOfWar.NONE;
 	}
 
+	/// <summary>
+	/// A tile never explored stays NONE when told INVISIBLE; only a seen tile becomes explored.
+	/// </summary>
 	public void UpdateFogOfWar(Player player, FogOfWar fogOfWar)
 	{
-		throw new System.NotImplementedException("issue 3");
+		if (player.gameId >= fogOfWars.Length)
+			System.Array.Resize(ref fogOfWars, player.gameId + 1);
+		if (fogOfWar == FogOfWar.INVISIBLE && fogOfWars[player.gameId] == FogOfWar.NONE)
+			return;
+		fogOfWars[player.gameId] = fogOfWar;
 	}
 
 	public void UpdateScenarioFogOfWar()
@@ -112,7 +158,7 @@ public class FloorTile
 
 	public void SetMapEditorOwner()
 	{
-		throw new System.NotImplementedException("issue 3");
+		throw new System.NotImplementedException("issue 8");
 	}
 
 	public void OnPostDeserialise()

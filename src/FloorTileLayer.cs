@@ -285,7 +285,14 @@ public class FloorTileLayer
 	/// </summary>
 	public void SetEnvironmentOccupierVisibility(bool isVisible)
 	{
-		throw new System.NotImplementedException("issue 7");
+		foreach (Entity entity in softOccupiers)
+		{
+			entity.GetRender()?.gameObject.SetActive(isVisible);
+		}
+		foreach (Entity entity in semiHardOccupiers)
+		{
+			entity.GetRender()?.gameObject.SetActive(isVisible);
+		}
 	}
 
 	/// <summary>
@@ -302,17 +309,29 @@ public class FloorTileLayer
 	/// </summary>
 	public void SetHeightOccupation(int heightOccupation)
 	{
-		throw new System.NotImplementedException("issue 4");
+		this.heightOccupation = heightOccupation;
 	}
 
+	public int heightOccupation;
+
+	/// <summary>
+	/// A track may be laid only on a layer nothing occupies or has reserved.
+	/// </summary>
 	public bool CanPlaceTrack()
 	{
-		throw new System.NotImplementedException("issue 5");
+		return occupier == null && preparedOccupier == null;
 	}
 
+	/// <summary>
+	/// After the layer's heights changed, the owner's buildings entered through it reassign their
+	/// entrance flag.
+	/// </summary>
 	public void RecheckForSecondaryBuildingEntrances()
 	{
-		throw new System.NotImplementedException("issue 4");
+		if (parentTile.owner != null)
+		{
+			parentTile.owner.RecheckBuildingTransportConnectionsFromLayer(this);
+		}
 	}
 	#endregion
 
@@ -339,22 +358,56 @@ public class FloorTileLayer
 
 	public void AddRoad(LandRoute landRoute)
 	{
-		throw new System.NotImplementedException("issue 4");
+		roads.Add(landRoute);
+		landRouteTypeId = (LandRouteID)landRoute.byteTypeId;
 	}
 
+	/// <summary>
+	/// Recomputes which joined neighbours carry a land route: bit d of landRouteNeighbourStatus is
+	/// set for direction d (N, E, S, W); the rotation is that of the first such direction.
+	/// </summary>
 	public void RefreshLandRoute()
 	{
-		throw new System.NotImplementedException("issue 4");
+		if (roads.Count > 0)
+		{
+			landRouteTypeId = (LandRouteID)roads[roads.Count - 1].byteTypeId;
+		}
+		landRouteNeighbourStatus = 0;
+		landRouteNeighbourRotation = 0;
+		if (!HasAnyLandRoutes())
+		{
+			return;
+		}
+		List<FloorIntVector2> directions = FloorIntVector2.GetDirections();
+		for (int d = directions.Count; d-- > 0;)
+		{
+			FloorTile tile = Game.instance.floorData.GetFloorTile(coord + directions[d]);
+			if (tile == null)
+			{
+				continue;
+			}
+			foreach (FloorTileLayer other in tile.layers)
+			{
+				if (other.HasAnyLandRoutes() && HasNeighbour(other))
+				{
+					landRouteNeighbourStatus |= 1 << d;
+					landRouteNeighbourRotation = d;
+				}
+			}
+		}
+		OnChanged(FloorTileLayerRender.RefreshTypes.FLOOR);
 	}
 
 	public void SetLandRoute(LandRouteID landRouteTypeId, LandRouteSetType landRouteSetType)
 	{
-		throw new System.NotImplementedException("issue 4");
+		this.landRouteTypeId = landRouteTypeId;
 	}
 
+	/// <summary>
+	/// Drops the preview of a route being drawn; this build keeps no drawing preview on layers.
+	/// </summary>
 	public void RemoveDrawingLandRoute()
 	{
-		throw new System.NotImplementedException("issue 4");
 	}
 	#endregion
 
@@ -503,7 +556,29 @@ public class FloorTileLayer
 	/// </summary>
 	public bool CanSculpt(ref string reason)
 	{
-		throw new System.NotImplementedException("issue 7");
+		if (type != Type.LAND || parentTile.HasLayer(Type.WATER))
+		{
+			reason = "Only dry land can be sculpted";
+			return false;
+		}
+		if (parentTile.owner != Player.me)
+		{
+			reason = "Not your territory";
+			return false;
+		}
+		// Buildings, flags, natural resources, tracks and structures other than custom fields hold their ground.
+		if (occupier != null && (occupier.type == EntityInfo.Type.BUILDING || occupier.type == EntityInfo.Type.FLAG || occupier.type == EntityInfo.Type.NATURAL_RESOURCE || occupier.type == EntityInfo.Type.TRACK
+			|| (occupier.type == EntityInfo.Type.STRUCTURE && ((Structure)occupier).typeId.ToInfo().category != Structure.Category.Custom_Field)))
+		{
+			reason = occupier.GetName() + " is in the way";
+			return false;
+		}
+		if (HasAnyLandRoutes())
+		{
+			reason = "A road is in the way";
+			return false;
+		}
+		return true;
 	}
 
 	public bool CanGodBlockSculpt()
@@ -517,7 +592,7 @@ public class FloorTileLayer
 	/// </summary>
 	public bool CanGodBlockSculpt(ref string reason)
 	{
-		throw new System.NotImplementedException("issue 7");
+		throw new System.NotImplementedException("issue 8");
 	}
 
 	/// <summary>
@@ -525,62 +600,95 @@ public class FloorTileLayer
 	/// </summary>
 	public bool CanSetToHeight(int cornerIndex = -1, int height = -1, bool isGod = false)
 	{
-		throw new System.NotImplementedException("issue 7");
+		if (isGod)
+		{
+			return true;
+		}
+		if (!CanSculpt())
+		{
+			return false;
+		}
+		for (int c = 0; height != -1 && c < 4; c++)
+		{
+			if ((cornerIndex == -1 || c == cornerIndex) && LimitCornerHeight(c, height) != height)
+			{
+				return false;
+			}
+		}
+		return true;
 	}
 
 	public void StoreCurrentHeight(bool isPlayerSculpt = false)
 	{
-		throw new System.NotImplementedException("issue 7");
+		System.Array.Copy(upperHeightData, storedHeightData, 4);
+		storedTopHeight = topHeight;
+		storedLowHeight = lowHeight;
+		isHeightStored = true;
 	}
 
 	public void ClearStoredHeight()
 	{
-		throw new System.NotImplementedException("issue 7");
+		System.Array.Copy(upperHeightData, storedHeightData, 4);
+		isHeightStored = false;
 	}
 
 	public void ResetFromStoredHeight()
 	{
-		throw new System.NotImplementedException("issue 7");
+		System.Array.Copy(storedHeightData, upperHeightData, 4);
+		SetToStoredHeight();
 	}
 
 	public void SetToStoredHeight()
 	{
-		throw new System.NotImplementedException("issue 7");
+		System.Array.Copy(storedHeightData, renderUpperHeightData, 4);
+		OnChanged(FloorTileLayerRender.RefreshTypes.FLOOR);
 	}
 
 	public void AdjustCornerHeightFromStored(int cornerIndex, int heightChange, bool isGod = false, bool isAutoTerrain = false)
 	{
-		throw new System.NotImplementedException("issue 7");
+		int height = storedHeightData[cornerIndex] + heightChange;
+		// The preview moves the live heights too, so GetNeighbours sees what the drag joins.
+		upperHeightData[cornerIndex] = renderUpperHeightData[cornerIndex] = isGod ? height : LimitCornerHeight(cornerIndex, height);
+		OnChanged(FloorTileLayerRender.RefreshTypes.FLOOR);
 	}
 
 	public void AdjustCornerHeightFromStored(List<int> cornerIndices, List<int> heightChanges, bool isGod = false, bool isAutoTerrain = false)
 	{
-		throw new System.NotImplementedException("issue 7");
+		for (int i = 0; i < cornerIndices.Count; i++)
+		{
+			AdjustCornerHeightFromStored(cornerIndices[i], heightChanges[i], isGod, isAutoTerrain);
+		}
 	}
 
 	public void AdjustSideHeightFromStored(int sideIndex, int heightChange, bool isGod = false)
 	{
-		throw new System.NotImplementedException("issue 7");
+		// Sides 0 N, 1 E, 2 W, 3 S and their corners.
+		int[,] sideCorners = { { 0, 1 }, { 1, 3 }, { 0, 2 }, { 2, 3 } };
+		AdjustCornerHeightFromStored(sideCorners[sideIndex, 0], heightChange, isGod);
+		AdjustCornerHeightFromStored(sideCorners[sideIndex, 1], heightChange, isGod);
 	}
 
 	public void AdjustWholeHeightFromStored(int heightChange, bool isAlt = false, bool isGod = false, bool isAutoTerrain = false)
 	{
-		throw new System.NotImplementedException("issue 7");
+		for (int c = 0; c < 4; c++)
+		{
+			AdjustCornerHeightFromStored(c, heightChange, isGod, isAutoTerrain);
+		}
 	}
 
 	public void Flatten(int height, bool isAlt = false, bool isAutoTerrain = false)
 	{
-		throw new System.NotImplementedException("issue 7");
+		throw new System.NotImplementedException("issue 5");
 	}
 
 	public void SetTileHeight(int height)
 	{
-		throw new System.NotImplementedException("issue 7");
+		throw new System.NotImplementedException("issue 5");
 	}
 
 	public void SetCoreCornerHeight(int cornerIndex, int height, bool isForce)
 	{
-		throw new System.NotImplementedException("issue 7");
+		throw new System.NotImplementedException("issue 8");
 	}
 
 	/// <summary>
@@ -588,7 +696,15 @@ public class FloorTileLayer
 	/// </summary>
 	public void ConfirmUpperHeights(bool isRefreshNeighbours = false, bool isForce = false)
 	{
-		throw new System.NotImplementedException("issue 7");
+		System.Array.Copy(renderUpperHeightData, upperHeightData, 4);
+		OnChanged(FloorTileLayerRender.RefreshTypes.FLOOR);
+		if (isRefreshNeighbours)
+		{
+			foreach (FloorTileLayer neighbour in GetNeighbours())
+			{
+				neighbour.OnChanged(FloorTileLayerRender.RefreshTypes.FLOOR);
+			}
+		}
 	}
 
 	/// <summary>
@@ -596,7 +712,35 @@ public class FloorTileLayer
 	/// </summary>
 	public void ConfirmUpperHeights(int[] cornerHeights, bool isRefreshNeighbours = false)
 	{
-		throw new System.NotImplementedException("issue 7");
+		System.Array.Copy(cornerHeights, renderUpperHeightData, 4);
+		ConfirmUpperHeights(isRefreshNeighbours);
+	}
+
+	/// <summary>
+	/// True between StoreCurrentHeight and ClearStoredHeight.
+	/// </summary>
+	bool isHeightStored;
+
+	/// <summary>
+	/// A player's corner stays within maxNeighbourCornerAdjust of the corners it meets on the
+	/// neighbouring tiles' layers of its type (as they were when their sculpt started), or where it was.
+	/// </summary>
+	int LimitCornerHeight(int cornerIndex, int height)
+	{
+		int limit = Game.instance.codex.terrainInfo.maxNeighbourCornerAdjust;
+		int low = int.MinValue, high = int.MaxValue;
+		foreach (FloorIntVector2Corner corner in FloorIntVector2.GetNeighbourCorners(cornerIndex))
+		{
+			FloorTile tile = Game.instance.floorData.GetFloorTile(coord + corner.coord);
+			if (tile != null && tile.TryGetLayer(type, out FloorTileLayer layer))
+			{
+				int neighbourHeight = layer.isHeightStored ? layer.storedHeightData[corner.cornerIndex] : layer.upperHeightData[corner.cornerIndex];
+				low = System.Math.Max(low, neighbourHeight - limit);
+				high = System.Math.Min(high, neighbourHeight + limit);
+			}
+		}
+		int stored = isHeightStored ? storedHeightData[cornerIndex] : upperHeightData[cornerIndex];
+		return System.Math.Min(System.Math.Max(height, System.Math.Min(low, stored)), System.Math.Max(high, stored));
 	}
 
 	/// <summary>
@@ -605,8 +749,13 @@ public class FloorTileLayer
 	/// </summary>
 	public void SetOriginalHeights()
 	{
-		throw new System.NotImplementedException("issue 4");
+		System.Array.Copy(upperHeightData, originalHeightData, 4);
 	}
+
+	/// <summary>
+	/// The layer's original corner heights (set by SetOriginalHeights).
+	/// </summary>
+	public int[] originalHeightData = new int[4];
 	#endregion
 
 	/// <summary>
@@ -614,6 +763,6 @@ public class FloorTileLayer
 	/// </summary>
 	public void OnChanged(FloorTileLayerRender.RefreshTypes refreshType)
 	{
-		throw new System.NotImplementedException("issue 4");
+		// The floor stand-in draws no layer meshes, so there is nothing to redraw.
 	}
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -20,10 +21,37 @@ public class Flora : Entity
 		set { byteTypeId = (byte)value; }
 	}
 
+	public Vector3 presetSubPosition;
+	public float presetRotation;
+	public float presetScale = 1;
+	public Color presetColour1;
+	public float presetColour2Factor = 1;
+	public Color presetColour2;
+
+	/// <summary>
+	/// Stands the flora on the land layers of its info's offsets (rotated), as its info's occupier type.
+	/// </summary>
 	public void OnCreation(FloorTileLayer mainBaseLayer, FloorIntVector2 rotation, Vector3 presetSubPosition, float presetRotation, float presetScale,
 		Color presetColour1, float presetColour2Factor, Color presetColour2)
 	{
-		throw new System.NotImplementedException("issue 5");
+		this.presetSubPosition = presetSubPosition;
+		this.presetRotation = presetRotation;
+		this.presetScale = presetScale;
+		this.presetColour1 = presetColour1;
+		this.presetColour2Factor = presetColour2Factor;
+		this.presetColour2 = presetColour2;
+		FloraInfo floraInfo = GetInfo<FloraInfo>();
+		List<FloorTileLayer> layers = new List<FloorTileLayer>();
+		foreach(FloraInfo.BaseOffset offset in floraInfo.baseOffsets)
+		{
+			FloorTileLayer layer = Game.instance.floorData.GetLandLayer(mainBaseLayer.coord + FloorIntVector2.Rotate(offset.coord, rotation.ToRotationInt()));
+			if(layer != null)
+			{
+				layers.Add(layer);
+			}
+		}
+		AddDataComponent(new EntityOccupierData());
+		occupierData.OccupyLayers(mainBaseLayer, layers, rotation, floraInfo.occupierType);
 	}
 
 	/// <summary>
@@ -32,7 +60,7 @@ public class Flora : Entity
 	/// </summary>
 	public void OnTempCreation()
 	{
-		throw new System.NotImplementedException("issue 5");
+		AddDataComponent(new EntityOccupierData() { occupierType = GetInfo<FloraInfo>().occupierType });
 	}
 
 #region Overrides

@@ -823,12 +823,13 @@ public partial class Game
 	}
 
 	/// <summary>
-	/// Unregisters a destroyed entity: it leaves entityDict and stops updating.
+	/// Unregisters a destroyed entity: it leaves entityDict, stops updating and is torn down.
 	/// </summary>
 	public void OnEntityDestroyed(Entity entity)
 	{
 		entityDict.Remove(entity.uid);
 		dirtyEntities.Remove(entity);
+		entity.Destroy();
 	}
 
 	void RegisterNewEntity(Entity entity)
@@ -858,7 +859,23 @@ public partial class Game
 	/// </summary>
 	public void GetSyncCheckDataV2(int unitCount, int itemCount, ref int[] unitUIds, ref int[] unitPosXs, ref int[] unitPosYs, ref int[] itemUIds, ref int[] itemLastCurrentStorageAddedTicks)
 	{
-		throw new NotImplementedException("issue 6");
+		// Slots a player has no unit or item for stay 0.
+		for (int p = 0; p < playerManager.playerCount; p++)
+		{
+			Player player = playerManager.players[p];
+			for (int i = 0; i < unitCount && i < player.units.Count; i++)
+			{
+				Unit unit = player.units[i];
+				unitUIds[p * unitCount + i] = unit.uid;
+				unitPosXs[p * unitCount + i] = unit.layer.coord.x;
+				unitPosYs[p * unitCount + i] = unit.layer.coord.y;
+			}
+			for (int i = 0; i < itemCount && i < player.items.Count; i++)
+			{
+				itemUIds[p * itemCount + i] = player.items[i].uid;
+				itemLastCurrentStorageAddedTicks[p * itemCount + i] = player.items[i].lastCurrentStorageAddedTick;
+			}
+		}
 	}
 
 	#endregion
@@ -932,32 +949,282 @@ public partial class Game
 	/// </summary>
 	public void GenerateLatestCodex(bool isForced)
 	{
-		throw new NotImplementedException("issue 3");
+		codex = new Codex();
+		codex.terrainInfo.Init();
+		FloorData.seaLevel = codex.terrainInfo.seaLevel;
+		FloorData.unitHeightLeewayNeeded = codex.terrainInfo.unitHeightLeewayNeeded;
+		FloorData.maxPathSlope = codex.terrainInfo.maxPathSlope;
+
+		bool isDLC1 = activeModIds != null && activeModIds.Contains("**Core_DLC_1");
+		foreach (BuildingInfo info in Buildings.Get())
+			codex.AddInfo(info);
+		if (isDLC1)
+		{
+			foreach (BuildingInfo info in Buildings.GetDLC1())
+				codex.AddInfo(info);
+		}
+		foreach (TrackInfo info in Tracks.Get())
+		{
+			info.type = EntityInfo.Type.TRACK;
+			codex.AddInfo(info);
+		}
+		codex.techInfos.AddRange(Techs.Get());
+		foreach (ItemInfo info in Items.Get())
+			codex.AddInfo(info);
+		foreach (UnitInfo info in Units.Get())
+			codex.AddInfo(info);
+		foreach (StructureInfo info in Structures.Get())
+			codex.AddInfo(info);
 	}
 
+	/// <summary>
+	/// Builds the floor from the settings' seed: corner heights from a smoothed coarse random grid,
+	/// water over land below sea level, and a start location per player.
+	/// </summary>
 	public void GenerateTerrain(MapGenerationSettings mapGenerationSettings)
 	{
-		throw new NotImplementedException("issue 3");
+		int width = mapGenerationSettings.width, height = mapGenerationSettings.height;
+		int seaLevel = codex.terrainInfo.seaLevel;
+		System.Random random = new System.Random(mapGenerationSettings.seed);
+		const int cellSize = 8;
+		float[,] grid = new float[width / cellSize + 2, height / cellSize + 2];
+		for (int x = 0; x < grid.GetLength(0); x++)
+			for (int y = 0; y < grid.GetLength(1); y++)
+				grid[x, y] = (float)random.NextDouble();
+		// Corner heights are shared by the up to four tiles that meet there.
+		int[,] corners = new int[width + 1, height + 1];
+		for (int x = 0; x <= width; x++)
+		{
+			for (int y = 0; y <= height; y++)
+			{
+				int gx = x / cellSize, gy = y / cellSize;
+				float tx = SmoothStep((x % cellSize) / (float)cellSize), ty = SmoothStep((y % cellSize) / (float)cellSize);
+				float south = grid[gx, gy] + (grid[gx + 1, gy] - grid[gx, gy]) * tx;
+				float north = grid[gx, gy + 1] + (grid[gx + 1, gy + 1] - grid[gx, gy + 1]) * tx;
+				corners[x, y] = seaLevel + Mathf.RoundToInt((south + (north - south) * ty - 0.35f) * 60f);
+			}
+		}
+
+		floorData = new FloorData() { width = width, height = height, tiles = new FloorTile[width, height] };
+		for (int x = 0; x < width; x++)
+		{
+			for (int y = 0; y < height; y++)
+			{
+				FloorTile tile = new FloorTile() { coord = new FloorIntVector2(x, y) };
+				int[] landHeights = new int[] { corners[x, y + 1], corners[x + 1, y + 1], corners[x, y], corners[x + 1, y] };
+				tile.landLayer = AddGeneratedLayer(tile, FloorTileLayer.Type.LAND, landHeights, new int[4]);
+				if (tile.landLayer.lowHeight < seaLevel)
+				{
+					int[] seaBed = new int[4];
+					for (int i = 0; i < 4; i++)
+						seaBed[i] = Math.Min(landHeights[i], seaLevel);
+					AddGeneratedLayer(tile, FloorTileLayer.Type.WATER, new int[] { seaLevel, seaLevel, seaLevel, seaLevel }, seaBed);
+				}
+				floorData.tiles[x, y] = tile;
+			}
+		}
+
+		// A start needs dry land around it, level enough for a building to be levelled on.
+		const int startRadius = 3;
+		List<FloorIntVector2> candidates = new List<FloorIntVector2>();
+		for (int x = startRadius; x < width - startRadius; x++)
+		{
+			for (int y = startRadius; y < height - startRadius; y++)
+			{
+				int min = int.MaxValue, max = int.MinValue;
+				for (int i = x - startRadius; i <= x + startRadius + 1; i++)
+				{
+					for (int j = y - startRadius; j <= y + startRadius + 1; j++)
+					{
+						min = Math.Min(min, corners[i, j]);
+						max = Math.Max(max, corners[i, j]);
+					}
+				}
+				if (min > seaLevel && max - min <= codex.terrainInfo.maxAdjustFromCoreHeight)
+					candidates.Add(new FloorIntVector2(x, y));
+			}
+		}
+		// The first start is the candidate farthest from the centre, each next one the farthest from those taken.
+		floorData.startCoords = new List<FloorIntVector2>();
+		FloorIntVector2 centre = new FloorIntVector2(width / 2, height / 2);
+		for (int p = 0; p < mapGenerationSettings.players.Count; p++)
+		{
+			if (candidates.Count == 0)
+				throw new InvalidOperationException("GenerateTerrain: no room for the start of player " + p);
+			int bestIndex = 0, bestDistance = -1;
+			for (int c = 0; c < candidates.Count; c++)
+			{
+				int distance = p == 0 ? SqrDistance(candidates[c], centre) : int.MaxValue;
+				foreach (FloorIntVector2 startCoord in floorData.startCoords)
+					distance = Math.Min(distance, SqrDistance(candidates[c], startCoord));
+				if (distance > bestDistance)
+				{
+					bestDistance = distance;
+					bestIndex = c;
+				}
+			}
+			floorData.startCoords.Add(candidates[bestIndex]);
+			candidates.RemoveAt(bestIndex);
+		}
+		Debug.LogFormat("GenerateTerrain seed:{0} size:{1}x{2} startCoords:{3}", mapGenerationSettings.seed, width, height, floorData.startCoords.PrintList());
 	}
 
+	static float SmoothStep(float t)
+	{
+		return t * t * (3f - 2f * t);
+	}
+
+	static int SqrDistance(FloorIntVector2 a, FloorIntVector2 b)
+	{
+		return (a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y);
+	}
+
+	/// <summary>
+	/// Puts a new layer on top of the tile's stack, its shown and stored heights its upper heights.
+	/// </summary>
+	static FloorTileLayer AddGeneratedLayer(FloorTile tile, FloorTileLayer.Type type, int[] upperHeights, int[] lowerHeights)
+	{
+		FloorTileLayer layer = new FloorTileLayer() { coord = tile.coord, parentTile = tile, type = type, upperHeightData = upperHeights, lowerHeightData = lowerHeights, renderUpperHeightData = (int[])upperHeights.Clone(), storedHeightData = (int[])upperHeights.Clone() };
+		if (tile.layers.Count > 0)
+		{
+			layer.layerBelow = tile.layers[tile.layers.Count - 1];
+			layer.layerBelow.layerAbove = layer;
+		}
+		tile.layers.Add(layer);
+		return layer;
+	}
+
+	/// <summary>
+	/// Gives each set of connected dry tiles (no water layer) its own landMassId; water tiles get -1.
+	/// </summary>
 	public void OnProcessTerrainLandMassIDs()
 	{
-		throw new NotImplementedException("issue 3");
+		foreach (FloorTile tile in floorData.tiles)
+			tile.landMassId = -1;
+		int nextId = 0;
+		Queue<FloorTile> queue = new Queue<FloorTile>();
+		foreach (FloorTile tile in floorData.tiles)
+		{
+			if (tile.landMassId >= 0 || tile.HasLayer(FloorTileLayer.Type.WATER))
+				continue;
+			tile.landMassId = nextId;
+			queue.Enqueue(tile);
+			while (queue.Count > 0)
+			{
+				foreach (FloorTile neighbour in floorData.GetNeighbouringFloorTiles(queue.Dequeue()))
+				{
+					if (neighbour.landMassId < 0 && !neighbour.HasLayer(FloorTileLayer.Type.WATER))
+					{
+						neighbour.landMassId = nextId;
+						queue.Enqueue(neighbour);
+					}
+				}
+			}
+			nextId++;
+		}
 	}
 
 	public void OnProcessNaturalResourceGroups()
 	{
-		throw new NotImplementedException("issue 3");
+		naturalResourceGroups.Clear();
+		naturalResourceGroupDict.Clear();
+		foreach (List<NaturalResource> members in GroupTouchingEntities(naturalResources))
+		{
+			NaturalResourceGroup group = new NaturalResourceGroup() { id = naturalResourceGroups.Count, typeId = members[0].typeId, naturalResources = members };
+			naturalResourceGroups.Add(group);
+			naturalResourceGroupDict[group.id] = group;
+		}
 	}
 
 	public void OnProcessWaterContentGroups()
 	{
-		throw new NotImplementedException("issue 3");
+		waterContentGroups.Clear();
+		waterContentGroupDict.Clear();
+		foreach (List<WaterContent> members in GroupTouchingEntities(waterContents))
+		{
+			WaterContentGroup group = new WaterContentGroup() { id = waterContentGroups.Count, typeId = members[0].typeId, waterContents = members };
+			waterContentGroups.Add(group);
+			waterContentGroupDict[group.id] = group;
+		}
 	}
 
+	/// <summary>
+	/// Splits entities into groups of one type whose base layers are on the same or side-by-side tiles.
+	/// </summary>
+	static List<List<T>> GroupTouchingEntities<T>(List<T> entities) where T : Entity
+	{
+		Dictionary<FloorIntVector2, List<T>> coordDict = new Dictionary<FloorIntVector2, List<T>>();
+		foreach (T entity in entities)
+		{
+			foreach (FloorTileLayer layer in GetBaseLayers(entity))
+			{
+				if (!coordDict.TryGetValue(layer.coord, out List<T> list))
+					coordDict[layer.coord] = list = new List<T>();
+				list.Add(entity);
+			}
+		}
+		List<List<T>> groups = new List<List<T>>();
+		HashSet<T> grouped = new HashSet<T>();
+		List<FloorIntVector2> directions = new List<FloorIntVector2>(FloorIntVector2.GetDirections()) { FloorIntVector2.ZERO };
+		foreach (T entity in entities)
+		{
+			if (!grouped.Add(entity))
+				continue;
+			List<T> group = new List<T>() { entity };
+			for (int m = 0; m < group.Count; m++)
+			{
+				foreach (FloorTileLayer layer in GetBaseLayers(group[m]))
+				{
+					foreach (FloorIntVector2 direction in directions)
+					{
+						if (!coordDict.TryGetValue(layer.coord + direction, out List<T> others))
+							continue;
+						foreach (T other in others)
+						{
+							if (other.byteTypeId == entity.byteTypeId && grouped.Add(other))
+								group.Add(other);
+						}
+					}
+				}
+			}
+			groups.Add(group);
+		}
+		return groups;
+	}
+
+	static List<FloorTileLayer> GetBaseLayers(Entity entity)
+	{
+		List<FloorTileLayer> layers = new List<FloorTileLayer>(entity.occupierData.additionalBaseLayers);
+		layers.Add(entity.occupierData.mainBaseLayer);
+		return layers;
+	}
+
+	/// <summary>
+	/// With territory on, each player owns the tiles within the initial territory radius of its
+	/// headquarters.
+	/// </summary>
 	public void OnProcessInitialTerritorySettings()
 	{
-		throw new NotImplementedException("issue 3");
+		if (!isTerritoryEnabled)
+			return;
+		int radius = codex.globalInfo.initialTerritoryRadius;
+		foreach (Player player in playerManager.players)
+		{
+			if (player.headquarters == null)
+				continue;
+			FloorIntVector2 center = player.headquarters.occupierData.mainBaseLayer.coord;
+			for (int x = center.x - radius; x <= center.x + radius; x++)
+			{
+				for (int y = center.y - radius; y <= center.y + radius; y++)
+				{
+					FloorTile tile = floorData.GetFloorTile(new FloorIntVector2(x, y));
+					if (tile != null && FloorIntVector2.Distance(center, tile.coord) <= radius)
+						tile.owner = player;
+				}
+			}
+			foreach (FloorTileLayer layer in player.headquarters.occupierData.additionalBaseLayers)
+				layer.parentTile.owner = player;
+		}
 	}
 
 	/// <summary>
@@ -1029,7 +1296,56 @@ public partial class Game
 	/// </summary>
 	public bool AutoAdjustLayersForLandRoute(Player player, List<FloorTileLayer> layers)
 	{
-		throw new NotImplementedException("issue 4");
+		// Each unjoined step gets the shared edge of the later land layer moved to the earlier
+		// one's heights (the other way round when the later one holds a building).
+		List<LayerAdjustment> adjustments = new List<LayerAdjustment>();
+		List<FloorTileLayer> fixedLayers = new List<FloorTileLayer>();
+		for (int i = 0; i + 1 < layers.Count; i++)
+		{
+			FloorTileLayer from = layers[i], to = layers[i + 1];
+			if (from.HasNeighbour(to))
+			{
+				continue;
+			}
+			if (from.type != FloorTileLayer.Type.LAND || to.type != FloorTileLayer.Type.LAND || !FloorIntVector2.GetDirections().Contains(to.coord - from.coord))
+			{
+				return false;
+			}
+			if (to.occupier is Building)
+			{
+				(from, to) = (to, from);
+			}
+			fixedLayers.Clear();
+			fixedLayers.Add(from);
+			for (int c = 0; c < 4; c++)
+			{
+				FloorIntVector2 vertex = FloorData.GetCornerVertex(from.coord, c);
+				LayerAdjustment fromAdjustment = adjustments.Find(_adj => _adj.layer == from);
+				int height = fromAdjustment != null ? fromAdjustment.cornerHeights[c] : from.upperHeightData[c];
+				bool isShared = false;
+				for (int t = 0; t < 4; t++)
+				{
+					isShared |= FloorData.GetCornerVertex(to.coord, t) == vertex;
+				}
+				if (isShared && !floorData.AddVertexAdjustment(player, vertex, height, adjustments, fixedLayers))
+				{
+					return false;
+				}
+			}
+		}
+		foreach (FloorTileLayer layer in layers)
+		{
+			LayerAdjustment adjustment = adjustments.Find(_adj => _adj.layer == layer);
+			if (adjustment != null && FloorData.GetSlope(adjustment.cornerHeights) > FloorData.maxPathSlope)
+			{
+				return false;
+			}
+		}
+		foreach (LayerAdjustment adjustment in adjustments)
+		{
+			adjustment.ApplyAdjustment(false);
+		}
+		return true;
 	}
 
 	public bool IsValidUtilityPosition(UtilityID utilityTypeId, FloorTileLayer mainFloorTileLayer, FloorIntVector2 rotation, ref ValidityResult validityResult)

@@ -17,4 +17,12 @@ public class GlobalInfo
 	/// Height a track needs below an unsupported bridge.
 	/// </summary>
 	public int trackHeightLeewayNeeded = 4;
+	/// <summary>
+	/// Tiles within this distance of a headquarters start in its player's territory.
+	/// </summary>
+	public int initialTerritoryRadius = 6;
+	/// <summary>
+	/// What a headquarters holds when it is built.
+	/// </summary>
+	public System.Collections.Generic.List<ItemAmount> headquartersStartItems = new System.Collections.Generic.List<ItemAmount>() { new ItemAmount() { itemTypeId = ItemID.Wood, amount = 20 }, new ItemAmount() { itemTypeId = ItemID.Stone, amount = 10 } };
 }

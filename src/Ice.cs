@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// Ice covering a water layer.
 /// </summary>
@@ -11,7 +13,8 @@ public class Ice : Entity
 
 	public void OnCreation(FloorTileLayer layer)
 	{
-		throw new System.NotImplementedException("issue 5");
+		AddDataComponent(new EntityOccupierData());
+		occupierData.OccupyLayers(layer, new List<FloorTileLayer>(), FloorIntVector2.DEFAULT_ROTATION, FloorTileLayer.OccupierType.HARD);
 	}
 
 #region Overrides

@@ -106,6 +106,13 @@ public class InputBaseState
 	/// </summary>
 	protected bool GetEntityRenderAtInputPosition(out EntityRender entityRender)
 	{
-		throw new System.NotImplementedException("issue 7");
+		entityRender = null;
+		Entity entity = currentFloorTileLayer != null ? currentFloorTileLayer.occupier : null;
+		if (entity != null)
+		{
+			entity.CreateRender();
+			entityRender = entity.GetRender();
+		}
+		return entityRender != null;
 	}
 }

@@ -217,6 +217,7 @@ public class InputSculptState : InputBaseState
     void StartSculpt()
     {
         isSculpting = true;
+        previousSculptingHeightChange = lastValidSculptingHeightChange = 0;
 
         currentSculptMousePosition = Input.mousePosition;
         // The depth is kept so later pointer positions are projected back onto the same

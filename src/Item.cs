@@ -9,9 +9,24 @@ public class Item : Entity
 		set { byteTypeId = (byte)value; }
 	}
 
+	public Building sourceBuilding;
+	public Unit creatorUnit;
+	/// <summary>
+	/// The demand the item was sourced for, if any.
+	/// </summary>
+	public ItemDemand itemDemand;
+	public EntityStorageData currentStorage;
+	/// <summary>
+	/// The tick the item was last put into a storage; -1 before that.
+	/// </summary>
+	public int lastCurrentStorageAddedTick = -1;
+
 	public void OnCreation(Player owner, Building sourceBuilding, Unit creatorUnit)
 	{
-		throw new System.NotImplementedException("issue 6");
+		AddDataComponent(new EntityOwnerData() { owner = owner });
+		this.sourceBuilding = sourceBuilding;
+		this.creatorUnit = creatorUnit;
+		owner.items.Add(this);
 	}
 
 	/// <summary>
@@ -20,6 +35,12 @@ public class Item : Entity
 	/// </summary>
 	public void OnPreDestroy(bool shouldRedemand)
 	{
-		throw new System.NotImplementedException("issue 6");
+		currentStorage?.RemoveItem(this);
+		if (shouldRedemand && itemDemand != null)
+		{
+			itemDemand.amount++;
+			Game.instance.UpdateItemDemand(itemDemand);
+		}
+		itemDemand = null;
 	}
 }

@@ -4,6 +4,7 @@
 /// </summary>
 public class ItemCategoryDemand
 {
+	public int category;
 	public int amount;
 	public int checkTick = -1;
 	public Building sourcingBuilding;

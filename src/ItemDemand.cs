@@ -16,6 +16,7 @@ public class ItemDemand
 		Storage,
 	}
 
+	public ItemID itemTypeId;
 	public int amount;
 	public int checkTick = -1;
 	public SourceType sourceType;
@@ -26,6 +27,6 @@ public class ItemDemand
 	/// </summary>
 	public bool HasRoomAtSourcingBuilding()
 	{
-		throw new System.NotImplementedException("issue 6");
+		return sourcingBuilding.storageData.HasRoom();
 	}
 }

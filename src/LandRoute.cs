@@ -15,7 +15,28 @@ public class LandRoute : Entity
 
 	public void OnCreation(Player owner)
 	{
-		throw new System.NotImplementedException("issue 4");
+		AddDataComponent(new EntityOwnerData() { owner = owner });
+	}
+
+	/// <summary>
+	/// Leaves its layers; a layer left with no road and no path loses its route type and joins.
+	/// </summary>
+	protected override void OnDestroy()
+	{
+		foreach(FloorTileLayer layer in layers)
+		{
+			layer.roads.Remove(this);
+			if(layer.roads.Count == 0)
+			{
+				layer.landRouteTypeId = LandRouteID._None;
+				layer.pathDirectionHash = null;
+			}
+		}
+		foreach(FloorTileLayer layer in layers)
+		{
+			layer.RefreshLandRoute();
+		}
+		base.OnDestroy();
 	}
 
 	public void AddLayer(FloorTileLayer layer)

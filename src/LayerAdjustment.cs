@@ -11,8 +11,17 @@ public class LayerAdjustment
 	public bool isBypassVerify;
 	public int[] cornerHeights;
 
+	/// <summary>
+	/// Sets the layer's corners to cornerHeights; a temporary adjustment changes only the shown
+	/// heights.
+	/// </summary>
 	public void ApplyAdjustment(bool isTemporary)
 	{
-		throw new System.NotImplementedException("issue 4");
+		System.Array.Copy(cornerHeights, layer.renderUpperHeightData, 4);
+		if (!isTemporary)
+		{
+			System.Array.Copy(cornerHeights, layer.upperHeightData, 4);
+		}
+		layer.OnChanged(FloorTileLayerRender.RefreshTypes.FLOOR);
 	}
 }

@@ -1,7 +1,9 @@
 using System;
+using System.IO;
 
 /// <summary>
-/// Finds the mods installed on this machine (local folders, workshop items, mods embedded in maps).
+/// Finds the mods installed on this machine (local folders under MOD_DIR, default under the temp
+/// folder; workshop items; mods embedded in maps).
 /// </summary>
 public class ModManager : ResourceSingleton<ModManager>
 {
@@ -11,9 +13,15 @@ public class ModManager : ResourceSingleton<ModManager>
 		None,
 	}
 
+	/// <summary>The folder holding one folder per local mod.</summary>
+	public string GetModsDirectory()
+	{
+		return Directory.CreateDirectory(Environment.GetEnvironmentVariable("MOD_DIR") ?? Path.Combine(Path.GetTempPath(), "ProjectRome", "Mods")).FullName;
+	}
+
 	/// <summary>The mod with the given id (a scenario's unique mod id) and version.</summary>
 	public ModEntry GetMod(string id, int version, MultiplayerMode multiplayerMode)
 	{
-		throw new NotImplementedException("issue 11");
+		return new ModEntry(ModEntry.GetIdFromScenarioDataUniqueId(id), ModEntry.GetTypeFromScenarioDataUniqueId(id));
 	}
 }

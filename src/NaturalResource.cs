@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// A deposit that fills one land layer and makes it impassable.
 /// </summary>
@@ -11,7 +13,17 @@ public class NaturalResource : Entity
 
 	public void OnCreation(FloorTileLayer layer)
 	{
-		throw new System.NotImplementedException("issue 5");
+		AddDataComponent(new EntityOccupierData());
+		occupierData.OccupyLayers(layer, new List<FloorTileLayer>(), FloorIntVector2.DEFAULT_ROTATION, FloorTileLayer.OccupierType.HARD);
+	}
+
+	/// <summary>
+	/// The layer Game.CreateNaturalResource made impassable can be crossed again.
+	/// </summary>
+	protected override void OnDestroy()
+	{
+		occupierData.mainBaseLayer.SetIsPassable(true);
+		base.OnDestroy();
 	}
 
 #region Overrides

@@ -1,9 +1,13 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// A group of touching natural resources of one kind, made after generation or load.
 /// </summary>
 public class NaturalResourceGroup : ISerialisable
 {
 	public int id;
+	public NaturalResourceID typeId;
+	public List<NaturalResource> naturalResources = new List<NaturalResource>();
 
 	public void OnPostDeserialise()
 	{

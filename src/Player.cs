@@ -14,13 +14,14 @@ public class Player
 	/// <summary>
 	/// The owner of unowned things.
 	/// </summary>
-	public static Player noone;
+	public static Player noone = new Player() { gameId = 254, name = "noone" };
 	/// <summary>
 	/// The owner used while editing a map.
 	/// </summary>
 	public static Player mapEditor;
 
 	public byte gameId;
+	public string name = "";
 	public GameplayState gameplayState = GameplayState.NORMAL_PLAY;
 	/// <summary>
 	/// The AI playing this player; null for humans.
@@ -55,11 +56,24 @@ public class Player
 		return this == me;
 	}
 
+	public override string ToString()
+	{
+		return "Player " + gameId + (name != "" ? " " + name : "") + (ai2 != null ? " (AI)" : "");
+	}
+
 	#region Techs
+
+	/// <summary>
+	/// Times each tech has been researched; a repeatable tech counts up to its repeatAmount.
+	/// </summary>
+	public Dictionary<TechID, int> researchedTechCountDict = new Dictionary<TechID, int>();
 
 	public void AddResearchedTech(TechID techTypeId, Building sourceBuilding)
 	{
-		throw new System.NotImplementedException("issue 3");
+		researchedTechCountDict.TryGetValue(techTypeId, out int count);
+		TechInfo techInfo = Game.instance.codex.techInfos.Find((_tech) => _tech.typeId == techTypeId);
+		if (count < System.Math.Max(1, techInfo.repeatAmount))
+			researchedTechCountDict[techTypeId] = count + 1;
 	}
 
 	#endregion
@@ -68,17 +82,50 @@ public class Player
 
 	public void OnAddBuilding(Building building)
 	{
-		throw new System.NotImplementedException("issue 4");
+		buildings.Add(building);
+		if (!buildingsDict.TryGetValue(building.typeId, out List<Building> typeBuildings))
+		{
+			buildingsDict[building.typeId] = typeBuildings = new List<Building>();
+		}
+		typeBuildings.Add(building);
+		buildingCountDict.TryGetValue(building.typeId, out int count);
+		buildingCountDict[building.typeId] = count + 1;
+		if (building.typeId == BuildingID.Headquarters && headquarters == null)
+		{
+			headquarters = building;
+		}
+		if (this == noone)
+		{
+			Game.instance.AddUnownedBuilding(building);
+		}
 	}
 
 	public void OnRemoveBuilding(Building building)
 	{
-		throw new System.NotImplementedException("issue 4");
+		buildings.Remove(building);
+		if (buildingsDict.TryGetValue(building.typeId, out List<Building> typeBuildings))
+		{
+			typeBuildings.Remove(building);
+		}
+		if (buildingCountDict.TryGetValue(building.typeId, out int count))
+		{
+			buildingCountDict[building.typeId] = count - 1;
+		}
+		if (headquarters == building)
+		{
+			headquarters = null;
+		}
 	}
 
+	/// <summary>
+	/// Tells the local player what a newly active building still lacks: an entrance flag.
+	/// </summary>
 	public void CheckAdviceAndAlerts(Building building)
 	{
-		throw new System.NotImplementedException("issue 4");
+		if (building.flag == null)
+		{
+			UnityEngine.Debug.Log("Advice: " + building.GetName() + " has no entrance flag");
+		}
 	}
 
 	/// <summary>
@@ -87,7 +134,24 @@ public class Player
 	/// </summary>
 	public void CheckPriorityLayerClearance(FloorTileLayer layer)
 	{
-		throw new System.NotImplementedException("issue 4");
+		if (layer.occupier == null && !layer.HasAnyLandRoutes())
+		{
+			return;
+		}
+		foreach (Entity entity in layer.semiHardOccupiers.ToArray())
+		{
+			if (entity is Flora flora)
+			{
+				Game.instance.DestroyFlora(flora);
+			}
+		}
+		foreach (Entity entity in layer.softOccupiers.ToArray())
+		{
+			if (entity is Flora flora)
+			{
+				Game.instance.DestroyFlora(flora);
+			}
+		}
 	}
 
 	/// <summary>
@@ -113,19 +177,51 @@ public class Player
 		throw new System.NotImplementedException("issue 5");
 	}
 
+	/// <summary>
+	/// Reassigns the entrance flag of each of this player's buildings whose entrance is on the
+	/// layer or one of its joined neighbours.
+	/// </summary>
 	public void RecheckBuildingTransportConnectionsFromLayer(FloorTileLayer layer)
 	{
-		throw new System.NotImplementedException("issue 4");
+		List<FloorTileLayer> layers = layer.GetNeighbours(ReusableData.GetLayerList());
+		layers.Add(layer);
+		foreach (Building building in buildings)
+		{
+			if (building.entranceLayers.Exists(layers.Contains))
+			{
+				building.ReassignTransportConnections();
+			}
+		}
+		ReusableData.Release(layers);
 	}
 
+	/// <summary>
+	/// Has every waiting item demand of this player checked again next tick, as the transport
+	/// network changed.
+	/// </summary>
 	public void RecheckAllItemDemands()
 	{
-		throw new System.NotImplementedException("issue 4");
+		Game game = Game.instance;
+		List<ItemDemand> demands = ReusableData.GetItemDemandList();
+		foreach (KeyValuePair<int, List<ItemDemand>> kvp in game.itemDemandTimestampDict)
+		{
+			if (kvp.Key > game.gameTick + 1)
+			{
+				demands.AddRange(kvp.Value.FindAll(_demand => _demand.sourcingBuilding != null && _demand.sourcingBuilding.ownerData.owner == this));
+			}
+		}
+		foreach (ItemDemand demand in demands)
+		{
+			game.UpdateItemDemand(demand);
+		}
+		ReusableData.Release(demands);
 	}
 
+	/// <summary>
+	/// Road improvers would re-evaluate the roads near them; the codex has none.
+	/// </summary>
 	public void RecheckRoadImprovers()
 	{
-		throw new System.NotImplementedException("issue 4");
 	}
 
 	#endregion
@@ -134,49 +230,94 @@ public class Player
 
 	public void AddUnitDemand(UnitDemand unitDemand)
 	{
-		throw new System.NotImplementedException("issue 6");
+		unitDemands.Add(unitDemand);
 	}
 
 	public void RemoveUnitDemand(UnitDemand unitDemand)
 	{
-		throw new System.NotImplementedException("issue 6");
+		unitDemands.Remove(unitDemand);
 	}
 
 	public void OnDestroyUnit(Unit unit)
 	{
-		throw new System.NotImplementedException("issue 6");
+		units.Remove(unit);
 	}
 
 	public void OnDestroyItem(Item item)
 	{
-		throw new System.NotImplementedException("issue 6");
+		items.Remove(item);
 	}
 
 	/// <summary>
-	/// Runs a player action scheduled with Game.MarkNextPlayerTimestamp.
+	/// Runs a player action scheduled with Game.MarkNextPlayerTimestamp. The game defines no
+	/// player actions yet, so any action is unknown; the tick reports it as a bug.
 	/// </summary>
 	public void ProcessAction(int action)
 	{
-		throw new System.NotImplementedException("issue 6");
+		throw new System.ArgumentOutOfRangeException(nameof(action), action, "No player action " + action);
 	}
 
 	#endregion
 
 	#region Fog of war
 
+	/// <summary>
+	/// The tiles this player sees now.
+	/// </summary>
+	public HashSet<FloorTile> visibleTileHash = new HashSet<FloorTile>();
+
+	/// <summary>
+	/// The tiles seen so far become explored but unseen.
+	/// </summary>
 	public void ClearFogOfWar()
 	{
-		throw new System.NotImplementedException("issue 3");
+		foreach (FloorTile tile in visibleTileHash)
+			tile.UpdateFogOfWar(this, FloorTile.FogOfWar.INVISIBLE);
+		visibleTileHash.Clear();
 	}
 
+	/// <summary>
+	/// The player's territory and every tile within the fog of war distance of its buildings
+	/// become visible.
+	/// </summary>
 	public void UpdateFogOfWar()
 	{
-		throw new System.NotImplementedException("issue 3");
+		Game game = Game.instance;
+		FloorData floorData = game.floorData;
+		foreach (FloorTile tile in floorData.tiles)
+		{
+			if (tile.owner == this)
+				SetVisible(tile);
+		}
+		int distance = game.codex.terrainInfo.defaultFogOfWarDistance;
+		foreach (Building building in buildings)
+		{
+			FloorIntVector2 center = building.occupierData.mainBaseLayer.coord;
+			for (int x = center.x - distance; x <= center.x + distance; x++)
+			{
+				for (int y = center.y - distance; y <= center.y + distance; y++)
+				{
+					FloorTile tile = floorData.GetFloorTile(new FloorIntVector2(x, y));
+					if (tile != null && FloorIntVector2.Distance(center, tile.coord) <= distance)
+						SetVisible(tile);
+				}
+			}
+		}
 	}
 
+	void SetVisible(FloorTile tile)
+	{
+		tile.UpdateFogOfWar(this, FloorTile.FogOfWar.VISIBLE);
+		visibleTileHash.Add(tile);
+	}
+
+	/// <summary>
+	/// Where the renderer redraws the local player's fog.
+	/// </summary>
 	public void PostUpdateFogOfWar()
 	{
-		throw new System.NotImplementedException("issue 3");
+		if (IsMe())
+			UnityEngine.Debug.Log("#FOG# PostUpdateFogOfWar - visible tiles: " + visibleTileHash.Count);
 	}
 
 	#endregion

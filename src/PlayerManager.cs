@@ -39,7 +39,29 @@ public class PlayerManager : ISerialisable
 	/// </summary>
 	public void CreateRandomPlayers(List<PlayerSpec> playerSpecs, PlayerOverrideInfo playerOverrideInfo, PlayerOverridesInfo playerOverridesInfo)
 	{
-		throw new System.NotImplementedException("issue 3");
+		Game game = Game.instance;
+		players.Clear();
+		Player.me = null;
+		for (int i = 0; i < playerSpecs.Count; i++)
+		{
+			Player player = new Player() { gameId = (byte)i, name = playerSpecs[i].name };
+			if (playerSpecs[i].isAI)
+				player.ai2 = new AI2();
+			else if (Player.me == null)
+				Player.me = player;
+			if (game.codex.infoDict.TryGetValue(EntityInfo.Type.BUILDING, out Dictionary<byte, EntityInfo> buildingInfos))
+			{
+				foreach (EntityInfo info in buildingInfos.Values)
+					player.buildingAvailabilityHash.Add(((BuildingInfo)info).typeId);
+			}
+			players.Add(player);
+		}
+		// Headquarters come once every player exists, on the start tiles the terrain chose.
+		for (int i = 0; i < players.Count; i++)
+		{
+			FloorTileLayer startLayer = game.floorData.GetLandLayer(game.floorData.startCoords[i]);
+			players[i].headquarters = game.CreateBuilding(BuildingID.Headquarters, Age.LEVEL_1, startLayer, FloorIntVector2.DEFAULT_ROTATION, false, 0, players[i], Building.State.ACTIVE, true, false);
+		}
 	}
 
 	/// <summary>
@@ -48,20 +70,26 @@ public class PlayerManager : ISerialisable
 	/// </summary>
 	public void CreateScenarioPlayers(ScenarioData scenarioData, bool isInitiatedAsAI, SandboxGameSettings sandboxGameSettings, PlayerOverridesInfo playerOverridesInfo)
 	{
-		throw new System.NotImplementedException("issue 3");
+		throw new System.NotImplementedException("issue 8");
 	}
 
 	public void OnStartGame()
 	{
-		throw new System.NotImplementedException("issue 3");
+		UnityEngine.Debug.Log("PlayerManager.OnStartGame - players: " + players.PrintList() + ", me: " + Player.me);
 	}
+
+	/// <summary>
+	/// Set once the game's tick limit is reached.
+	/// </summary>
+	public bool isTimeUp;
 
 	/// <summary>
 	/// Called once when the game's tick limit is reached.
 	/// </summary>
 	public void RegisterTimeUp()
 	{
-		throw new System.NotImplementedException("issue 6");
+		isTimeUp = true;
+		UnityEngine.Debug.Log("RegisterTimeUp - tick: " + Game.instance.gameTick);
 	}
 
 	#endregion

@@ -4,6 +4,12 @@
 /// </summary>
 public class PlayerSpec : ISerialisable
 {
+	public string name = "";
+	/// <summary>
+	/// An AI plays the slot; otherwise a human does (the first human is the local player).
+	/// </summary>
+	public bool isAI;
+
 	public int Serialise(byte[] buffer, int offset)
 	{
 		throw new System.NotImplementedException("issue 9");
@@ -12,5 +18,10 @@ public class PlayerSpec : ISerialisable
 	public int Deserialise(byte[] buffer, int offset)
 	{
 		throw new System.NotImplementedException("issue 9");
+	}
+
+	public override string ToString()
+	{
+		return ReusableData.FormatString("PlayerSpec - name:{0}, isAI:{1}", name, isAI);
 	}
 }

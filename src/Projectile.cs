@@ -9,9 +9,16 @@ public class Projectile : Entity
 		set { byteTypeId = (byte)value; }
 	}
 
+	public Building ownerBuilding;
+	public bool isFirst;
+	public int damage;
+
 	public void OnCreation(Building ownerBuilding, bool isFirst, int damage)
 	{
-		throw new System.NotImplementedException("issue 5");
+		this.ownerBuilding = ownerBuilding;
+		this.isFirst = isFirst;
+		this.damage = damage;
+		AddDataComponent(new EntityOwnerData() { owner = ownerBuilding.ownerData.owner });
 	}
 
 #region Overrides

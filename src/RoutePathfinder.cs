@@ -1,6 +1,10 @@
+using System;
+using System.Collections.Generic;
+
 /// <summary>
 /// Finds sources over the road network: buildings holding items for item demands, and
-/// buildings able to send a unit for unit demands.
+/// buildings able to send a unit for unit demands. The network is searched breadth first from
+/// flag to flag over the land routes joining them, so the nearest source (in routes) wins.
 /// </summary>
 public static class RoutePathfinder
 {
@@ -9,12 +13,12 @@ public static class RoutePathfinder
 	/// </summary>
 	public static void SourceItems(ItemDemand itemDemand)
 	{
-		throw new System.NotImplementedException("issue 6");
+		Source(itemDemand.sourcingBuilding, _typeId => _typeId == itemDemand.itemTypeId, ref itemDemand.amount, itemDemand, itemDemand.sourceType == ItemDemand.SourceType.Storage ? itemDemand.sourcingBuilding.temporaryStorageData.importBuildingHash : null);
 	}
 
 	public static void SourceCategoryItems(ItemCategoryDemand itemCategoryDemand)
 	{
-		throw new System.NotImplementedException("issue 6");
+		Source(itemCategoryDemand.sourcingBuilding, _typeId => Game.instance.codex.GetInfo<ItemInfo>(EntityInfo.Type.ITEM, (byte)_typeId).category == itemCategoryDemand.category, ref itemCategoryDemand.amount, null, null);
 	}
 
 	/// <summary>
@@ -23,6 +27,104 @@ public static class RoutePathfinder
 	/// </summary>
 	public static void SourceUnit(UnitID unitTypeId, Building targetBuilding, Flag targetFlag, out Building sourceBuilding, out Flag sourceFlag)
 	{
-		throw new System.NotImplementedException("issue 6");
+		sourceBuilding = null;
+		sourceFlag = null;
+		Dictionary<Flag, LandRoute> reached = Search(targetBuilding != null ? targetBuilding.flag : targetFlag);
+		foreach (Flag flag in reached.Keys)
+		{
+			foreach (Building building in flag.ownerBuildings)
+			{
+				if (building != targetBuilding && building.CanCreateUnit())
+				{
+					sourceBuilding = building;
+					sourceFlag = flag;
+					return;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// The layers a unit walks from one flag to another over the roads, without the first flag's
+	/// layer; empty when they are the same flag or not joined.
+	/// </summary>
+	public static List<FloorTileLayer> GetPath(Flag fromFlag, Flag toFlag)
+	{
+		List<FloorTileLayer> path = new List<FloorTileLayer>();
+		Dictionary<Flag, LandRoute> reached = Search(toFlag);
+		if (!reached.ContainsKey(fromFlag))
+		{
+			return path;
+		}
+		// Each flag's route leads one step nearer toFlag.
+		for (Flag flag = fromFlag; flag != toFlag;)
+		{
+			LandRoute route = reached[flag];
+			bool isForward = route.flag1 == flag;
+			for (int i = 1; i < route.layers.Count; i++)
+			{
+				path.Add(route.layers[isForward ? i : route.layers.Count - 1 - i]);
+			}
+			flag = isForward ? route.flag2 : route.flag1;
+		}
+		return path;
+	}
+
+	/// <summary>
+	/// Every flag reachable from startFlag in breadth-first order, each with the route that leads
+	/// back toward startFlag (null for startFlag itself); empty without a start flag.
+	/// </summary>
+	static Dictionary<Flag, LandRoute> Search(Flag startFlag)
+	{
+		Dictionary<Flag, LandRoute> reached = new Dictionary<Flag, LandRoute>();
+		if (startFlag == null)
+		{
+			return reached;
+		}
+		Queue<Flag> queue = new Queue<Flag>();
+		reached[startFlag] = null;
+		queue.Enqueue(startFlag);
+		while (queue.Count > 0)
+		{
+			Flag flag = queue.Dequeue();
+			foreach (LandRoute route in flag.layer.roads)
+			{
+				Flag other = route.flag1 == flag ? route.flag2 : route.flag2 == flag ? route.flag1 : null;
+				if (other != null && !reached.ContainsKey(other))
+				{
+					reached[other] = route;
+					queue.Enqueue(other);
+				}
+			}
+		}
+		return reached;
+	}
+
+	/// <summary>
+	/// Moves items of a matching type from the nearest buildings' storage (only imports when
+	/// importBuildings is given) into the target's storage until amount is 0 or no source is left.
+	/// </summary>
+	static void Source(Building target, Func<ItemID, bool> isMatch, ref int amount, ItemDemand itemDemand, HashSet<Building> importBuildings)
+	{
+		foreach (Flag flag in Search(target.flag).Keys)
+		{
+			foreach (Building building in flag.ownerBuildings)
+			{
+				if (building == target || building.storageData == null || (importBuildings != null && !importBuildings.Contains(building)))
+				{
+					continue;
+				}
+				foreach (ItemID itemTypeId in new List<ItemID>(building.storageData.itemCountDict.Keys))
+				{
+					while (amount > 0 && isMatch(itemTypeId) && building.storageData.GetCount(itemTypeId) > 0 && target.storageData.HasRoom())
+					{
+						Item item = building.storageData.TakeItem(itemTypeId, target.ownerData.owner);
+						item.itemDemand = itemDemand;
+						amount--;
+						target.storageData.AddItem(item);
+					}
+				}
+			}
+		}
 	}
 }

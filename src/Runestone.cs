@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+
 /// <summary>
 /// A small or large runestone (a flora) that scores victory points.
 /// </summary>
@@ -8,6 +11,26 @@ public class Runestone : Flora
 	/// </summary>
 	public void ClearOverlappingEntities()
 	{
-		throw new System.NotImplementedException("issue 5");
+		HashSet<Entity> others = new HashSet<Entity>();
+		foreach(FloorTileLayer layer in occupierData.additionalBaseLayers.Append(occupierData.mainBaseLayer))
+		{
+			if(layer.occupier != null)
+			{
+				others.Add(layer.occupier);
+			}
+			others.UnionWith(layer.semiHardOccupiers);
+			others.UnionWith(layer.softOccupiers);
+		}
+		foreach(Entity other in others)
+		{
+			if(other is Flora flora && flora != this)
+			{
+				Game.instance.DestroyFlora(flora);
+			}
+			else if(other is NaturalResource naturalResource)
+			{
+				Game.instance.DestroyNaturalResource(naturalResource);
+			}
+		}
 	}
 }

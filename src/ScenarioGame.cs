@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Newtonsoft.Json;
 using UnityEngine;
 
 /// <summary>
@@ -18,7 +19,7 @@ public class ScenarioGame
 	public static byte[] scenarioTerrainDataBuffer;
 
 	public int bundleVersion;
-	public ScenarioData scenarioData;
+	public ScenarioData scenarioData = new ScenarioData();
 
 	public string filename;
 	public string title;
@@ -26,6 +27,7 @@ public class ScenarioGame
 	public Texture2D thumbnail;
 
 	public bool isVerifiedPlayable;
+	[JsonIgnore]
 	public List<ScenarioGameVerificationError> tempVerificationErrors = new List<ScenarioGameVerificationError>();
 
 	public DateTime publishedTimestamp;
@@ -36,6 +38,6 @@ public class ScenarioGame
 	/// <summary>The metadata string stored with the scenario's workshop item.</summary>
 	public string GenerateMetadata()
 	{
-		throw new NotImplementedException("issue 11");
+		return JsonConvert.SerializeObject(new { bundleVersion, scenarioData.isDesignedForMultiplayer, scenarioData.isDLC1Enabled, scenarioData.requiredModIds });
 	}
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// Something a building places around itself (a field, a pier, a platform), owned by the
 /// building's owner and tied to parentBuilding.
@@ -35,7 +37,27 @@ public class Structure : Entity
 	/// </summary>
 	public virtual void OnCreation(Player owner, Building parentBuilding, FloorTileLayer layer, FloorIntVector2 rotation)
 	{
-		throw new System.NotImplementedException("issue 4");
+		this.parentBuilding = parentBuilding;
+		state = State.ACTIVE;
+		AddDataComponent(new EntityOwnerData() { owner = owner });
+		AddDataComponent(new EntityOccupierData());
+		// Offsets with a terrain requirement stand on the layer at the water line, as
+		// Game.IsValidStructurePosition checks them.
+		List<FloorTileLayer> layers = new List<FloorTileLayer>();
+		foreach(BuildingBaseOffset offset in GetInfo<StructureInfo>().baseOffsets)
+		{
+			FloorIntVector2 coord = layer.coord + FloorIntVector2.Rotate(offset.coord, rotation.ToRotationInt());
+			FloorTileLayer offsetLayer = offset.requirements.Exists(_req => _req.type == Requirement.Type.Terrain_Type) ? Game.instance.floorData.GetFloorTileLayerBelow(coord, FloorData.seaLevel + 1) : Game.instance.floorData.GetLandLayer(coord);
+			if(offsetLayer != null)
+			{
+				layers.Add(offsetLayer);
+			}
+		}
+		occupierData.OccupyLayers(layer, layers, rotation, FloorTileLayer.OccupierType.HARD);
+		if(parentBuilding != null && parentBuilding.structuresData != null)
+		{
+			parentBuilding.structuresData.structures.Add(this);
+		}
 	}
 
 	/// <summary>
@@ -43,7 +65,8 @@ public class Structure : Entity
 	/// </summary>
 	public virtual void StartDestruction(Player destroyer = null)
 	{
-		throw new System.NotImplementedException("issue 4");
+		OnLose();
+		OnDestructionStart();
 	}
 
 	/// <summary>
@@ -59,12 +82,22 @@ public class Structure : Entity
 	/// </summary>
 	public void OnLose()
 	{
-		throw new System.NotImplementedException("issue 4");
+		if(parentBuilding != null && parentBuilding.structuresData != null)
+		{
+			parentBuilding.structuresData.structures.Remove(this);
+		}
+		parentBuilding = null;
+		if(ownerData.owner != Player.noone)
+		{
+			ownerData.owner = Player.noone;
+			Game.instance.AddUnownedStructure(this);
+		}
 	}
 
 	public void OnDestructionStart()
 	{
-		throw new System.NotImplementedException("issue 4");
+		state = State.UNDER_DESTRUCTION_1;
+		AddEvent(EntityEvent.Type.StateChange);
 	}
 
 	/// <summary>
@@ -72,7 +105,19 @@ public class Structure : Entity
 	/// </summary>
 	public virtual bool CanRemove(out ValidityResultType resultType)
 	{
-		throw new System.NotImplementedException("issue 4");
+		resultType = ValidityResultType.None;
+		return state == State.ACTIVE;
+	}
+
+	protected override void OnDestroy()
+	{
+		state = State.DESTRUCTION_COMPLETE;
+		if(parentBuilding != null && parentBuilding.structuresData != null)
+		{
+			parentBuilding.structuresData.structures.Remove(this);
+		}
+		Game.instance.unownedStructures.Remove(this);
+		base.OnDestroy();
 	}
 
 	/// <summary>
@@ -89,6 +134,17 @@ public class Structure : Entity
 	/// </summary>
 	public void RefreshNeighbours(bool isRefreshRender = true)
 	{
-		throw new System.NotImplementedException("issue 4");
+		AddEvent(EntityEvent.Type.AppearanceUpdated);
+		if(!isRefreshRender)
+		{
+			return;
+		}
+		foreach(FloorTileLayer neighbour in occupierData.mainBaseLayer.GetNeighbours())
+		{
+			if(neighbour.occupier is Structure structure && structure.typeId == typeId)
+			{
+				structure.AddEvent(EntityEvent.Type.AppearanceUpdated);
+			}
+		}
 	}
 }

@@ -21,9 +21,12 @@ public class SyncCheckUserCommand : UserCommand
 		};
 	}
 
+	/// <summary>
+	/// A single player game has no peer to compare with: the sample is only kept in the history.
+	/// </summary>
 	public override bool Process()
 	{
-		throw new System.NotImplementedException("issue 6");
+		return true;
 	}
 
 	public override int Serialise(byte[] buffer, int offset)

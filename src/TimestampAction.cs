@@ -6,4 +6,12 @@ public enum TimestampAction
 {
 	STRUCTURE_START_GROWTH,
 	STRUCTURE_COMPLETE_GROWTH,
+	/// <summary>
+	/// A unit steps to the next tile of its path.
+	/// </summary>
+	UNIT_MOVE,
+	/// <summary>
+	/// A unit finishes its work step (e.g. a harvest).
+	/// </summary>
+	UNIT_COMPLETE_PROCESS,
 }

@@ -16,9 +16,41 @@ public class Track : Entity
 	/// </summary>
 	public List<TrainPlatformLayer> platformNeighbours = new List<TrainPlatformLayer>();
 
+	/// <summary>
+	/// Height of the track's start; its end is endHeightChange above.
+	/// </summary>
+	public int height;
+
 	public void OnCreation(Player owner, FloorTileLayer mainBaseLayer, int height, FloorIntVector2 rotation, Track sourceTrack, List<FloorTileLayer> supportingLayers)
 	{
-		throw new System.NotImplementedException("issue 5");
+		this.height = height;
+		AddDataComponent(new EntityOwnerData() { owner = owner });
+		AddDataComponent(new EntityOccupierData());
+		occupierData.OccupyLayers(mainBaseLayer, supportingLayers, rotation, FloorTileLayer.OccupierType.HARD);
+		// Platforms already standing beside the track take it as their neighbour.
+		foreach(FloorTileLayer layer in supportingLayers)
+		{
+			foreach(FloorIntVector2 dir in FloorIntVector2.GetDirections())
+			{
+				FloorTile tile = Game.instance.floorData.GetFloorTile(layer.coord + dir);
+				for(int i = 0; tile != null && i < tile.layers.Count; i++)
+				{
+					if(tile.layers[i].occupier is TrainPlatformLayer platformLayer && platformLayer.IsTrackAdjacent(layer))
+					{
+						AddPlatformNeighbour(platformLayer);
+					}
+				}
+			}
+		}
+		occupierData.RefreshFloor();
+	}
+
+	/// <summary>
+	/// The way the track leaves its end layer.
+	/// </summary>
+	FloorIntVector2 GetEndDirection()
+	{
+		return FloorIntVector2.Rotate(occupierData.rotation, GetInfo<TrackInfo>().endRotation);
 	}
 
 	/// <summary>
@@ -26,7 +58,9 @@ public class Track : Entity
 	/// </summary>
 	public FloorTileLayer GetEndLayer()
 	{
-		throw new System.NotImplementedException("issue 5");
+		FloorIntVector2 endCoord = occupierData.mainBaseLayer.coord + FloorIntVector2.Rotate(GetInfo<TrackInfo>().endOffset, occupierData.rotation.ToRotationInt()) - GetEndDirection();
+		FloorTileLayer endLayer = occupierData.additionalBaseLayers.Find(_layer => _layer.coord == endCoord);
+		return endLayer ?? occupierData.mainBaseLayer;
 	}
 
 	/// <summary>
@@ -35,7 +69,35 @@ public class Track : Entity
 	/// </summary>
 	public Track GetTrackNeighbourByLocalConnection(FloorIntVector2 localConnection)
 	{
-		throw new System.NotImplementedException("issue 5");
+		bool isEnd = localConnection == FloorIntVector2.NORTH;
+		if(!isEnd && localConnection != FloorIntVector2.SOUTH)
+		{
+			return null;
+		}
+		FloorIntVector2 dir = isEnd ? GetEndDirection() : FloorIntVector2.Reverse(occupierData.rotation);
+		FloorIntVector2 cell = (isEnd ? GetEndLayer().coord : occupierData.mainBaseLayer.coord) + dir;
+		int connectionHeight = isEnd ? height + GetInfo<TrackInfo>().endHeightChange : height;
+		FloorTile tile = Game.instance.floorData.GetFloorTile(cell);
+		for(int i = 0; tile != null && i < tile.layers.Count; i++)
+		{
+			if(tile.layers[i].occupier is Track track && track != this && track.HasConnection(cell, FloorIntVector2.Reverse(dir), connectionHeight))
+			{
+				return track;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Whether one of the track's ends is on cell, leaving it in direction dir at that height.
+	/// </summary>
+	bool HasConnection(FloorIntVector2 cell, FloorIntVector2 dir, int connectionHeight)
+	{
+		if(cell == occupierData.mainBaseLayer.coord && dir == FloorIntVector2.Reverse(occupierData.rotation) && connectionHeight == height)
+		{
+			return true;
+		}
+		return cell == GetEndLayer().coord && dir == GetEndDirection() && connectionHeight == height + GetInfo<TrackInfo>().endHeightChange;
 	}
 
 	/// <summary>
@@ -43,7 +105,8 @@ public class Track : Entity
 	/// </summary>
 	public bool IsBlocked(Train ignoreTrain)
 	{
-		throw new System.NotImplementedException("issue 5");
+		return Game.instance.trainEngines.Exists(_engine => _engine.currentTrack == this && _engine.train != ignoreTrain)
+			|| Game.instance.trainHoppers.Exists(_hopper => _hopper.currentTrack == this && _hopper.train != ignoreTrain);
 	}
 
 	public void AddPlatformNeighbour(TrainPlatformLayer platformLayer)

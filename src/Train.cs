@@ -14,9 +14,14 @@ public class Train : Entity
 	public TrainEngine engine;
 	public List<TrainHopper> hoppers = new List<TrainHopper>();
 
+	/// <summary>
+	/// The station the train is docked at, or null while it is out.
+	/// </summary>
+	public Building dockedStation;
+
 	public void OnCreation(Player owner)
 	{
-		throw new System.NotImplementedException("issue 5");
+		AddDataComponent(new EntityOwnerData() { owner = owner });
 	}
 
 	public void SetEngine(TrainEngine trainEngine)
@@ -34,10 +39,37 @@ public class Train : Entity
 
 	public void DockAtStation(Building station)
 	{
-		throw new System.NotImplementedException("issue 5");
+		dockedStation = station;
+		station.trainStationData.dockedTrains.Add(this);
+	}
+
+	/// <summary>
+	/// A destroyed train leaves its station and takes its engine and hoppers with it.
+	/// </summary>
+	protected override void OnDestroy()
+	{
+		if(dockedStation != null)
+		{
+			dockedStation.trainStationData.dockedTrains.Remove(this);
+			dockedStation = null;
+		}
+		if(engine != null)
+		{
+			Game.instance.DestroyTrainEngine(engine);
+		}
+		foreach(TrainHopper hopper in hoppers)
+		{
+			Game.instance.DestroyTrainHopper(hopper);
+		}
+		base.OnDestroy();
 	}
 
 #region Overrides
+	public override string ToString()
+	{
+		return "Train[{0}] {1} engine:{2} hoppers:{3}".FormatString(uid, typeId, engine, hoppers.PrintList());
+	}
+
 	public override void OnPostDeserialise()
 	{
 		throw new System.NotImplementedException("issue 9");

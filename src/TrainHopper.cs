@@ -9,8 +9,20 @@ public class TrainHopper : Entity
 		set { byteTypeId = (byte)value; }
 	}
 
+	public Train train;
+	public Track currentTrack;
+	public FloorIntVector2 rotation;
+
 	public void OnCreation(Train train, Track initTrack, FloorIntVector2 initRotation)
 	{
-		throw new System.NotImplementedException("issue 5");
+		this.train = train;
+		currentTrack = initTrack;
+		rotation = initRotation;
+		AddDataComponent(new EntityOwnerData() { owner = train.ownerData.owner });
+	}
+
+	public override string ToString()
+	{
+		return "TrainHopper[{0}] on {1}".FormatString(uid, currentTrack);
 	}
 }

@@ -142,7 +142,7 @@ public class TreeField : Structure
 		}
 
 		// A start of -1 means growth never began, which reports 0.
-		if(startGrowthTimestamp > 0)
+		if(startGrowthTimestamp > -1)
 		{
 			if(Game.instance.gameTick < completeGrowthTimestamp)
 			{

@@ -1,5 +1,9 @@
+using System.Collections.Generic;
+using UnityEngine;
+
 /// <summary>
-/// A bot: a carrier working a land route or a worker of a building.
+/// A bot: a carrier working a land route or a worker of a building. It walks its path one tile
+/// per ticksPerTile ticks (UNIT_MOVE timestamps) and takes up its demand's work on arrival.
 /// </summary>
 public class Unit : Entity
 {
@@ -15,13 +19,140 @@ public class Unit : Entity
 		set { byteTypeId = (byte)value; }
 	}
 
+	public FloorTileLayer layer;
+	public FloorIntVector2 rotation;
+	public int buildingUnitId = -1;
+	public SubState subState;
+	/// <summary>
+	/// The demand the unit was made for, until it is unset.
+	/// </summary>
+	public UnitDemand sourceDemand;
+	public LandRoute landRoute;
+	/// <summary>
+	/// The building the unit works for, once it has arrived there.
+	/// </summary>
+	public Building workBuilding;
+	public TreeField workStructure;
+	public Entity parentEntity;
+	public List<FloorTileLayer> path = new List<FloorTileLayer>();
+	public bool isRecycling;
+	int processTick = -1;
+	int moveTick = -1;
+
 	/// <summary>
 	/// Places the unit on layer facing rotation; buildingUnitId is its slot in the building that
 	/// demanded it (-1 for none).
 	/// </summary>
 	public void OnCreation(Player owner, FloorTileLayer layer, FloorIntVector2 rotation, int buildingUnitId)
 	{
-		throw new System.NotImplementedException("issue 6");
+		this.layer = layer;
+		this.rotation = rotation;
+		this.buildingUnitId = buildingUnitId;
+		AddDataComponent(new EntityOwnerData() { owner = owner });
+		CreateTimestampData();
+		owner.units.Add(this);
+	}
+
+	/// <summary>
+	/// Walks the layers in order, then arrives; an empty path arrives at once.
+	/// </summary>
+	public void MoveTo(List<FloorTileLayer> newPath)
+	{
+		if (moveTick > -1)
+		{
+			Game.instance.RemoveNextTimestamp(this, moveTick, (int)TimestampAction.UNIT_MOVE);
+			moveTick = -1;
+		}
+		path = newPath;
+		if (path.Count == 0)
+		{
+			OnArrive();
+			return;
+		}
+		moveTick = timestampData.MarkNextTimestamp((int)TimestampAction.UNIT_MOVE, GetInfo<UnitInfo>().ticksPerTile);
+	}
+
+	public override bool ProcessAction(int action)
+	{
+		switch ((TimestampAction)action)
+		{
+			case TimestampAction.UNIT_MOVE:
+				moveTick = -1;
+				rotation = path[0].coord - layer.coord;
+				layer = path[0];
+				path.RemoveAt(0);
+				AddEvent(EntityEvent.Type.PositionUpdated);
+				if (path.Count > 0)
+				{
+					moveTick = timestampData.MarkNextTimestamp(action, GetInfo<UnitInfo>().ticksPerTile);
+				}
+				else
+				{
+					OnArrive();
+				}
+				return true;
+			case TimestampAction.UNIT_COMPLETE_PROCESS:
+				CompleteProcess();
+				return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// At the end of its path a carrier takes up its route and a worker joins its building.
+	/// </summary>
+	void OnArrive()
+	{
+		if (isRecycling)
+		{
+			Game.instance.DestroyUnit(this);
+			return;
+		}
+		if (sourceDemand == null)
+		{
+			return;
+		}
+		if (sourceDemand.sourcingEntity is LandRoute route)
+		{
+			landRoute = route;
+			route.unit = this;
+			Debug.Log(GetName() + " #" + uid + " took up route #" + route.uid + " at " + layer.coord + ", tick " + Game.instance.gameTick);
+		}
+		else if (sourceDemand.sourcingEntity is Building building)
+		{
+			workBuilding = building;
+			Debug.Log(GetName() + " #" + uid + " joined " + building.GetName() + " #" + building.uid + ", tick " + Game.instance.gameTick);
+			building.CheckForIdleWorkerUnits();
+		}
+	}
+
+	/// <summary>
+	/// Starts harvesting a grown field of its building.
+	/// </summary>
+	public void StartHarvest(TreeField field)
+	{
+		field.AssignUnit(this);
+		workStructure = field;
+		subState = field.StartUnitProcessAction();
+		processTick = timestampData.MarkNextTimestamp((int)TimestampAction.UNIT_COMPLETE_PROCESS, GetInfo<UnitInfo>().processTicks);
+	}
+
+	/// <summary>
+	/// A finished harvest puts one wood into the building's storage; the worker then looks for
+	/// more work.
+	/// </summary>
+	void CompleteProcess()
+	{
+		TreeField field = workStructure;
+		workStructure = null;
+		subState = SubState.NONE;
+		processTick = -1;
+		if (field.CompleteHarvest(this))
+		{
+			Debug.Log(GetName() + " #" + uid + " harvested " + field.GetName() + " #" + field.uid + ", tick " + Game.instance.gameTick);
+			workBuilding.storageData.AddItem(Game.instance.CreateItem(ItemID.Wood, ownerData.owner, workBuilding, this));
+		}
+		workBuilding.CheckForIdleWorkerUnits();
 	}
 
 	/// <summary>
@@ -29,29 +160,69 @@ public class Unit : Entity
 	/// </summary>
 	public void SetParentEntity(Entity parentEntity)
 	{
-		throw new System.NotImplementedException("issue 6");
+		this.parentEntity = parentEntity;
 	}
 
 	public void CancelProduction()
 	{
-		throw new System.NotImplementedException("issue 6");
+		if (processTick > -1)
+		{
+			Game.instance.RemoveNextTimestamp(this, processTick, (int)TimestampAction.UNIT_COMPLETE_PROCESS);
+		}
+		workStructure?.UnassignUnit();
+		workStructure = null;
+		subState = SubState.NONE;
+		processTick = -1;
 	}
 
 	public void UnsetSourceDemand()
 	{
-		throw new System.NotImplementedException("issue 6");
-	}
-
-	public void UnsetLandRoute()
-	{
-		throw new System.NotImplementedException("issue 6");
+		sourceDemand = null;
 	}
 
 	/// <summary>
-	/// Sends the unit back to be recycled; isImmediate skips the walk back.
+	/// The unit forgets its route; the route keeps its unit link until it is gone.
+	/// </summary>
+	public void UnsetLandRoute()
+	{
+		landRoute = null;
+	}
+
+	/// <summary>
+	/// Sends the unit back to be recycled; isImmediate skips the walk back. Otherwise it walks from
+	/// the flag it stands on to the nearest building that makes units, or goes at once if none is
+	/// reachable.
 	/// </summary>
 	public void RecycleToPrinter(bool isImmediate)
 	{
-		throw new System.NotImplementedException("issue 6");
+		CancelProduction();
+		if (!isImmediate && layer.flag != null)
+		{
+			RoutePathfinder.SourceUnit(typeId, null, layer.flag, out Building printer, out Flag printerFlag);
+			if (printer != null)
+			{
+				isRecycling = true;
+				MoveTo(RoutePathfinder.GetPath(layer.flag, printerFlag));
+				return;
+			}
+		}
+		Game.instance.DestroyUnit(this);
+	}
+
+	/// <summary>
+	/// Drops its pending steps, its work and its route.
+	/// </summary>
+	protected override void OnDestroy()
+	{
+		if (moveTick > -1)
+		{
+			Game.instance.RemoveNextTimestamp(this, moveTick, (int)TimestampAction.UNIT_MOVE);
+		}
+		CancelProduction();
+		if (landRoute != null && landRoute.unit == this)
+		{
+			landRoute.unit = null;
+		}
+		base.OnDestroy();
 	}
 }

@@ -3,7 +3,7 @@
 /// at their timestamp, kept in the processed list and saved, so a save can be replayed. Each
 /// subclass keeps a parameterless constructor so DataEncoder.DecodeExtList can recreate it.
 /// </summary>
-public class UserCommand : ISerialisable
+public abstract class UserCommand : ISerialisable
 {
 	public int uid;
 	public int timestamp;
@@ -13,10 +13,7 @@ public class UserCommand : ISerialisable
 	/// <summary>
 	/// Applies the command to the game; false means it failed and is dropped from the history.
 	/// </summary>
-	public virtual bool Process()
-	{
-		throw new System.NotImplementedException("issue 6");
-	}
+	public abstract bool Process();
 
 	/// <summary>
 	/// Runs after Process succeeded and the command joined the histories.

@@ -5,9 +5,29 @@ using System.Collections.Generic;
 /// </summary>
 public class VictoryData : ISerialisable
 {
+	public ScenarioDifficulty difficulty;
+	public List<ScenarioVictoryCondition> victoryConditions = new List<ScenarioVictoryCondition>();
+	public List<ScenarioVictoryConditionGroup> victoryConditionGroups = new List<ScenarioVictoryConditionGroup>();
+	public List<ScenarioVictoryMeasurement> victoryMeasurements = new List<ScenarioVictoryMeasurement>();
+	/// <summary>
+	/// Medal thresholds; empty when the game gives none.
+	/// </summary>
+	public List<int> medalBoundaries = new List<int>();
+
+	/// <summary>
+	/// Keeps copies of the game's goals; a null list is none.
+	/// </summary>
 	public void OnCreation(ScenarioDifficulty difficulty, List<ScenarioVictoryCondition> victoryConditions, List<ScenarioVictoryConditionGroup> victoryConditionGroups, List<ScenarioVictoryMeasurement> victoryMeasurements, List<int> medalBoundaries)
 	{
-		throw new System.NotImplementedException("issue 3");
+		this.difficulty = difficulty;
+		if (victoryConditions != null)
+			this.victoryConditions.AddRange(victoryConditions);
+		if (victoryConditionGroups != null)
+			this.victoryConditionGroups.AddRange(victoryConditionGroups);
+		if (victoryMeasurements != null)
+			this.victoryMeasurements.AddRange(victoryMeasurements);
+		if (medalBoundaries != null)
+			this.medalBoundaries.AddRange(medalBoundaries);
 	}
 
 	public void OnPostDeserialise()

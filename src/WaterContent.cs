@@ -11,9 +11,13 @@ public class WaterContent : Entity
 		set { byteTypeId = (byte)value; }
 	}
 
+	/// <summary>
+	/// Lies softly in its water layers, under anything built there.
+	/// </summary>
 	public void OnCreation(FloorTileLayer mainBaseLayer, List<FloorTileLayer> waterTileLayers, FloorIntVector2 rotation)
 	{
-		throw new System.NotImplementedException("issue 5");
+		AddDataComponent(new EntityOccupierData());
+		occupierData.OccupyLayers(mainBaseLayer, waterTileLayers, rotation, FloorTileLayer.OccupierType.SOFT);
 	}
 
 #region Overrides

@@ -7,6 +7,9 @@ namespace Steamworks
 	public enum EResult
 	{
 		k_EResultOK = 1,
+		k_EResultInvalidParam = 8,
+		k_EResultFileNotFound = 9,
+		k_EResultAccessDenied = 15,
 	}
 
 	/// <summary>Flags saying what this machine holds of a workshop item.</summary>
@@ -14,6 +17,7 @@ namespace Steamworks
 	public enum EItemState
 	{
 		k_EItemStateNone = 0,
+		k_EItemStateSubscribed = 1,
 		k_EItemStateInstalled = 4,
 		k_EItemStateNeedsUpdate = 8,
 	}
@@ -33,16 +37,22 @@ namespace Steamworks
 		k_EUGCMatchingUGCType_Items = 0,
 	}
 
-	/// <summary>The ranking of an all-items workshop query; the menus pass it in, no code here names a value.</summary>
+	/// <summary>The ranking of an all-items workshop query; the menus pass it in (the stand-in ranks other values by date).</summary>
 	public enum EUGCQuery
 	{
+		k_EUGCQuery_RankedByVote = 0,
+		k_EUGCQuery_RankedByPublicationDate = 1,
 	}
 
 	/// <summary>Which of a user's workshop lists a query reads.</summary>
 	public enum EUserUGCList
 	{
 		k_EUserUGCList_Published = 0,
+		k_EUserUGCList_VotedOn = 1,
+		k_EUserUGCList_VotedUp = 2,
+		k_EUserUGCList_VotedDown = 3,
 		k_EUserUGCList_Favorited = 5,
+		k_EUserUGCList_Subscribed = 6,
 	}
 
 	/// <summary>The order of a user-list workshop query.</summary>

@@ -3,13 +3,12 @@ using UnityEngine;
 
 namespace Steamworks
 {
-	/// <summary>
-	/// The scene object that starts the Steam client. Steam is not started here until the workshop
-	/// stand-in exists (issue 11), so Initialized stays false and the workshop code takes its
-	/// "no Steam" paths.
-	/// </summary>
+	/// <summary>The scene object that starts the Steam client. The stand-in runs in this process and needs only its workshop folder.</summary>
 	public class SteamManager : MonoBehaviour
 	{
-		public static bool Initialized { get; private set; }
+		public static bool Initialized
+		{
+			get { return System.IO.Directory.Exists(WorkshopStore.Root); }
+		}
 	}
 }

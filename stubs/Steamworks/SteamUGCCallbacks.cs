@@ -1,4 +1,4 @@
-// Stand-in for the Steamworks.NET ISteamUGC callback structs (Steam client API): CreateItemResult_t, SubmitItemUpdateResult_t, DeleteItemResult_t, SteamUGCQueryCompleted_t, GetAppDependenciesResult_t, UserFavoriteItemsListChanged_t, SetUserItemVoteResult_t, GetUserItemVoteResult_t, ItemInstalled_t, DownloadItemResult_t.
+// Stand-in for the Steamworks.NET ISteamUGC callback structs (Steam client API): CreateItemResult_t, SubmitItemUpdateResult_t, DeleteItemResult_t, SteamUGCQueryCompleted_t, GetAppDependenciesResult_t, UserFavoriteItemsListChanged_t, SetUserItemVoteResult_t, GetUserItemVoteResult_t, AddUGCDependencyResult_t, AddAppDependencyResult_t, RemoveAppDependencyResult_t, ItemInstalled_t, DownloadItemResult_t.
 namespace Steamworks
 {
 	/// <summary>Result of SteamUGC.CreateItem.</summary>
@@ -75,5 +75,29 @@ namespace Steamworks
 		public AppId_t m_unAppID;
 		public PublishedFileId_t m_nPublishedFileId;
 		public EResult m_eResult;
+	}
+
+	/// <summary>Result of SteamUGC.AddDependency.</summary>
+	public struct AddUGCDependencyResult_t
+	{
+		public EResult m_eResult;
+		public PublishedFileId_t m_nPublishedFileId;
+		public PublishedFileId_t m_nChildPublishedFileId;
+	}
+
+	/// <summary>Result of SteamUGC.AddAppDependency.</summary>
+	public struct AddAppDependencyResult_t
+	{
+		public EResult m_eResult;
+		public PublishedFileId_t m_nPublishedFileId;
+		public AppId_t m_nAppID;
+	}
+
+	/// <summary>Result of SteamUGC.RemoveAppDependency.</summary>
+	public struct RemoveAppDependencyResult_t
+	{
+		public EResult m_eResult;
+		public PublishedFileId_t m_nPublishedFileId;
+		public AppId_t m_nAppID;
 	}
 }

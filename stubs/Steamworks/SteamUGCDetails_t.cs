@@ -30,5 +30,7 @@ namespace Steamworks
 		public uint m_unVotesDown;
 		public float m_flScore;
 		public uint m_unNumChildren;
+
+		public override string ToString() { return m_nPublishedFileId + " \"" + m_rgchTitle + "\" (" + m_eResult + ")"; }
 	}
 }

@@ -1,13 +1,12 @@
 // Stand-in for the Steamworks.NET SteamUser (Steam client API): the signed-in Steam user.
-using System;
-
 namespace Steamworks
 {
 	public static class SteamUser
 	{
+		/// <summary>The user the stand-in's STEAM_STANDIN_USER names (account id, default 1).</summary>
 		public static CSteamID GetSteamID()
 		{
-			throw new NotImplementedException("issue 11");
+			return new CSteamID(WorkshopStore.ToSteamId(WorkshopStore.CurrentAccount));
 		}
 	}
 }

@@ -1,13 +1,11 @@
 // Stand-in for the Steamworks.NET SteamUtils (Steam client API): facts about the running Steam app.
-using System;
-
 namespace Steamworks
 {
 	public static class SteamUtils
 	{
 		public static AppId_t GetAppID()
 		{
-			throw new NotImplementedException("issue 11");
+			return WorkshopStore.appId;
 		}
 	}
 }
