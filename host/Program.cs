@@ -301,7 +301,7 @@ public static class Program
 			{
 				if (parameters[i].ParameterType.IsByRef)
 				{
-					Debug.Log("  " + parameters[i].Name + ": " + JsonConvert.SerializeObject(values[i], new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore, MaxDepth = 2 }));
+					Debug.Log("  " + parameters[i].Name + ": " + FormatFields(values[i]));
 				}
 			}
 			return;
@@ -322,6 +322,9 @@ public static class Program
 			case "InputManager":
 				targetType = typeof(InputManager);
 				return InputManager.instance ?? throw new InvalidOperationException("there is no InputManager.instance");
+			case "GameNetworkManager":
+				targetType = typeof(MiroRix.Network.GameNetworkManager);
+				return MiroRix.Network.GameNetworkManager.instance;
 		}
 
 		targetType = typeof(Game).Assembly.GetTypes().FirstOrDefault(t => t.Name == targetName && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition);
@@ -431,6 +434,20 @@ public static class Program
 			return true;
 		}
 		return false;
+	}
+
+	/// <summary>
+	/// The simple public fields of a ref or out argument, e.g. a ValidityResult's type and coord.
+	/// </summary>
+	static string FormatFields(object value)
+	{
+		if (value == null || value.GetType().IsPrimitive || value is string || value.GetType().IsEnum)
+		{
+			return FormatValue(value);
+		}
+		return string.Join(", ", value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public)
+			.Where(f => f.FieldType.IsPrimitive || f.FieldType.IsEnum || f.FieldType == typeof(string) || f.FieldType == typeof(FloorIntVector2))
+			.Select(f => f.Name + "=" + FormatValue(f.GetValue(value))));
 	}
 
 	static string FormatValue(object value)

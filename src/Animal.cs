@@ -3,6 +3,8 @@
 /// </summary>
 public class Animal : Entity
 {
+	int ppOwnerBuildingUId, ppParentStructureUId;
+
 	public AnimalID typeId
 	{
 		get { return (AnimalID)byteTypeId; }
@@ -24,7 +26,26 @@ public class Animal : Entity
 #region Overrides
 	public override void OnPostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 9");
+		base.OnPostDeserialise();
+		ownerBuilding = Game.instance.GetEntityByUId<Building>(ppOwnerBuildingUId);
+		parentStructure = Game.instance.GetEntityByUId<Structure>(ppParentStructureUId);
 	}
 #endregion
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.EncodeEntity(ownerBuilding, buffer, offset);
+		offset = DataEncoder.EncodeEntity(parentStructure, buffer, offset);
+		offset = DataEncoder.EncodeObj(layer.GetRef(), buffer, offset);
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out ppOwnerBuildingUId, buffer, offset);
+		offset = DataEncoder.Decode(out ppParentStructureUId, buffer, offset);
+		offset = DataEncoder.DecodeObj(out FloorTileLayerRef layerRef, buffer, offset);
+		layer = layerRef.GetLayer();
+		return base.Deserialise(buffer, offset);
+	}
 }

@@ -29,7 +29,7 @@ public class Boat : Entity
 #region Overrides
 	public override void OnPostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 9");
+		base.OnPostDeserialise();
 	}
 
 	public override string ToString()
@@ -37,4 +37,21 @@ public class Boat : Entity
 		return "Boat[{0}] {1}".FormatString(uid, typeId);
 	}
 #endregion
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Encode(state, buffer, offset);
+		offset = DataEncoder.EncodeObj(layer.GetRef(), buffer, offset);
+		offset = DataEncoder.EncodeObj(direction, buffer, offset);
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out state, buffer, offset);
+		offset = DataEncoder.DecodeObj(out FloorTileLayerRef layerRef, buffer, offset);
+		layer = layerRef.GetLayer();
+		offset = DataEncoder.DecodeObj(out direction, buffer, offset);
+		return base.Deserialise(buffer, offset);
+	}
 }

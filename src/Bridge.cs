@@ -9,12 +9,14 @@ public class Bridge : Entity
 #region Overrides
 	public override int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Encode(isSupported, buffer, offset);
+		return base.Serialise(buffer, offset);
 	}
 
 	public override int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Decode(out isSupported, buffer, offset);
+		return base.Deserialise(buffer, offset);
 	}
 #endregion
 }

@@ -84,6 +84,10 @@ public class Building : Entity
 		{
 			AddDataComponent(new BuildingStructuresData() { maxStructuresPlaced = structuresInfo.maxStructuresPlaced });
 		}
+		if(buildingInfo.workerCount > 0)
+		{
+			AddDataComponent(new BuildingProductionData());
+		}
 		if(buildingInfo.GetCompInfo<BuildingTrainStationDataInfo>(EntityDataComponent.TypeID.Building_Train_Station) != null)
 		{
 			AddDataComponent(new BuildingTrainStationData());
@@ -305,12 +309,52 @@ public class Building : Entity
 		}
 	}
 
+	int ppFlagUId;
+	List<ItemDemand> loadedItemDemands;
+
+	/// <summary>
+	/// Also writes the building's item demands waiting in the game's timetable.
+	/// </summary>
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Encode(age, buffer, offset);
+		offset = DataEncoder.Encode(state, buffer, offset);
+		offset = DataEncoder.Encode(isFlipped, buffer, offset);
+		offset = DataEncoder.EncodeEntity(flag, buffer, offset);
+		offset = DataEncoder.EncodeList(entranceLayers.ConvertAll(_layer => _layer.GetRef()), buffer, offset);
+		List<ItemDemand> itemDemands = new List<ItemDemand>();
+		foreach (List<ItemDemand> demands in Game.instance.itemDemandTimestampDict.Values)
+			itemDemands.AddRange(demands.FindAll(_demand => _demand.sourcingBuilding == this));
+		offset = DataEncoder.EncodeList(itemDemands, buffer, offset);
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out age, buffer, offset);
+		offset = DataEncoder.Decode(out state, buffer, offset);
+		offset = DataEncoder.Decode(out isFlipped, buffer, offset);
+		offset = DataEncoder.Decode(out ppFlagUId, buffer, offset);
+		offset = DataEncoder.DecodeList(out List<FloorTileLayerRef> entranceRefs, buffer, offset);
+		entranceLayers = entranceRefs.ConvertAll(_ref => _ref.GetLayer());
+		offset = DataEncoder.DecodeList(out loadedItemDemands, buffer, offset);
+		offset = base.Deserialise(buffer, offset);
+		storageData.onAddItem += OnStorageAddItem;
+		return offset;
+	}
+
+	public override void OnPostDeserialise()
+	{
+		base.OnPostDeserialise();
+		flag = Game.instance.GetEntityByUId<Flag>(ppFlagUId);
+	}
+
 	/// <summary>
 	/// First of the three load passes (before boats, tracks and trains are linked).
 	/// </summary>
 	public void OnPostDeserialise0()
 	{
-		throw new System.NotImplementedException("issue 9");
+		ownerData.owner.OnAddBuilding(this);
 	}
 
 	/// <summary>
@@ -318,7 +362,11 @@ public class Building : Entity
 	/// </summary>
 	public void OnPostDeserialise2()
 	{
-		throw new System.NotImplementedException("issue 9");
+		foreach (ItemDemand itemDemand in loadedItemDemands)
+		{
+			itemDemand.sourcingBuilding = this;
+			Game.instance.MarkItemDemand(itemDemand, itemDemand.checkTick);
+		}
 	}
 #endregion
 }

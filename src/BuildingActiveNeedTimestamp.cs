@@ -7,22 +7,27 @@ public class BuildingActiveNeedTimestamp : ISerialisable
 	public Building building;
 	public ItemID itemTypeId;
 	public int category;
+	int ppBuildingUId;
 
 	/// <summary>
 	/// Links building from the uid read by Deserialise.
 	/// </summary>
 	public void OnPostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 9");
+		building = Game.instance.GetEntityByUId<Building>(ppBuildingUId);
 	}
 
 	public int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.EncodeEntity(building, buffer, offset);
+		offset = DataEncoder.Encode(itemTypeId, buffer, offset);
+		return DataEncoder.Encode(category, buffer, offset);
 	}
 
 	public int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Decode(out ppBuildingUId, buffer, offset);
+		offset = DataEncoder.Decode(out itemTypeId, buffer, offset);
+		return DataEncoder.Decode(out category, buffer, offset);
 	}
 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// One tile of a building's or structure's footprint, relative to its base origin, with what
 /// the tile must satisfy and what is made on it.
 /// </summary>
-public class BuildingBaseOffset
+public class BuildingBaseOffset : ISerialisable
 {
 	public FloorIntVector2 coord;
 	public List<Requirement> requirements = new List<Requirement>();
@@ -39,4 +39,40 @@ public class BuildingBaseOffset
 	public List<FloorIntVector2> inaccessibleDirections = new List<FloorIntVector2>();
 
 	public StructureID structureToCreate = StructureID.None;
+
+	public int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.EncodeObj(coord, buffer, offset);
+		offset = DataEncoder.EncodeList(requirements, buffer, offset);
+		offset = DataEncoder.Encode(isOccupy, buffer, offset);
+		offset = DataEncoder.Encode(isPassable, buffer, offset);
+		offset = DataEncoder.Encode(doesNeedUnoccupied, buffer, offset);
+		offset = DataEncoder.Encode(isOwnedTerritoryRequired, buffer, offset);
+		offset = DataEncoder.Encode(heightOccupation, buffer, offset);
+		offset = DataEncoder.Encode(isMatchBuilding, buffer, offset);
+		offset = DataEncoder.Encode(isPlatformTrack, buffer, offset);
+		offset = DataEncoder.Encode(layerTypeToCreate, buffer, offset);
+		offset = DataEncoder.Encode(customLayerHeights, buffer, offset);
+		offset = DataEncoder.EncodeList(inaccessibleDirections, buffer, offset);
+		offset = DataEncoder.Encode(structureToCreate, buffer, offset);
+		return offset;
+	}
+
+	public int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.DecodeObj(out coord, buffer, offset);
+		offset = DataEncoder.DecodeList(out requirements, buffer, offset);
+		offset = DataEncoder.Decode(out isOccupy, buffer, offset);
+		offset = DataEncoder.Decode(out isPassable, buffer, offset);
+		offset = DataEncoder.Decode(out doesNeedUnoccupied, buffer, offset);
+		offset = DataEncoder.Decode(out isOwnedTerritoryRequired, buffer, offset);
+		offset = DataEncoder.Decode(out heightOccupation, buffer, offset);
+		offset = DataEncoder.Decode(out isMatchBuilding, buffer, offset);
+		offset = DataEncoder.Decode(out isPlatformTrack, buffer, offset);
+		offset = DataEncoder.Decode(out layerTypeToCreate, buffer, offset);
+		offset = DataEncoder.Decode(out customLayerHeights, buffer, offset);
+		offset = DataEncoder.DecodeList(out inaccessibleDirections, buffer, offset);
+		offset = DataEncoder.Decode(out structureToCreate, buffer, offset);
+		return offset;
+	}
 }

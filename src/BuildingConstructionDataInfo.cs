@@ -11,4 +11,16 @@ public class BuildingConstructionDataInfo : EntityDataComponentInfo
 	{
 		typeId = EntityDataComponent.TypeID.Building_Construction;
 	}
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.EncodeList(costs, buffer, offset);
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.DecodeList(out costs, buffer, offset);
+		return base.Deserialise(buffer, offset);
+	}
 }

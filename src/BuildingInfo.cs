@@ -67,4 +67,38 @@ public class BuildingInfo : EntityInfo
 		}
 		return null;
 	}
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.EncodeList(baseOffsets, buffer, offset);
+		offset = DataEncoder.EncodeList(customEntranceDirections, buffer, offset);
+		offset = DataEncoder.EncodeList(requirements, buffer, offset);
+		offset = DataEncoder.Encode(workerCount, buffer, offset);
+		offset = DataEncoder.EncodeExtList(compInfos, buffer, offset);
+		offset = DataEncoder.Encode(ageCompInfoDict.Count, buffer, offset);
+		foreach (KeyValuePair<Age, List<EntityDataComponentInfo>> kvp in ageCompInfoDict)
+		{
+			offset = DataEncoder.Encode(kvp.Key, buffer, offset);
+			offset = DataEncoder.EncodeExtList(kvp.Value, buffer, offset);
+		}
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.DecodeList(out baseOffsets, buffer, offset);
+		offset = DataEncoder.DecodeList(out customEntranceDirections, buffer, offset);
+		offset = DataEncoder.DecodeList(out requirements, buffer, offset);
+		offset = DataEncoder.Decode(out workerCount, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out compInfos, buffer, offset);
+		offset = DataEncoder.Decode(out int ageCount, buffer, offset);
+		ageCompInfoDict = new Dictionary<Age, List<EntityDataComponentInfo>>();
+		for (int i = 0; i < ageCount; i++)
+		{
+			offset = DataEncoder.Decode(out Age age, buffer, offset);
+			offset = DataEncoder.DecodeExtList(out List<EntityDataComponentInfo> ageCompInfos, buffer, offset);
+			ageCompInfoDict[age] = ageCompInfos;
+		}
+		return base.Deserialise(buffer, offset);
+	}
 }

@@ -12,4 +12,16 @@ public class BuildingMilitaryDataInfo : EntityDataComponentInfo
 	{
 		typeId = EntityDataComponent.TypeID.Building_Military;
 	}
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.EncodeList(targetLocations, buffer, offset);
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.DecodeList(out targetLocations, buffer, offset);
+		return base.Deserialise(buffer, offset);
+	}
 }

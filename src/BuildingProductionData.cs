@@ -12,6 +12,7 @@ public class BuildingProductionData : EntityDataComponent
 	/// </summary>
 	public void OnCancelBuildingProcessing()
 	{
-		throw new System.NotImplementedException("issue 4");
+		// The freed worker looks for another grown field.
+		((Building)entity).CheckForIdleWorkerUnits();
 	}
 }

@@ -19,4 +19,16 @@ public class BuildingProximityBoostData : EntityDataComponent
 		Building building = (Building)entity;
 		return building.GetInfo<BuildingInfo>().GetAgeCompInfo<BuildingProximityBoostDataInfo>(building.age, TypeID.Building_Proximity_Boost);
 	}
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		return DataEncoder.EncodeList(new List<FloorIntVector2>(targetCoordHash), buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.DecodeList(out List<FloorIntVector2> coords, buffer, offset);
+		targetCoordHash = new HashSet<FloorIntVector2>(coords);
+		return offset;
+	}
 }

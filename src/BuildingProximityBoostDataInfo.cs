@@ -9,4 +9,16 @@ public class BuildingProximityBoostDataInfo : EntityDataComponentInfo
 	{
 		typeId = EntityDataComponent.TypeID.Building_Proximity_Boost;
 	}
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Encode(boost, buffer, offset);
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out boost, buffer, offset);
+		return base.Deserialise(buffer, offset);
+	}
 }

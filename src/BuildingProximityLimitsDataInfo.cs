@@ -13,4 +13,18 @@ public class BuildingProximityLimitsDataInfo : EntityDataComponentInfo
 	{
 		typeId = EntityDataComponent.TypeID.Building_Proximity_Limits;
 	}
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Encode(minDistance, buffer, offset);
+		offset = DataEncoder.EncodeList(targetOffsets, buffer, offset);
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out minDistance, buffer, offset);
+		offset = DataEncoder.DecodeList(out targetOffsets, buffer, offset);
+		return base.Deserialise(buffer, offset);
+	}
 }

@@ -24,4 +24,23 @@ public class BuildingStructuresData : EntityDataComponent
 	{
 		return structures.Count >= maxStructuresPlaced;
 	}
+
+	int[] ppStructureUIds;
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.EncodeEntities(structures, buffer, offset);
+		return DataEncoder.Encode(maxStructuresPlaced, buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.DecodeEntities(out ppStructureUIds, buffer, offset);
+		return DataEncoder.Decode(out maxStructuresPlaced, buffer, offset);
+	}
+
+	public override void OnPostDeserialise()
+	{
+		structures = Game.instance.GetEntitiesByUIds<Structure>(ppStructureUIds);
+	}
 }

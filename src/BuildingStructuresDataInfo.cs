@@ -9,4 +9,16 @@ public class BuildingStructuresDataInfo : EntityDataComponentInfo
 	{
 		typeId = EntityDataComponent.TypeID.Building_Structures;
 	}
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Encode(maxStructuresPlaced, buffer, offset);
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out maxStructuresPlaced, buffer, offset);
+		return base.Deserialise(buffer, offset);
+	}
 }

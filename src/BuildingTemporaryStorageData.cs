@@ -10,4 +10,21 @@ public class BuildingTemporaryStorageData : EntityDataComponent
 	public BuildingTemporaryStorageData() : base(TypeID.Building_Temporary_Storage)
 	{
 	}
+
+	int[] ppImportBuildingUIds;
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		return DataEncoder.EncodeEntities(importBuildingHash, buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		return DataEncoder.DecodeEntities(out ppImportBuildingUIds, buffer, offset);
+	}
+
+	public override void OnPostDeserialise()
+	{
+		importBuildingHash = ppImportBuildingUIds != null ? new HashSet<Building>(Game.instance.GetEntitiesByUIds<Building>(ppImportBuildingUIds)) : null;
+	}
 }

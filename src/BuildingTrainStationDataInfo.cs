@@ -11,4 +11,16 @@ public class BuildingTrainStationDataInfo : EntityDataComponentInfo
 	{
 		typeId = EntityDataComponent.TypeID.Building_Train_Station;
 	}
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.EncodeList(platformGroupSpecs, buffer, offset);
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.DecodeList(out platformGroupSpecs, buffer, offset);
+		return base.Deserialise(buffer, offset);
+	}
 }

@@ -27,9 +27,11 @@ public class Buildings
 		forester.workerCount = 1;
 		infos.Add(forester);
 		// The train station's platform track runs along its back, one tile behind its 2 back tiles.
-		BuildingInfo trainStation = Create(BuildingID.Train_Station, 2, 2, new ItemAmount() { itemTypeId = ItemID.Stone, amount = 4 });
-		trainStation.compInfos.Add(new BuildingTrainStationDataInfo() { platformGroupSpecs = new List<TrainPlatformGroupSpec>() { new TrainPlatformGroupSpec() { offsets = new List<FloorIntVector2>() { new FloorIntVector2(0, -1), new FloorIntVector2(1, -1) }, platformDir = FloorIntVector2.SOUTH } } });
-		trainStation.compInfos.Add(new BuildingStructuresDataInfo() { maxStructuresPlaced = 2 });
+		// The back row is the platform: levelled with the station but left free for platform layers.
+		BuildingInfo trainStation = Create(BuildingID.Train_Station, 4, 2, new ItemAmount() { itemTypeId = ItemID.Stone, amount = 4 });
+		trainStation.baseOffsets.FindAll(_offset => _offset.coord.y == -1).ForEach(_offset => _offset.isOccupy = false);
+		trainStation.compInfos.Add(new BuildingTrainStationDataInfo() { platformGroupSpecs = new List<TrainPlatformGroupSpec>() { new TrainPlatformGroupSpec() { offsets = trainStation.baseOffsets.FindAll(_offset => _offset.coord.y == -1).ConvertAll(_offset => _offset.coord), platformDir = FloorIntVector2.SOUTH } } });
+		trainStation.compInfos.Add(new BuildingStructuresDataInfo() { maxStructuresPlaced = 8 });
 		infos.Add(trainStation);
 		infos.Add(Create(BuildingID.Space_Port, 2, 2, new ItemAmount() { itemTypeId = ItemID.Stone, amount = 4 }));
 		infos.Add(Create(BuildingID.Space_Port_Large, 3, 3, new ItemAmount() { itemTypeId = ItemID.Stone, amount = 8 }));
@@ -39,6 +41,7 @@ public class Buildings
 		// the mine's origin.
 		BuildingInfo shaftMine = Create(BuildingID.Shaft_Mine, 1, 1, new ItemAmount() { itemTypeId = ItemID.Wood, amount = 3 });
 		shaftMine.compInfos.Add(new BuildingProductionMountainMineDataInfo() { entranceTileOffset = new FloorIntVector2(0, -2) });
+		shaftMine.baseOffsets[0].requirements.Add(new Requirement() { type = Requirement.Type.Mountain_Mine_Occupier });
 		infos.Add(shaftMine);
 		return infos;
 	}

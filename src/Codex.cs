@@ -68,11 +68,21 @@ public class Codex : ISerialisable
 
 	public int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.EncodeObj(globalInfo, buffer, offset);
+		offset = DataEncoder.EncodeObj(terrainInfo, buffer, offset);
+		List<EntityInfo> infos = new List<EntityInfo>();
+		foreach (Dictionary<byte, EntityInfo> typeDict in infoDict.Values)
+			infos.AddRange(typeDict.Values);
+		offset = DataEncoder.EncodeExtList(infos, buffer, offset);
+		return DataEncoder.EncodeList(techInfos, buffer, offset);
 	}
 
 	public int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.DecodeObj(out globalInfo, buffer, offset);
+		offset = DataEncoder.DecodeObj(out terrainInfo, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out List<EntityInfo> infos, buffer, offset);
+		infos.ForEach(AddInfo);
+		return DataEncoder.DecodeList(out techInfos, buffer, offset);
 	}
 }

@@ -42,6 +42,7 @@ public class CoreManager : MonoBehaviour
 	/// with integer maths.
 	/// </summary>
 	int tickCredit;
+	Game creditGame;
 
 	void Awake()
 	{
@@ -69,6 +70,12 @@ public class CoreManager : MonoBehaviour
 			return;
 		}
 
+		// A new game starts with no credit left from the last one.
+		if(game != creditGame)
+		{
+			creditGame = game;
+			tickCredit = 0;
+		}
 		tickCredit += gameSpeed * (int)ticksPerSecond;
 		while (tickCredit >= framesPerSecond)
 		{

@@ -48,11 +48,19 @@ public class CreateStructureUserCommand : UserCommand
 
 	public override int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Encode(parentBuildingUId, buffer, offset);
+		offset = DataEncoder.Encode(structureTypeId, buffer, offset);
+		offset = DataEncoder.Encode(rotation, buffer, offset);
+		offset = DataEncoder.EncodeObj(layerRef, buffer, offset);
+		return base.Serialise(buffer, offset);
 	}
 
 	public override int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Decode(out parentBuildingUId, buffer, offset);
+		offset = DataEncoder.Decode(out structureTypeId, buffer, offset);
+		offset = DataEncoder.Decode(out rotation, buffer, offset);
+		offset = DataEncoder.DecodeObj(out layerRef, buffer, offset);
+		return base.Deserialise(buffer, offset);
 	}
 }

@@ -188,6 +188,90 @@ public static class DataEncoder
 	}
 #endregion
 
+#region Value collections
+	public static int Encode(int[] values, byte[] buffer, int offset)
+	{
+		offset = Encode(values != null ? values.Length : -1, buffer, offset);
+		for (int i = 0; values != null && i < values.Length; i++)
+		{
+			offset = Encode(values[i], buffer, offset);
+		}
+		return offset;
+	}
+
+	public static int Decode(out int[] values, byte[] buffer, int offset)
+	{
+		offset = Decode(out int count, buffer, offset);
+		values = count < 0 ? null : new int[count];
+		for (int i = 0; i < count; i++)
+		{
+			offset = Decode(out values[i], buffer, offset);
+		}
+		return offset;
+	}
+
+	public static int Encode(List<int> values, byte[] buffer, int offset)
+	{
+		return Encode(values?.ToArray(), buffer, offset);
+	}
+
+	public static int Decode(out List<int> values, byte[] buffer, int offset)
+	{
+		offset = Decode(out int[] array, buffer, offset);
+		values = array != null ? new List<int>(array) : null;
+		return offset;
+	}
+
+	/// <summary>
+	/// Enum-keyed counts: the count, then each key and value.
+	/// </summary>
+	public static int EncodeDict<K>(Dictionary<K, int> dict, byte[] buffer, int offset) where K : struct, Enum
+	{
+		offset = Encode(dict.Count, buffer, offset);
+		foreach (KeyValuePair<K, int> kvp in dict)
+		{
+			offset = Encode(kvp.Key, buffer, offset);
+			offset = Encode(kvp.Value, buffer, offset);
+		}
+		return offset;
+	}
+
+	public static int DecodeDict<K>(out Dictionary<K, int> dict, byte[] buffer, int offset) where K : struct, Enum
+	{
+		offset = Decode(out int count, buffer, offset);
+		dict = new Dictionary<K, int>();
+		for (int i = 0; i < count; i++)
+		{
+			offset = Decode(out K key, buffer, offset);
+			offset = Decode(out int value, buffer, offset);
+			dict[key] = value;
+		}
+		return offset;
+	}
+
+	public static int EncodeHash<K>(HashSet<K> hash, byte[] buffer, int offset) where K : struct, Enum
+	{
+		offset = Encode(hash.Count, buffer, offset);
+		foreach (K key in hash)
+		{
+			offset = Encode(key, buffer, offset);
+		}
+		return offset;
+	}
+
+	public static int DecodeHash<K>(out HashSet<K> hash, byte[] buffer, int offset) where K : struct, Enum
+	{
+		offset = Decode(out int count, buffer, offset);
+		hash = new HashSet<K>();
+		for (int i = 0; i < count; i++)
+		{
+			offset = Decode(out K key, buffer, offset);
+			hash.Add(key);
+		}
+		return offset;
+	}
+#endregion
+
 #region Serialisable objects
 	/// <summary>
 	/// A bool saying whether the object is there, then the object's own data.
@@ -352,6 +436,14 @@ public static class DataEncoder
 			offset = Encode(entity.uid, buffer, offset);
 		}
 		return offset;
+	}
+
+	/// <summary>
+	/// One entity as its uid, -1 for none.
+	/// </summary>
+	public static int EncodeEntity(Entity entity, byte[] buffer, int offset)
+	{
+		return Encode(entity != null ? entity.uid : -1, buffer, offset);
 	}
 
 	public static int DecodeEntities(out int[] uids, byte[] buffer, int offset)

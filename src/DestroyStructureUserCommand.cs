@@ -30,11 +30,13 @@ public class DestroyStructureUserCommand : UserCommand
 
 	public override int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Encode(structureUId, buffer, offset);
+		return base.Serialise(buffer, offset);
 	}
 
 	public override int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Decode(out structureUId, buffer, offset);
+		return base.Deserialise(buffer, offset);
 	}
 }

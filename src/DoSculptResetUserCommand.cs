@@ -32,11 +32,13 @@ public class DoSculptResetUserCommand : UserCommand
 
 	public override int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.EncodeObj(layerRef, buffer, offset);
+		return base.Serialise(buffer, offset);
 	}
 
 	public override int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.DecodeObj(out layerRef, buffer, offset);
+		return base.Deserialise(buffer, offset);
 	}
 }

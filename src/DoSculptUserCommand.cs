@@ -32,11 +32,13 @@ public class DoSculptUserCommand : UserCommand
 
 	public override int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.EncodeList(floorTileLayerHeightRefs, buffer, offset);
+		return base.Serialise(buffer, offset);
 	}
 
 	public override int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.DecodeList(out floorTileLayerHeightRefs, buffer, offset);
+		return base.Deserialise(buffer, offset);
 	}
 }

@@ -285,17 +285,38 @@ public class Entity : ISerialisable
 	/// </summary>
 	public virtual void OnPostDeserialise()
 	{
-		throw new NotImplementedException("issue 9");
+		foreach (EntityDataComponent dataComp in dataComponents)
+			dataComp.OnPostDeserialise();
 	}
 
 	public virtual int Serialise(byte[] buffer, int offset)
 	{
-		throw new NotImplementedException("issue 9");
+		offset = DataEncoder.Encode(uid, buffer, offset);
+		offset = DataEncoder.Encode(byteTypeId, buffer, offset);
+		offset = DataEncoder.Encode(dataComponents.Count, buffer, offset);
+		foreach (EntityDataComponent dataComp in dataComponents)
+		{
+			offset = DataEncoder.Encode(dataComp.typeId, buffer, offset);
+			offset = dataComp.Serialise(buffer, offset);
+		}
+		return offset;
 	}
 
 	public virtual int Deserialise(byte[] buffer, int offset)
 	{
-		throw new NotImplementedException("issue 9");
+		offset = DataEncoder.Decode(out uid, buffer, offset);
+		offset = DataEncoder.Decode(out byteTypeId, buffer, offset);
+		type = GetInfoType(GetType());
+		Game.instance.codex.TryGetInfo(type, byteTypeId, out info);
+		offset = DataEncoder.Decode(out int count, buffer, offset);
+		for (int i = 0; i < count; i++)
+		{
+			offset = DataEncoder.Decode(out EntityDataComponent.TypeID dataCompTypeId, buffer, offset);
+			EntityDataComponent dataComp = EntityDataComponent.Create(dataCompTypeId);
+			offset = dataComp.Deserialise(buffer, offset);
+			AddDataComponent(dataComp);
+		}
+		return offset;
 	}
 
 	#endregion

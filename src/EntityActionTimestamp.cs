@@ -5,6 +5,7 @@ public class EntityActionTimestamp : ISerialisable
 {
 	public Entity entity;
 	public int action;
+	int ppEntityUId;
 
 	public void Process()
 	{
@@ -24,16 +25,18 @@ public class EntityActionTimestamp : ISerialisable
 	/// </summary>
 	public void OnPostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 9");
+		entity = Game.instance.GetEntityByUId<Entity>(ppEntityUId);
 	}
 
 	public int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.EncodeEntity(entity, buffer, offset);
+		return DataEncoder.Encode(action, buffer, offset);
 	}
 
 	public int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Decode(out ppEntityUId, buffer, offset);
+		return DataEncoder.Decode(out action, buffer, offset);
 	}
 }

@@ -44,11 +44,19 @@ public class EntityInfo : ISerialisable
 
 	public virtual int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Encode(type, buffer, offset);
+		offset = DataEncoder.Encode(name, buffer, offset);
+		offset = DataEncoder.Encode(entityClass, buffer, offset);
+		return DataEncoder.Encode(byteTypeId, buffer, offset);
 	}
 
 	public virtual int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Decode(out type, buffer, offset);
+		offset = DataEncoder.Decode(out name, buffer, offset);
+		offset = DataEncoder.Decode(out entityClass, buffer, offset);
+		offset = DataEncoder.Decode(out byte typeId, buffer, offset);
+		byteTypeId = typeId;
+		return offset;
 	}
 }

@@ -87,4 +87,22 @@ public class EntityOccupierData : EntityDataComponent
 			}
 		}
 	}
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.EncodeObj(mainBaseLayer?.GetRef(), buffer, offset);
+		offset = DataEncoder.EncodeList(additionalBaseLayers.ConvertAll(_layer => _layer.GetRef()), buffer, offset);
+		offset = DataEncoder.EncodeObj(rotation, buffer, offset);
+		return DataEncoder.Encode(occupierType, buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.DecodeObj(out FloorTileLayerRef mainRef, buffer, offset);
+		mainBaseLayer = mainRef?.GetLayer();
+		offset = DataEncoder.DecodeList(out List<FloorTileLayerRef> layerRefs, buffer, offset);
+		additionalBaseLayers = layerRefs.ConvertAll(_ref => _ref.GetLayer());
+		offset = DataEncoder.DecodeObj(out rotation, buffer, offset);
+		return DataEncoder.Decode(out occupierType, buffer, offset);
+	}
 }

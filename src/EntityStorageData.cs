@@ -76,4 +76,27 @@ public class EntityStorageData : EntityDataComponent
 		AddCount(itemTypeId, -1);
 		return Game.instance.CreateItem(itemTypeId, owner, entity as Building);
 	}
+
+	int[] ppItemUIds;
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.EncodeDict(itemCountDict, buffer, offset);
+		offset = DataEncoder.EncodeEntities(items, buffer, offset);
+		return DataEncoder.Encode(capacity, buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.DecodeDict(out itemCountDict, buffer, offset);
+		offset = DataEncoder.DecodeEntities(out ppItemUIds, buffer, offset);
+		return DataEncoder.Decode(out capacity, buffer, offset);
+	}
+
+	public override void OnPostDeserialise()
+	{
+		items = Game.instance.GetEntitiesByUIds<Item>(ppItemUIds);
+		foreach (Item item in items)
+			item.currentStorage = this;
+	}
 }

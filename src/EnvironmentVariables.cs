@@ -42,6 +42,11 @@ public class EnvironmentVariables
 
 	public int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		return DataEncoder.Encode(isFogOfWar, buffer, offset);
+	}
+
+	public int Deserialise(byte[] buffer, int offset)
+	{
+		return DataEncoder.Decode(out isFogOfWar, buffer, offset);
 	}
 }

@@ -47,4 +47,29 @@ public class Flag : Entity
 	{
 		// No item waits at or travels through a flag until item transport (issue 6) exists.
 	}
+
+	int[] ppOwnerBuildingUIds;
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Encode(state, buffer, offset);
+		offset = DataEncoder.EncodeObj(layer.GetRef(), buffer, offset);
+		offset = DataEncoder.EncodeEntities(ownerBuildings, buffer, offset);
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out state, buffer, offset);
+		offset = DataEncoder.DecodeObj(out FloorTileLayerRef layerRef, buffer, offset);
+		layer = layerRef.GetLayer();
+		offset = DataEncoder.DecodeEntities(out ppOwnerBuildingUIds, buffer, offset);
+		return base.Deserialise(buffer, offset);
+	}
+
+	public override void OnPostDeserialise()
+	{
+		base.OnPostDeserialise();
+		ownerBuildings = Game.instance.GetEntitiesByUIds<Building>(ppOwnerBuildingUIds);
+	}
 }

@@ -148,7 +148,7 @@ public class FloorData
 		int sum = 0;
 		foreach (BuildingBaseOffset offset in buildingInfo.baseOffsets)
 		{
-			if (!offset.isOccupy || offset.requirements.Exists(_req => _req.type == Requirement.Type.Terrain_Type))
+			if ((!offset.isOccupy && !offset.doesNeedUnoccupied) || offset.requirements.Exists(_req => _req.type == Requirement.Type.Terrain_Type))
 			{
 				continue;
 			}
@@ -427,12 +427,41 @@ public class FloorData
 
 	public void OnPostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 9");
+		// Layers show their confirmed heights.
+		foreach (FloorTile tile in tiles)
+		{
+			foreach (FloorTileLayer layer in tile.layers)
+				layer.renderUpperHeightData = (int[])layer.upperHeightData.Clone();
+		}
 	}
 
 	public int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Encode(width, buffer, offset);
+		offset = DataEncoder.Encode(height, buffer, offset);
+		foreach (FloorTile tile in tiles)
+			offset = tile.Serialise(buffer, offset);
+		return DataEncoder.EncodeList(startCoords, buffer, offset);
+	}
+
+	/// <summary>
+	/// Reads the tiles Serialise wrote into loadedFloorTiles, to be linked by their OnPostDeserialise.
+	/// </summary>
+	public int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out width, buffer, offset);
+		offset = DataEncoder.Decode(out height, buffer, offset);
+		tiles = new FloorTile[width, height];
+		for (int x = 0; x < width; x++)
+		{
+			for (int y = 0; y < height; y++)
+			{
+				tiles[x, y] = new FloorTile() { coord = new FloorIntVector2(x, y) };
+				offset = tiles[x, y].Deserialise(buffer, offset);
+				loadedFloorTiles.Add(tiles[x, y]);
+			}
+		}
+		return DataEncoder.DecodeList(out startCoords, buffer, offset);
 	}
 	#endregion
 }

@@ -150,19 +150,65 @@ public class FloorTile
 		fogOfWars[player.gameId] = fogOfWar;
 	}
 
+	/// <summary>
+	/// The map editor sees every tile.
+	/// </summary>
 	public void UpdateScenarioFogOfWar()
 	{
-		throw new System.NotImplementedException("issue 8");
+		UpdateFogOfWar(Player.mapEditor, FogOfWar.VISIBLE);
 	}
 	#endregion
 
 	public void SetMapEditorOwner()
 	{
-		throw new System.NotImplementedException("issue 8");
+		owner = Player.mapEditor;
 	}
 
 	public void OnPostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 9");
+		owner = Game.instance.playerManager.GetPlayer(ppOwnerGameId);
+		foreach (FloorTileLayer layer in layers)
+			layer.OnPostDeserialise();
 	}
+
+	#region Serialisation
+	byte ppOwnerGameId;
+
+	public int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Encode(layers.Count, buffer, offset);
+		foreach (FloorTileLayer layer in layers)
+			offset = layer.Serialise(buffer, offset);
+		offset = DataEncoder.Encode(layers.IndexOf(landLayer), buffer, offset);
+		offset = DataEncoder.Encode(owner != null ? owner.gameId : (byte)255, buffer, offset);
+		offset = DataEncoder.Encode(landMassId, buffer, offset);
+		return DataEncoder.Encode(System.Array.ConvertAll(fogOfWars, _fog => (int)_fog), buffer, offset);
+	}
+
+	/// <summary>
+	/// Reads the layers bottom up; links to players and entities wait for OnPostDeserialise.
+	/// </summary>
+	public int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out int layerCount, buffer, offset);
+		for (int i = 0; i < layerCount; i++)
+		{
+			FloorTileLayer layer = new FloorTileLayer() { coord = coord, parentTile = this };
+			offset = layer.Deserialise(buffer, offset);
+			if (i > 0)
+			{
+				layer.layerBelow = layers[i - 1];
+				layer.layerBelow.layerAbove = layer;
+			}
+			layers.Add(layer);
+		}
+		offset = DataEncoder.Decode(out int landLayerIndex, buffer, offset);
+		landLayer = landLayerIndex >= 0 ? layers[landLayerIndex] : null;
+		offset = DataEncoder.Decode(out ppOwnerGameId, buffer, offset);
+		offset = DataEncoder.Decode(out landMassId, buffer, offset);
+		offset = DataEncoder.Decode(out int[] fogs, buffer, offset);
+		fogOfWars = System.Array.ConvertAll(fogs, _fog => (FogOfWar)_fog);
+		return offset;
+	}
+	#endregion
 }

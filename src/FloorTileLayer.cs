@@ -301,7 +301,34 @@ public class FloorTileLayer
 	/// </summary>
 	public void ClearAllOccupiers(HashSet<EntityInfo.Type> typeHash, HashSet<Flora.Category> floraCategoryHash)
 	{
-		throw new System.NotImplementedException("issue 8");
+		List<Entity> entities = new List<Entity>(softOccupiers);
+		entities.AddRange(semiHardOccupiers);
+		if (occupier != null)
+		{
+			entities.Add(occupier);
+		}
+		foreach (Entity entity in entities)
+		{
+			if (!typeHash.Contains(entity.type))
+			{
+				continue;
+			}
+			if (entity is Flora flora)
+			{
+				if (floraCategoryHash.Contains(flora.GetInfo<FloraInfo>().category))
+				{
+					Game.instance.DestroyFlora(flora);
+				}
+			}
+			else if (entity is NaturalResource naturalResource)
+			{
+				Game.instance.DestroyNaturalResource(naturalResource);
+			}
+			else if (entity is WaterContent waterContent)
+			{
+				Game.instance.DestroyWaterContent(waterContent);
+			}
+		}
 	}
 
 	/// <summary>
@@ -592,7 +619,13 @@ public class FloorTileLayer
 	/// </summary>
 	public bool CanGodBlockSculpt(ref string reason)
 	{
-		throw new System.NotImplementedException("issue 8");
+		// Soft and semi-hard occupiers (trees) move with the ground; a hard one holds it.
+		if (occupier != null)
+		{
+			reason = occupier.GetName() + " is in the way";
+			return false;
+		}
+		return true;
 	}
 
 	/// <summary>
@@ -676,19 +709,33 @@ public class FloorTileLayer
 		}
 	}
 
+	/// <summary>
+	/// Sets every corner's confirmed and shown height to height.
+	/// </summary>
 	public void Flatten(int height, bool isAlt = false, bool isAutoTerrain = false)
 	{
-		throw new System.NotImplementedException("issue 5");
+		for (int c = 0; c < 4; c++)
+		{
+			upperHeightData[c] = renderUpperHeightData[c] = height;
+		}
+		OnChanged(FloorTileLayerRender.RefreshTypes.FLOOR);
 	}
 
+	/// <summary>
+	/// Moves the whole tile to height, level.
+	/// </summary>
 	public void SetTileHeight(int height)
 	{
-		throw new System.NotImplementedException("issue 5");
+		Flatten(height);
 	}
 
+	/// <summary>
+	/// Sets the corner's confirmed and shown height (the map editor's forced flattening).
+	/// </summary>
 	public void SetCoreCornerHeight(int cornerIndex, int height, bool isForce)
 	{
-		throw new System.NotImplementedException("issue 8");
+		upperHeightData[cornerIndex] = renderUpperHeightData[cornerIndex] = storedHeightData[cornerIndex] = height;
+		OnChanged(FloorTileLayerRender.RefreshTypes.FLOOR);
 	}
 
 	/// <summary>
@@ -765,4 +812,72 @@ public class FloorTileLayer
 	{
 		// The floor stand-in draws no layer meshes, so there is nothing to redraw.
 	}
+
+	#region Serialisation
+	int ppOccupierUId, ppPreparedOccupierUId, ppFlagUId;
+	int[] ppSemiHardOccupierUIds, ppSoftOccupierUIds, ppRoadUIds;
+
+	public int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Encode(type, buffer, offset);
+		offset = DataEncoder.Encode(upperHeightData, buffer, offset);
+		offset = DataEncoder.Encode(lowerHeightData, buffer, offset);
+		offset = DataEncoder.Encode(storedHeightData, buffer, offset);
+		offset = DataEncoder.Encode(originalHeightData, buffer, offset);
+		offset = DataEncoder.Encode(storedTopHeight, buffer, offset);
+		offset = DataEncoder.Encode(storedLowHeight, buffer, offset);
+		offset = DataEncoder.Encode(isPassable, buffer, offset);
+		offset = DataEncoder.Encode(heightOccupation, buffer, offset);
+		offset = DataEncoder.Encode(landRouteTypeId, buffer, offset);
+		offset = DataEncoder.Encode(landRouteNeighbourStatus, buffer, offset);
+		offset = DataEncoder.Encode(landRouteNeighbourRotation, buffer, offset);
+		offset = DataEncoder.EncodeList(pathDirectionHash != null ? new List<FloorIntVector2>(pathDirectionHash) : null, buffer, offset);
+		offset = DataEncoder.EncodeList(bannedNeighbourDirections, buffer, offset);
+		offset = DataEncoder.EncodeEntity(occupier, buffer, offset);
+		offset = DataEncoder.EncodeEntity(preparedOccupier, buffer, offset);
+		offset = DataEncoder.EncodeEntities(semiHardOccupiers, buffer, offset);
+		offset = DataEncoder.EncodeEntities(softOccupiers, buffer, offset);
+		offset = DataEncoder.EncodeEntity(flag, buffer, offset);
+		return DataEncoder.EncodeEntities(roads, buffer, offset);
+	}
+
+	public int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out type, buffer, offset);
+		offset = DataEncoder.Decode(out upperHeightData, buffer, offset);
+		offset = DataEncoder.Decode(out lowerHeightData, buffer, offset);
+		offset = DataEncoder.Decode(out storedHeightData, buffer, offset);
+		offset = DataEncoder.Decode(out originalHeightData, buffer, offset);
+		offset = DataEncoder.Decode(out storedTopHeight, buffer, offset);
+		offset = DataEncoder.Decode(out storedLowHeight, buffer, offset);
+		offset = DataEncoder.Decode(out isPassable, buffer, offset);
+		offset = DataEncoder.Decode(out heightOccupation, buffer, offset);
+		offset = DataEncoder.Decode(out landRouteTypeId, buffer, offset);
+		offset = DataEncoder.Decode(out landRouteNeighbourStatus, buffer, offset);
+		offset = DataEncoder.Decode(out landRouteNeighbourRotation, buffer, offset);
+		offset = DataEncoder.DecodeList(out List<FloorIntVector2> pathDirections, buffer, offset);
+		pathDirectionHash = pathDirections != null ? new HashSet<FloorIntVector2>(pathDirections) : null;
+		offset = DataEncoder.DecodeList(out bannedNeighbourDirections, buffer, offset);
+		offset = DataEncoder.Decode(out ppOccupierUId, buffer, offset);
+		offset = DataEncoder.Decode(out ppPreparedOccupierUId, buffer, offset);
+		offset = DataEncoder.DecodeEntities(out ppSemiHardOccupierUIds, buffer, offset);
+		offset = DataEncoder.DecodeEntities(out ppSoftOccupierUIds, buffer, offset);
+		offset = DataEncoder.Decode(out ppFlagUId, buffer, offset);
+		return DataEncoder.DecodeEntities(out ppRoadUIds, buffer, offset);
+	}
+
+	/// <summary>
+	/// Links the occupiers, flag and roads read as uids.
+	/// </summary>
+	public void OnPostDeserialise()
+	{
+		Game game = Game.instance;
+		occupier = game.GetEntityByUId<Entity>(ppOccupierUId);
+		preparedOccupier = game.GetEntityByUId<Entity>(ppPreparedOccupierUId);
+		semiHardOccupiers = game.GetEntitiesByUIds<Entity>(ppSemiHardOccupierUIds);
+		softOccupiers = game.GetEntitiesByUIds<Entity>(ppSoftOccupierUIds);
+		flag = game.GetEntityByUId<Flag>(ppFlagUId);
+		roads = game.GetEntitiesByUIds<LandRoute>(ppRoadUIds);
+	}
+	#endregion
 }

@@ -64,9 +64,14 @@ public class Flora : Entity
 	}
 
 #region Overrides
+	public override string ToString()
+	{
+		return "{0}[{1}] {2} {3}".FormatString(GetType().Name, uid, typeId, occupierData != null && occupierData.mainBaseLayer != null ? occupierData.mainBaseLayer.coord.ToString() : "-");
+	}
+
 	public override void OnPostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 9");
+		base.OnPostDeserialise();
 	}
 #endregion
 }

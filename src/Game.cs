@@ -674,7 +674,7 @@ public partial class Game
 
 	public ScenarioData scenarioData;
 	public ScenarioTerrainData scenarioTerrainData;
-	public byte[] scenarioTerrainDataBuffer;
+	public byte[] scenarioTerrainDataBuffer = new byte[0];
 	public ScenarioGame editorCurrentScenarioGame;
 	public ScenarioGame currentGameplayScenarioGame;
 	public TutorialManager2 tutorialManager2;
@@ -975,6 +975,13 @@ public partial class Game
 			codex.AddInfo(info);
 		foreach (StructureInfo info in Structures.Get())
 			codex.AddInfo(info);
+		Floras.Get().ForEach(codex.AddInfo);
+		Trains.Get().ForEach(codex.AddInfo);
+		WaterContents.Get().ForEach(codex.AddInfo);
+		Boats.Get().ForEach(codex.AddInfo);
+		Animals.Get().ForEach(codex.AddInfo);
+		Projectiles.Get().ForEach(codex.AddInfo);
+		Utilities.Get().ForEach(codex.AddInfo);
 	}
 
 	/// <summary>
@@ -1228,11 +1235,19 @@ public partial class Game
 	}
 
 	/// <summary>
-	/// Builds the floor from scenarioTerrainData.
+	/// Builds the floor and the map's entities from scenarioTerrainData, read from its buffer.
 	/// </summary>
 	public void CreateTerrainFromScenarioData()
 	{
-		throw new NotImplementedException("issue 8");
+		scenarioTerrainData = new ScenarioTerrainData();
+		scenarioTerrainData.Deserialise(scenarioTerrainDataBuffer, 0);
+		floras.AddRange(scenarioTerrainData.floras);
+		naturalResources.AddRange(scenarioTerrainData.naturalResources);
+		waterContents.AddRange(scenarioTerrainData.waterContents);
+		utilities.AddRange(scenarioTerrainData.utilities);
+		// New entities continue after the scenario's highest uid.
+		foreach (Entity entity in scenarioTerrainData.GetEntities())
+			currentEntityUId = Math.Max(currentEntityUId, entity.uid);
 	}
 
 	/// <summary>
@@ -1240,7 +1255,158 @@ public partial class Game
 	/// </summary>
 	public IEnumerator PlayScenarioCo(ScenarioGame scenarioGame, ScenarioDifficulty difficulty, bool isScenarioTest, ulong publishedFileId, List<string> injActiveModIds, MultiplayerGameSettings multiplayerGameSettings)
 	{
-		throw new NotImplementedException("issue 8");
+		startMode = StartMode.CREATE;
+		this.isScenarioTest = isScenarioTest;
+		this.publishedFileId = publishedFileId;
+		this.multiplayerGameSettings = multiplayerGameSettings;
+		scenarioData = scenarioGame.scenarioData;
+		scenarioData.difficulty = difficulty;
+		SaveGameManager.currentDeserialiseBundleVersion = currentBundleVersion = scenarioBundleVersion = scenarioGame.bundleVersion;
+		activeModIds = new List<string>(scenarioData.requiredModIds);
+		if (scenarioData.isDLC1Enabled || (multiplayerGameSettings != null && multiplayerGameSettings.isDLC1Enabled))
+			activeModIds.Insert(0, "**Core_DLC_1");
+		if (injActiveModIds != null)
+			activeModIds.AddRange(injActiveModIds);
+		GenerateLatestCodex(true);
+		creationCodex = codex;
+		Buffer.BlockCopy(scenarioGame.gameData, 0, ResourceSingleton<SaveGameManager>.Instance.tempGameBuffer, 0, scenarioGame.gameData.Length);
+		Deserialise(ResourceSingleton<SaveGameManager>.Instance.tempGameBuffer);
+		scenarioData = scenarioGame.scenarioData;
+		isMarketEnabled = scenarioData.isMarketEnabled;
+		isTerritoryEnabled = true;
+		creationBundleVersion = ResourceSingleton<ProjectRomeSettings>.Instance.bundleVersion;
+		CreateTerrainFromScenarioData();
+		currentBundleVersion = creationBundleVersion;
+		victoryData = new VictoryData();
+		victoryData.OnCreation(difficulty, scenarioData.GetVictoryConditions(difficulty), scenarioData.victoryConditionGroups, scenarioData.GetVictoryMeasurements(), scenarioData.GetVictoryMedalBoundaries(difficulty));
+		marketData = new MarketData();
+		marketData.OnCreation();
+		if (scenarioData.marketOverrideInfo != null)
+			marketData.ProcessOverrides(scenarioData.marketOverrideInfo);
+		gameTickLimit = 50400 * scenarioData.timeLimitInMonths;
+		if (gameTickLimit == 0)
+			gameTickLimit = int.MaxValue;
+		isFogOfWar = multiplayerGameSettings != null && multiplayerGameSettings.fogOfWar == GameSettingFogOfWar.ON;
+		environmentVariables.SetFogOfWar(isFogOfWar);
+		OnPostDeserialise();
+		minFixedRoadLength = codex.globalInfo.minFixedRoadLength = CoreManager.instance.defaultMinFixedPathLength;
+		maxFixedRoadLength = codex.globalInfo.maxFixedRoadLength = CoreManager.instance.defaultMaxFixedPathLength;
+		OnProcessTerrainLandMassIDs();
+		OnProcessNaturalResourceGroups();
+		OnProcessWaterContentGroups();
+		playerManager.CreateScenarioPlayers(scenarioData, wasInitiatedAsAI, null, playerOverridesInfo);
+		if (!isMarketEnabled)
+		{
+			foreach (Player player in playerManager.players)
+			{
+				player.buildingAvailabilityHash.Remove(BuildingID.Space_Port);
+				player.buildingAvailabilityHash.Remove(BuildingID.Space_Port_Large);
+			}
+		}
+		List<TechInfo> preResearchedTechs = new List<TechInfo>();
+		codex.GetPreResearchedTechs(ref preResearchedTechs);
+		foreach (TechInfo techInfo in preResearchedTechs)
+			foreach (Player player in playerManager.players)
+				player.AddResearchedTech(techInfo.typeId, null);
+		OnProcessInitialTerritorySettings();
+		scenarioTerrainData = null;
+		yield break;
+	}
+
+	#endregion
+
+	#region Map editor
+
+	/// <summary>
+	/// Starts the map editor on a map generated as a random game's is; Player.mapEditor owns every tile.
+	/// </summary>
+	public IEnumerator StartMapEditorCo(MapGenerationSettings mapGenerationSettings)
+	{
+		startMode = StartMode.CREATE;
+		mode = Mode.MAP_EDITOR;
+		this.mapGenerationSettings = mapGenerationSettings;
+		GenerateLatestCodex(true);
+		creationCodex = codex;
+		currentBundleVersion = ResourceSingleton<ProjectRomeSettings>.Instance.bundleVersion;
+		editorCurrentScenarioGame = new ScenarioGame();
+		scenarioData = editorCurrentScenarioGame.scenarioData;
+		GenerateTerrain(mapGenerationSettings);
+		// The editor's terrain data holds the game's own floor and lists, so a save writes them as they are.
+		scenarioTerrainData = new ScenarioTerrainData() { floorData = floorData, floras = floras, naturalResources = naturalResources, waterContents = waterContents, utilities = utilities };
+		Player.me = Player.mapEditor = new Player() { gameId = 253, name = "mapEditor" };
+		foreach (FloorTile tile in floorData.tiles)
+			tile.SetMapEditorOwner();
+		RefreshAllFogOfWar();
+		yield break;
+	}
+
+	/// <summary>
+	/// The editor's scenario windows: title, thumbnail and the scenario data (teams, players, goals, market).
+	/// </summary>
+	public void SetScenarioEditorDetails(string title, Texture2D thumbnail, ScenarioData scenarioData)
+	{
+		editorCurrentScenarioGame.title = title;
+		editorCurrentScenarioGame.thumbnail = thumbnail;
+		editorCurrentScenarioGame.scenarioData = this.scenarioData = scenarioData;
+	}
+
+	/// <summary>
+	/// Puts the start marker of a scenario player (of team teamIndex, or a loose one for -1) on the layer.
+	/// </summary>
+	public Utility PlaceScenarioStartMarker(int teamIndex, int playerIndex, FloorTileLayer layer, FloorIntVector2 rotation)
+	{
+		ScenarioData data = editorCurrentScenarioGame.scenarioData;
+		ScenarioPlayer scenarioPlayer = teamIndex < 0 ? data.players[playerIndex] : data.teams[teamIndex].players[playerIndex];
+		Utility oldMarker = scenarioPlayer.GetStartMarker();
+		if (oldMarker != null)
+			DestroyUtility(oldMarker);
+		Utility marker = CreateEntity<Utility>((byte)UtilityID.Scenario_Player_Start_Marker);
+		marker.AddDataComponent(new EntityOccupierData());
+		marker.occupierData.OccupyLayers(layer, new List<FloorTileLayer>(), rotation, FloorTileLayer.OccupierType.HARD);
+		utilities.Add(marker);
+		scenarioPlayer.hqStartingLayerRef = layer.GetRef();
+		return marker;
+	}
+
+	public void DestroyUtility(Utility utility)
+	{
+		utilities.Remove(utility);
+		OnEntityDestroyed(utility);
+	}
+
+	/// <summary>
+	/// The editor's verify button: refreshes the verification and gives the errors it lists.
+	/// </summary>
+	public List<ScenarioGameVerificationError> VerifyScenarioEditor()
+	{
+		RefreshScenarioEditorMapVerification();
+		return editorCurrentScenarioGame.tempVerificationErrors;
+	}
+
+	/// <summary>
+	/// Saves the edited map as a scenario file: the editor's game data (settings and terrain) goes in the file.
+	/// </summary>
+	public void SaveScenarioEditorMap(string filename)
+	{
+		RefreshScenarioEditorMapVerification();
+		SaveGameManager saveGameManager = ResourceSingleton<SaveGameManager>.Instance;
+		saveGameManager.lastTempGameBufferLength = GetSerialisation(saveGameManager.tempGameBuffer);
+		editorCurrentScenarioGame.gameData = new byte[saveGameManager.lastTempGameBufferLength];
+		Buffer.BlockCopy(saveGameManager.tempGameBuffer, 0, editorCurrentScenarioGame.gameData, 0, saveGameManager.lastTempGameBufferLength);
+		editorCurrentScenarioGame.filename = editorCurrentScenarioGame.scenarioData.scenarioId = filename;
+		ResourceSingleton<ScenarioManager>.Instance.WriteSave(editorCurrentScenarioGame);
+	}
+
+	/// <summary>
+	/// The scenario list's play button: loads the file's game data and plays it as a sandbox on a new game.
+	/// </summary>
+	public static IEnumerator PlayScenarioFileCo(ScenarioFile scenarioFile, SandboxGameSettings sandboxGameSettings)
+	{
+		ScenarioGame scenarioGame = ResourceSingleton<ScenarioManager>.Instance.LoadScenarioGame(scenarioFile);
+		Buffer.BlockCopy(scenarioGame.gameData, 0, ResourceSingleton<SaveGameManager>.Instance.tempGameBuffer, 0, scenarioGame.gameData.Length);
+		InputManager.instance.UnInitGame();
+		instance = new Game();
+		yield return instance.PlaySandbox(scenarioGame, sandboxGameSettings, scenarioGame.workshopPublishedFileId, new List<string>(), false);
 	}
 
 	#endregion
@@ -1248,16 +1414,139 @@ public partial class Game
 	#region Save and load
 
 	/// <summary>
-	/// Reads what Serialise writes.
+	/// Reads what Serialise writes. Editor saves end after the terrain; a replay stops after the
+	/// commands, since it rebuilds the rest.
 	/// </summary>
 	public void Deserialise(byte[] buffer)
 	{
-		throw new NotImplementedException("issue 9");
+		int offset = settings.Deserialise(buffer, 0);
+		offset = DataEncoder.DecodeObj(out creationCodex, buffer, offset);
+		offset = DataEncoder.Decode(out creationBundleVersion, buffer, offset);
+		offset = DataEncoder.Decode(out scenarioBundleVersion, buffer, offset);
+		offset = DataEncoder.Decode(out wasInitiatedAsAI, buffer, offset);
+		offset = DataEncoder.Decode(out isMarketEnabled, buffer, offset);
+		offset = DataEncoder.Decode(out isTerritoryEnabled, buffer, offset);
+		offset = DataEncoder.Decode(out isFogOfWar, buffer, offset);
+		offset = DataEncoder.Decode(out isSandbox, buffer, offset);
+		offset = DataEncoder.DecodeObj(out sandboxGameSettings, buffer, offset);
+		offset = DataEncoder.DecodeObj(out mapGenerationSettings, buffer, offset);
+		offset = DataEncoder.DecodeObj(out multiplayerGameSettings, buffer, offset);
+		offset = DataEncoder.Decode(out scenarioTerrainDataBuffer, buffer, offset);
+		// An editor save (a scenario's game data, started anew outside a replay) ends with its terrain.
+		if (mode == Mode.MAP_EDITOR || (startMode == StartMode.CREATE && playbackMode != PlaybackMode.REPLAY))
+			return;
+		offset = DataEncoder.DecodeExtList(out processedUserCommands, buffer, offset);
+		foreach (UserCommand userCommand in processedUserCommands)
+			userCommand.OnPostDeserialise();
+		if (playbackMode == PlaybackMode.REPLAY)
+			return;
+		offset = DataEncoder.DecodeObj(out playerManager, buffer, offset);
+		floorData = new FloorData();
+		offset = floorData.Deserialise(buffer, offset);
+		offset = DataEncoder.DecodeExtList(out animals, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out boats, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out bridges, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out allLoadedBuildings, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out unownedBuildings, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out unownedStructures, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out cliffs, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out waterContents, buffer, offset);
+		offset = DataEncoder.DecodeList(out waterContentGroups, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out flags, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out floras, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out ices, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out allLoadedItems, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out naturalResources, buffer, offset);
+		offset = DataEncoder.DecodeList(out naturalResourceGroups, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out projectiles, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out landRoutes, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out roadBridges, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out roadBridgeSegments, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out structures, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out tracks, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out trains, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out trainEngines, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out trainHoppers, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out tunnels, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out tunnelSegments, buffer, offset);
+		offset = DataEncoder.DecodeExtList(out allLoadedUnits, buffer, offset);
+		offset = DataEncoder.DecodeList(out trackTiles, buffer, offset);
+		offset = DataEncoder.DecodeList(out allLoadedUnitDemands, buffer, offset);
+		offset = DataEncoder.DecodeIntListDict(out buildingActiveNeedsTimestamps, buffer, offset);
+		offset = DataEncoder.DecodeIntListDict(out playerActionTimestampDict, buffer, offset);
+		offset = DataEncoder.Decode(out gameTick, buffer, offset);
+		offset = DataEncoder.Decode(out currentEntityUId, buffer, offset);
+		offset = DataEncoder.Decode(out currentUserCommandUId, buffer, offset);
+		offset = environmentVariables.Deserialise(buffer, offset);
+		offset = DataEncoder.DecodeObj(out victoryData, buffer, offset);
+		offset = DataEncoder.DecodeObj(out marketData, buffer, offset);
+		offset = DataEncoder.DecodeObj(out tutorialManager2, buffer, offset);
+		offset = DataEncoder.Decode(out designMode, buffer, offset);
+		offset = DataEncoder.DecodeEntities(out ppDirtyEntitiesUIds, buffer, offset);
+		offset = DataEncoder.Decode(out minFixedRoadLength, buffer, offset);
+		offset = DataEncoder.Decode(out maxFixedRoadLength, buffer, offset);
+		offset = DataEncoder.DecodeIntListDict(out entityActionTimestampDict, buffer, offset);
+		offset = DataEncoder.Decode(out customLogs, buffer, offset);
+		offset = DataEncoder.Decode(out currentTransportConnectionUIdCounter, buffer, offset);
+		offset = DataEncoder.Decode(out isFreeConstruction, buffer, offset);
+		offset = DataEncoder.Decode(out isFreeLandRoutes, buffer, offset);
+		offset = DataEncoder.Decode(out publishedFileId, buffer, offset);
+		offset = DataEncoder.Decode(out isSpacePortsUnlimited, buffer, offset);
+		offset = DataEncoder.Decode(out isMonumentUnlimited, buffer, offset);
+		offset = DataEncoder.Decode(out isElevatedRailUnrestricted, buffer, offset);
+		offset = DataEncoder.Decode(out hasShownChallengeCompleteScreen, buffer, offset);
+		offset = DataEncoder.Decode(out isChallengeEnabled, buffer, offset);
+		offset = DataEncoder.Decode(out isFreeResourceCreation, buffer, offset);
+		offset = DataEncoder.Decode(out activeFrontierId, buffer, offset);
+		offset = DataEncoder.Decode(out isFrontierValid, buffer, offset);
+		offset = DataEncoder.Decode(out frontierScoreMode, buffer, offset);
+		offset = DataEncoder.Decode(out activeModIds, buffer, offset);
+		offset = DataEncoder.DecodeList(out activeModInstances, buffer, offset);
+		offset = DataEncoder.Decode(out gameTickLimit, buffer, offset);
+		offset = DataEncoder.Decode(out networkMode, buffer, offset);
 	}
 
+	/// <summary>
+	/// The entities with these uids, in order, skipping any that are gone.
+	/// </summary>
+	public List<T> GetEntitiesByUIds<T>(int[] uids) where T : Entity
+	{
+		List<T> result = new List<T>();
+		foreach (int uid in uids)
+		{
+			T entity = GetEntityByUId<T>(uid);
+			if (entity != null)
+				result.Add(entity);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Rebuilds a saved game from the buffer (the floor and entities come from it, not from the map
+	/// settings), links it and carries on from the saved tick. isReplay: the load is itself being
+	/// replayed, so it is not recorded again.
+	/// </summary>
 	public IEnumerator LoadSaveGameCo(SaveGame saveGame, bool isReplay, MultiplayerGameSettings multiplayerGameSettings)
 	{
-		throw new NotImplementedException("issue 9");
+		Debug.Log("LoadSaveGameCo() - bundleVersion:" + saveGame.bundleVersion + ", isReplay:" + isReplay);
+		startMode = StartMode.LOAD;
+		scenarioData = saveGame.scenarioData;
+		CoreManager.instance.currentDeserialiseBundleVersion = SaveGameManager.currentDeserialiseBundleVersion = currentBundleVersion = saveGame.bundleVersion;
+		activeModIds = saveGame.activeModInstances.ConvertAll(_mod => _mod.id);
+		GenerateLatestCodex(true);
+		Deserialise(ResourceSingleton<SaveGameManager>.Instance.tempGameBuffer);
+		codex.globalInfo.minFixedRoadLength = minFixedRoadLength;
+		codex.globalInfo.maxFixedRoadLength = maxFixedRoadLength;
+		if (multiplayerGameSettings != null)
+			this.multiplayerGameSettings = multiplayerGameSettings;
+		networkMode = multiplayerGameSettings != null ? NetworkMode.NETWORKED : NetworkMode.SINGLE_PLAYER;
+		OnPostDeserialise();
+		environmentVariables.Apply();
+		currentBundleVersion = ResourceSingleton<ProjectRomeSettings>.Instance.bundleVersion;
+		if (!isReplay)
+			RecordUserCommand(new LoadGameUserCommand(), Player.me);
+		OnStartGame();
+		yield break;
 	}
 
 	#endregion
@@ -1348,9 +1637,30 @@ public partial class Game
 		return true;
 	}
 
+	/// <summary>
+	/// A utility marker stands on dry land that nothing but a utility occupies.
+	/// </summary>
 	public bool IsValidUtilityPosition(UtilityID utilityTypeId, FloorTileLayer mainFloorTileLayer, FloorIntVector2 rotation, ref ValidityResult validityResult)
 	{
-		throw new NotImplementedException("issue 5");
+		validityResult.Reset();
+		if (mainFloorTileLayer == null)
+		{
+			validityResult.type = ValidityResultType.Off_Map;
+			return false;
+		}
+		if (mainFloorTileLayer.IsBelowWater())
+		{
+			validityResult.type = ValidityResultType.Below_Water;
+			return false;
+		}
+		if (mainFloorTileLayer.occupier != null && mainFloorTileLayer.occupier.type != EntityInfo.Type.UTILITY)
+		{
+			validityResult.type = ValidityResultType.Tile_Occupied;
+			validityResult.coord = mainFloorTileLayer.coord;
+			validityResult.entityUId = mainFloorTileLayer.occupier.uid;
+			return false;
+		}
+		return true;
 	}
 
 	#endregion

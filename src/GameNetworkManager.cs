@@ -1,15 +1,27 @@
-using System.Net.Sockets;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
 
 namespace MiroRix.Network
 {
 	/// <summary>
-	/// The game's side of a multiplayer session: the connection to the relay that the players'
+	/// The game's side of a multiplayer session: the connection to the room (a relay) that the players'
 	/// games share, who hosts, how many real players there are, and the messages the game sends
 	/// (setup, commands, target ticks). With no connection the game is single player.
 	/// </summary>
 	public class GameNetworkManager
 	{
 		public static GameNetworkManager instance = new GameNetworkManager();
+
+		enum MessageType : byte
+		{
+			GameSetup,
+			ClientSetupComplete,
+			UserCommandRequest,
+			FutureUserCommand,
+			UserCommand,
+			TargetTick,
+		}
 
 		public bool isGameActive;
 		public bool isResyncInProgress;
@@ -19,16 +31,23 @@ namespace MiroRix.Network
 		public int realPlayerCount;
 
 		/// <summary>
-		/// Players whose games have reported that setup is complete.
+		/// Players whose games have reported that setup is complete (the host counts itself).
 		/// </summary>
 		public int SetupPlayerCount { get; private set; }
 
-		TcpClient relayClient;
+		/// <summary>
+		/// What the host chose in the lobby; a client gets it with the game setup.
+		/// </summary>
+		public MultiplayerGameSettings multiplayerGameSettings;
+
+		SaveGame saveGame;
+		PhotonRoom room;
 		bool isHost;
+		readonly byte[] sendBuffer = new byte[1 << 20];
 
 		public bool IsConnected()
 		{
-			return relayClient != null && relayClient.Connected;
+			return room != null && room.IsConnected();
 		}
 
 		public bool IsHost()
@@ -36,9 +55,89 @@ namespace MiroRix.Network
 			return IsConnected() && isHost;
 		}
 
+		/// <summary>
+		/// Joins the room on the port RELAY_PORT names; the host creates it (starts the relay) first.
+		/// </summary>
+		public void Connect(bool isHost)
+		{
+			this.isHost = isHost;
+			int port = PhotonRoom.GetPort();
+			room = isHost ? PhotonRoom.Create(port) : PhotonRoom.Join(port);
+			room.onEvent = OnEvent;
+		}
+
+		public void Disconnect()
+		{
+			room?.Leave();
+			room = null;
+			isGameActive = false;
+		}
+
+		/// <summary>
+		/// The host's lobby start: runs the new multiplayer game, which sends the setup to the clients.
+		/// </summary>
+		public IEnumerator StartGameCo(MultiplayerGameSettings multiplayerGameSettings)
+		{
+			this.multiplayerGameSettings = multiplayerGameSettings;
+			yield return RunGameCo(false, null);
+		}
+
+		/// <summary>
+		/// The host's lobby load: loads the named save on every peer (the clients get it with the setup).
+		/// </summary>
+		public IEnumerator LoadGameCo(MultiplayerGameSettings multiplayerGameSettings, string saveName)
+		{
+			this.multiplayerGameSettings = multiplayerGameSettings;
+			saveGame = ResourceSingleton<SaveGameManager>.Instance.Load(saveName);
+			Game.instance = new Game();
+			yield return RunGameCo(true, saveGame);
+		}
+
+		/// <summary>
+		/// Builds the game on this peer, then starts it once the setup is complete; until then (mpMaxTick 0,
+		/// networked) no tick runs.
+		/// </summary>
+		IEnumerator RunGameCo(bool isLoadedGame, SaveGame saveGame)
+		{
+			Game game = Game.instance;
+			game.networkMode = Game.NetworkMode.NETWORKED;
+			game.mpMaxTick = 0;
+			if (isLoadedGame)
+			{
+				// Loading starts the game (OnStartGame); the host extends mpMaxTick from the saved tick.
+				yield return CoreManager.instance.StartCoroutine(game.LoadMultiplayerSaveGameCo(multiplayerGameSettings, saveGame));
+				if (!isHost)
+				{
+					SendClientSetupComplete();
+				}
+				yield break;
+			}
+
+			yield return CoreManager.instance.StartCoroutine(game.PlayMultiplayerScenarioCo(multiplayerGameSettings));
+			// Clients wait for the host's first target tick.
+			if (isHost)
+			{
+				game.StartMultiplayerGame();
+				Send(MessageType.TargetTick, game.mpMaxTick);
+			}
+			game.OnStartGame();
+		}
+
 		public void OnStartGame()
 		{
-			throw new System.NotImplementedException("issue 10");
+			Game game = Game.instance;
+			realPlayerCount = game.playerManager.playerCount - game.playerManager.aiPlayerCount;
+			// The n-th human player is the n-th to join the room.
+			int humanIndex = 0;
+			foreach (Player player in game.playerManager.players)
+			{
+				if (player.ai2 == null && ++humanIndex == room.actorNumber)
+				{
+					Player.me = player;
+				}
+			}
+			isGameActive = true;
+			Debug.LogFormat("GameNetworkManager.OnStartGame - actor: {0}, isHost: {1}, realPlayerCount: {2}, me: {3}", room.actorNumber, isHost, realPlayerCount, Player.me);
 		}
 
 		/// <summary>
@@ -46,22 +145,61 @@ namespace MiroRix.Network
 		/// </summary>
 		public void RecordUserCommand(UserCommand userCommand)
 		{
-			throw new System.NotImplementedException("issue 10");
+			if (isHost)
+			{
+				ScheduleUserCommand(userCommand);
+			}
+			else
+			{
+				Send(MessageType.UserCommandRequest, 0, userCommand);
+			}
+		}
+
+		/// <summary>
+		/// The host gives the command its uid and a tick no peer has reached (clients run below mpMaxTick),
+		/// announces it, then sends it to everyone.
+		/// </summary>
+		void ScheduleUserCommand(UserCommand userCommand)
+		{
+			Game game = Game.instance;
+			game.RegisterUserCommand(userCommand);
+			userCommand.timestamp = System.Math.Max(game.mpMaxTick, game.gameTick + 1);
+			Send(MessageType.FutureUserCommand, userCommand.uid, userCommand.timestamp);
+			game.RegisterFutureMultiplayerUserCommand(userCommand.uid, userCommand.timestamp);
+			Send(MessageType.UserCommand, 0, userCommand);
+			game.QueueMultiplayerUserCommand(userCommand);
 		}
 
 		public void RegisterTimingDesync()
 		{
-			throw new System.NotImplementedException("issue 10");
+			Debug.LogError("RegisterTimingDesync - gameTick: " + Game.instance.gameTick + ", awaited command tick: " + Game.instance.GetMPNextFutureUserCommandTick());
 		}
 
 		public void SendClientSetupComplete()
 		{
-			throw new System.NotImplementedException("issue 10");
+			Send(MessageType.ClientSetupComplete);
 		}
 
+		/// <summary>
+		/// Sends the lobby's settings to the clients and, for a loaded game, the save (header and game bytes).
+		/// </summary>
 		public void SendGameSetup(bool isLoadedGame)
 		{
-			throw new System.NotImplementedException("issue 10");
+			SetupPlayerCount = 1;
+			SaveGameManager saveGameManager = ResourceSingleton<SaveGameManager>.Instance;
+			byte[] buffer = isLoadedGame ? new byte[saveGameManager.lastTempGameBufferLength + sendBuffer.Length] : sendBuffer;
+			int offset = DataEncoder.Encode((byte)MessageType.GameSetup, buffer, 0);
+			offset = DataEncoder.Encode(isLoadedGame, buffer, offset);
+			offset = DataEncoder.EncodeObj(multiplayerGameSettings, buffer, offset);
+			if (isLoadedGame)
+			{
+				offset = DataEncoder.Encode(saveGame.bundleVersion, buffer, offset);
+				offset = DataEncoder.Encode(saveGame.scenarioData.scenarioId, buffer, offset);
+				offset = DataEncoder.Encode(saveGame.scenarioData.difficulty, buffer, offset);
+				offset = DataEncoder.EncodeList(saveGame.activeModInstances, buffer, offset);
+				offset = DataEncoder.Encode(saveGameManager.tempGameBuffer, buffer, offset, saveGameManager.lastTempGameBufferLength);
+			}
+			room.Send(buffer, offset);
 		}
 
 		/// <summary>
@@ -69,7 +207,72 @@ namespace MiroRix.Network
 		/// </summary>
 		public int SendGameTargetTick(int tick, int tickWindow)
 		{
-			throw new System.NotImplementedException("issue 10");
+			Send(MessageType.TargetTick, tick + tickWindow);
+			return tick + tickWindow;
+		}
+
+		void Send(MessageType type, int value0 = 0, int value1 = 0)
+		{
+			int offset = DataEncoder.Encode((byte)type, sendBuffer, 0);
+			offset = DataEncoder.Encode(value0, sendBuffer, offset);
+			offset = DataEncoder.Encode(value1, sendBuffer, offset);
+			room.Send(sendBuffer, offset);
+		}
+
+		void Send(MessageType type, int value0, UserCommand userCommand)
+		{
+			int offset = DataEncoder.Encode((byte)type, sendBuffer, 0);
+			offset = DataEncoder.Encode(value0, sendBuffer, offset);
+			offset = DataEncoder.EncodeExtList(new List<UserCommand>() { userCommand }, sendBuffer, offset);
+			room.Send(sendBuffer, offset);
+		}
+
+		void OnEvent(byte[] data)
+		{
+			Game game = Game.instance;
+			int offset = DataEncoder.Decode(out byte type, data, 0);
+			switch ((MessageType)type)
+			{
+				case MessageType.GameSetup:
+					offset = DataEncoder.Decode(out bool isLoadedGame, data, offset);
+					offset = DataEncoder.DecodeObj(out multiplayerGameSettings, data, offset);
+					saveGame = null;
+					if (isLoadedGame)
+					{
+						saveGame = new SaveGame() { scenarioData = new ScenarioData() };
+						offset = DataEncoder.Decode(out saveGame.bundleVersion, data, offset);
+						offset = DataEncoder.Decode(out saveGame.scenarioData.scenarioId, data, offset);
+						offset = DataEncoder.Decode(out saveGame.scenarioData.difficulty, data, offset);
+						offset = DataEncoder.DecodeList(out saveGame.activeModInstances, data, offset);
+						DataEncoder.Decode(out byte[] gameData, data, offset);
+						gameData.CopyTo(ResourceSingleton<SaveGameManager>.Instance.tempGameBuffer, 0);
+						Game.instance = new Game();
+					}
+					CoreManager.instance.StartCoroutine(RunGameCo(isLoadedGame, saveGame));
+					return;
+				case MessageType.ClientSetupComplete:
+					SetupPlayerCount++;
+					return;
+				case MessageType.TargetTick:
+					DataEncoder.Decode(out int tick, data, offset);
+					game.RegisterTargetMultiplayerTick(tick);
+					return;
+				case MessageType.FutureUserCommand:
+					offset = DataEncoder.Decode(out int uid, data, offset);
+					DataEncoder.Decode(out int commandTick, data, offset);
+					game.RegisterFutureMultiplayerUserCommand(uid, commandTick);
+					return;
+			}
+			offset = DataEncoder.Decode(out int _, data, offset);
+			DataEncoder.DecodeExtList(out List<UserCommand> userCommands, data, offset);
+			if ((MessageType)type == MessageType.UserCommandRequest && isHost)
+			{
+				ScheduleUserCommand(userCommands[0]);
+			}
+			else if ((MessageType)type == MessageType.UserCommand)
+			{
+				game.QueueMultiplayerUserCommand(userCommands[0]);
+			}
 		}
 	}
 }

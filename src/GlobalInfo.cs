@@ -1,7 +1,7 @@
 /// <summary>
 /// Game-wide tuning values of the codex.
 /// </summary>
-public class GlobalInfo
+public class GlobalInfo : ISerialisable
 {
 	public int minFixedRoadLength = 2;
 	public int maxFixedRoadLength = 8;
@@ -25,4 +25,28 @@ public class GlobalInfo
 	/// What a headquarters holds when it is built.
 	/// </summary>
 	public System.Collections.Generic.List<ItemAmount> headquartersStartItems = new System.Collections.Generic.List<ItemAmount>() { new ItemAmount() { itemTypeId = ItemID.Wood, amount = 20 }, new ItemAmount() { itemTypeId = ItemID.Stone, amount = 10 } };
+
+	public int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Encode(minFixedRoadLength, buffer, offset);
+		offset = DataEncoder.Encode(maxFixedRoadLength, buffer, offset);
+		offset = DataEncoder.Encode(syncCheckInterval, buffer, offset);
+		offset = DataEncoder.Encode(unitDemandRecheckFrequency, buffer, offset);
+		offset = DataEncoder.Encode(trackHeightLeewayNeeded, buffer, offset);
+		offset = DataEncoder.Encode(initialTerritoryRadius, buffer, offset);
+		offset = DataEncoder.EncodeList(headquartersStartItems, buffer, offset);
+		return offset;
+	}
+
+	public int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out minFixedRoadLength, buffer, offset);
+		offset = DataEncoder.Decode(out maxFixedRoadLength, buffer, offset);
+		offset = DataEncoder.Decode(out syncCheckInterval, buffer, offset);
+		offset = DataEncoder.Decode(out unitDemandRecheckFrequency, buffer, offset);
+		offset = DataEncoder.Decode(out trackHeightLeewayNeeded, buffer, offset);
+		offset = DataEncoder.Decode(out initialTerritoryRadius, buffer, offset);
+		offset = DataEncoder.DecodeList(out headquartersStartItems, buffer, offset);
+		return offset;
+	}
 }

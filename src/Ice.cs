@@ -20,7 +20,7 @@ public class Ice : Entity
 #region Overrides
 	public override void OnPostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 9");
+		base.OnPostDeserialise();
 	}
 #endregion
 }

@@ -162,6 +162,7 @@ public class InputGodBlockSculptState : InputBaseState {
     /// </summary>
     private void StartSculpt() {
         isSculpting = true;
+        previousSculptingHeightChange = lastValidSculptingHeightChange = 0;
         currentSculptMousePosition = Input.mousePosition;
         currentSculptStartingDist = Camera.main.WorldToScreenPoint(currentTerrainInputPosition).z;
         Vector3 sculptStartingScreenPosition = Camera.main.WorldToScreenPoint(currentTerrainInputPosition);

@@ -146,14 +146,15 @@ public class InputGodPaintCrashColonyShipsState : InputBaseState {
                 return;
             }
             
-            // force the terrain to be flat (even if under water)
+            // force the terrain to be flat (even if under water), at the height the main layer had before
+            int flatHeight = currentFloorTileLayer.avgUpperHeight;
             foreach (var baseOffset in currentFloraInfo.baseOffsets) {
                 var coord = currentFloorTileLayer.coord + FloorIntVector2.Rotate(baseOffset.coord, currentRotation);
                 var layer = Game.instance.floorData.GetLandLayer(coord);
                 if (layer != null) {
                     
                     for (int cornerIndex = 0; cornerIndex < 4; cornerIndex++) {
-                        layer.SetCoreCornerHeight(cornerIndex, currentFloorTileLayer.avgUpperHeight, true);
+                        layer.SetCoreCornerHeight(cornerIndex, flatHeight, true);
                     }
                 }
             }

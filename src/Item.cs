@@ -43,4 +43,33 @@ public class Item : Entity
 		}
 		itemDemand = null;
 	}
+
+	int ppSourceBuildingUId, ppCreatorUnitUId;
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.EncodeEntity(sourceBuilding, buffer, offset);
+		offset = DataEncoder.EncodeEntity(creatorUnit, buffer, offset);
+		offset = DataEncoder.Encode(lastCurrentStorageAddedTick, buffer, offset);
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out ppSourceBuildingUId, buffer, offset);
+		offset = DataEncoder.Decode(out ppCreatorUnitUId, buffer, offset);
+		offset = DataEncoder.Decode(out lastCurrentStorageAddedTick, buffer, offset);
+		return base.Deserialise(buffer, offset);
+	}
+
+	/// <summary>
+	/// Rejoins its owner's items; its storage links it back (EntityStorageData.OnPostDeserialise).
+	/// </summary>
+	public override void OnPostDeserialise()
+	{
+		base.OnPostDeserialise();
+		sourceBuilding = Game.instance.GetEntityByUId<Building>(ppSourceBuildingUId);
+		creatorUnit = Game.instance.GetEntityByUId<Unit>(ppCreatorUnitUId);
+		ownerData.owner.items.Add(this);
+	}
 }

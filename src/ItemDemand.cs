@@ -2,7 +2,7 @@
 /// A building's request for an amount of one item type; amount falls as items are sourced.
 /// Game checks it at checkTick (-1: no check pending).
 /// </summary>
-public class ItemDemand
+public class ItemDemand : ISerialisable
 {
 	public enum SourceType
 	{
@@ -28,5 +28,23 @@ public class ItemDemand
 	public bool HasRoomAtSourcingBuilding()
 	{
 		return sourcingBuilding.storageData.HasRoom();
+	}
+
+	public int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Encode(itemTypeId, buffer, offset);
+		offset = DataEncoder.Encode(amount, buffer, offset);
+		offset = DataEncoder.Encode(checkTick, buffer, offset);
+		offset = DataEncoder.Encode(sourceType, buffer, offset);
+		return offset;
+	}
+
+	public int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out itemTypeId, buffer, offset);
+		offset = DataEncoder.Decode(out amount, buffer, offset);
+		offset = DataEncoder.Decode(out checkTick, buffer, offset);
+		offset = DataEncoder.Decode(out sourceType, buffer, offset);
+		return offset;
 	}
 }

@@ -11,4 +11,16 @@ public class ItemInfo : EntityInfo
 		get => (byte)typeId;
 		set => typeId = (ItemID)value;
 	}
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Encode(category, buffer, offset);
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out category, buffer, offset);
+		return base.Deserialise(buffer, offset);
+	}
 }

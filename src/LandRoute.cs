@@ -49,4 +49,33 @@ public class LandRoute : Entity
 		this.flag1 = flag1;
 		this.flag2 = flag2;
 	}
+
+	int ppFlag1UId, ppFlag2UId, ppUnitUId;
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.EncodeList(layers.ConvertAll(_layer => _layer.GetRef()), buffer, offset);
+		offset = DataEncoder.EncodeEntity(flag1, buffer, offset);
+		offset = DataEncoder.EncodeEntity(flag2, buffer, offset);
+		offset = DataEncoder.EncodeEntity(unit, buffer, offset);
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.DecodeList(out List<FloorTileLayerRef> layerRefs, buffer, offset);
+		layers = layerRefs.ConvertAll(_ref => _ref.GetLayer());
+		offset = DataEncoder.Decode(out ppFlag1UId, buffer, offset);
+		offset = DataEncoder.Decode(out ppFlag2UId, buffer, offset);
+		offset = DataEncoder.Decode(out ppUnitUId, buffer, offset);
+		return base.Deserialise(buffer, offset);
+	}
+
+	public override void OnPostDeserialise()
+	{
+		base.OnPostDeserialise();
+		flag1 = Game.instance.GetEntityByUId<Flag>(ppFlag1UId);
+		flag2 = Game.instance.GetEntityByUId<Flag>(ppFlag2UId);
+		unit = Game.instance.GetEntityByUId<Unit>(ppUnitUId);
+	}
 }

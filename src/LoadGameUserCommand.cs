@@ -9,6 +9,7 @@ public class LoadGameUserCommand : UserCommand
 
 	public override bool Process()
 	{
-		throw new System.NotImplementedException("issue 9");
+		// Only marks where the game was loaded.
+		return true;
 	}
 }

@@ -28,12 +28,38 @@ public class MapGenerationSettings : ISerialisable
 
 	public int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Encode(seed, buffer, offset);
+		offset = DataEncoder.Encode(width, buffer, offset);
+		offset = DataEncoder.Encode(height, buffer, offset);
+		offset = DataEncoder.EncodeList(players, buffer, offset);
+		offset = DataEncoder.Encode(isTerritoryDisabled, buffer, offset);
+		offset = DataEncoder.Encode(tickLimit, buffer, offset);
+		offset = DataEncoder.Encode(monumentBoostMultiplier, buffer, offset);
+		offset = DataEncoder.EncodeList(victoryConditions, buffer, offset);
+		offset = DataEncoder.EncodeList(victoryMeasurements, buffer, offset);
+		offset = DataEncoder.EncodeObj(marketOverrideInfo, buffer, offset);
+		offset = DataEncoder.EncodeObj(techOverrideInfo, buffer, offset);
+		offset = DataEncoder.EncodeObj(buildingOverrideInfo, buffer, offset);
+		offset = DataEncoder.EncodeObj(playerOverrideInfo, buffer, offset);
+		return offset;
 	}
 
 	public int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Decode(out seed, buffer, offset);
+		offset = DataEncoder.Decode(out width, buffer, offset);
+		offset = DataEncoder.Decode(out height, buffer, offset);
+		offset = DataEncoder.DecodeList(out players, buffer, offset);
+		offset = DataEncoder.Decode(out isTerritoryDisabled, buffer, offset);
+		offset = DataEncoder.Decode(out tickLimit, buffer, offset);
+		offset = DataEncoder.Decode(out monumentBoostMultiplier, buffer, offset);
+		offset = DataEncoder.DecodeList(out victoryConditions, buffer, offset);
+		offset = DataEncoder.DecodeList(out victoryMeasurements, buffer, offset);
+		offset = DataEncoder.DecodeObj(out marketOverrideInfo, buffer, offset);
+		offset = DataEncoder.DecodeObj(out techOverrideInfo, buffer, offset);
+		offset = DataEncoder.DecodeObj(out buildingOverrideInfo, buffer, offset);
+		offset = DataEncoder.DecodeObj(out playerOverrideInfo, buffer, offset);
+		return offset;
 	}
 
 	public override string ToString()

@@ -33,11 +33,13 @@ public class MarketData : ISerialisable
 
 	public int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.EncodeList(traderReputationLevelInfos, buffer, offset);
+		return offset;
 	}
 
 	public int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.DecodeList(out traderReputationLevelInfos, buffer, offset);
+		return offset;
 	}
 }

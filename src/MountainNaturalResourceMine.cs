@@ -9,6 +9,9 @@ public class MountainNaturalResourceMine : Flora
 	/// </summary>
 	public void SetInvalidity(bool isInvalid)
 	{
-		throw new System.NotImplementedException("issue 8");
+		this.isInvalid = isInvalid;
+		AddEvent(EntityEvent.Type.AppearanceUpdated, isInvalid ? 0 : 1);
 	}
+
+	public bool isInvalid;
 }

@@ -26,11 +26,29 @@ public class MultiplayerGameSettings : ISerialisable
 
 	public int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Encode(scenarioGameType, buffer, offset);
+		offset = DataEncoder.Encode(scenarioPublishedFileId, buffer, offset);
+		offset = DataEncoder.EncodeObj(mapGenerationSettings, buffer, offset);
+		offset = DataEncoder.EncodeList(playerSpecs, buffer, offset);
+		offset = DataEncoder.Encode(modIds, buffer, offset);
+		offset = DataEncoder.Encode(isDLC1Enabled, buffer, offset);
+		offset = DataEncoder.Encode(fogOfWar, buffer, offset);
+		offset = DataEncoder.Encode(timeLimitInMonths, buffer, offset);
+		offset = DataEncoder.EncodeList(victoryConditionGroups, buffer, offset);
+		return offset;
 	}
 
 	public int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Decode(out scenarioGameType, buffer, offset);
+		offset = DataEncoder.Decode(out scenarioPublishedFileId, buffer, offset);
+		offset = DataEncoder.DecodeObj(out mapGenerationSettings, buffer, offset);
+		offset = DataEncoder.DecodeList(out playerSpecs, buffer, offset);
+		offset = DataEncoder.Decode(out modIds, buffer, offset);
+		offset = DataEncoder.Decode(out isDLC1Enabled, buffer, offset);
+		offset = DataEncoder.Decode(out fogOfWar, buffer, offset);
+		offset = DataEncoder.Decode(out timeLimitInMonths, buffer, offset);
+		offset = DataEncoder.DecodeList(out victoryConditionGroups, buffer, offset);
+		return offset;
 	}
 }

@@ -5,9 +5,12 @@
 public class MultiplayerManager : ResourceSingleton<MultiplayerManager>
 {
 	public ScenarioGame activeScenarioGame;
+	public int lastHostSyncCheckTick;
+	public SyncCheckData lastHostSyncCheckData;
 
 	public void SetLastHostSyncCheckData(int tick, SyncCheckData syncCheckData)
 	{
-		throw new System.NotImplementedException("issue 10");
+		lastHostSyncCheckTick = tick;
+		lastHostSyncCheckData = syncCheckData;
 	}
 }

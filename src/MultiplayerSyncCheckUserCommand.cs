@@ -1,3 +1,5 @@
+using System;
+
 /// <summary>
 /// Sends the host's sync check sample for a tick to the clients, which compare it with their own.
 /// </summary>
@@ -24,18 +26,43 @@ public class MultiplayerSyncCheckUserCommand : UserCommand
 		this.isFromHost = isFromHost;
 	}
 
+	/// <summary>
+	/// A client compares the host's sample with its own of the same tick and logs the result.
+	/// </summary>
 	public override bool Process()
 	{
-		throw new System.NotImplementedException("issue 10");
+		Game game = Game.instance;
+		if (!game.multiplayerSyncCheckDataDict.Remove(tick, out SyncCheckData own))
+		{
+			return true;
+		}
+		SyncCheckData host = syncCheckData;
+		bool isSame = own.unitUIds.AsSpan().SequenceEqual(host.unitUIds) && own.unitPosXs.AsSpan().SequenceEqual(host.unitPosXs) && own.unitPosYs.AsSpan().SequenceEqual(host.unitPosYs)
+			&& own.itemUIds.AsSpan().SequenceEqual(host.itemUIds) && own.itemLastCurrentStorageAddedTicks.AsSpan().SequenceEqual(host.itemLastCurrentStorageAddedTicks);
+		if (isSame)
+		{
+			UnityEngine.Debug.Log("SYNC CHECK OK - tick: " + tick);
+		}
+		else
+		{
+			UnityEngine.Debug.LogError("SYNC CHECK MISMATCH - tick: " + tick);
+		}
+		return true;
 	}
 
 	public override int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Encode(tick, buffer, offset);
+		offset = DataEncoder.EncodeObj(syncCheckData, buffer, offset);
+		offset = DataEncoder.Encode(isFromHost, buffer, offset);
+		return base.Serialise(buffer, offset);
 	}
 
 	public override int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Decode(out tick, buffer, offset);
+		offset = DataEncoder.DecodeObj(out syncCheckData, buffer, offset);
+		offset = DataEncoder.Decode(out isFromHost, buffer, offset);
+		return base.Deserialise(buffer, offset);
 	}
 }

@@ -29,7 +29,7 @@ public class NaturalResource : Entity
 #region Overrides
 	public override void OnPostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 9");
+		base.OnPostDeserialise();
 	}
 #endregion
 }

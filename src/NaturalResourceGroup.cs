@@ -6,21 +6,26 @@ using System.Collections.Generic;
 public class NaturalResourceGroup : ISerialisable
 {
 	public int id;
+	int[] ppMemberUIds;
 	public NaturalResourceID typeId;
 	public List<NaturalResource> naturalResources = new List<NaturalResource>();
 
 	public void OnPostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 9");
+		naturalResources = Game.instance.GetEntitiesByUIds<NaturalResource>(ppMemberUIds);
 	}
 
 	public int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Encode(id, buffer, offset);
+		offset = DataEncoder.Encode(typeId, buffer, offset);
+		return DataEncoder.EncodeEntities(naturalResources, buffer, offset);
 	}
 
 	public int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Decode(out id, buffer, offset);
+		offset = DataEncoder.Decode(out typeId, buffer, offset);
+		return DataEncoder.DecodeEntities(out ppMemberUIds, buffer, offset);
 	}
 }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// unowned things, mapEditor for the map editor). It keeps its buildings, units, items and unit
 /// demands, what it may build, and its fog of war.
 /// </summary>
-public class Player
+public class Player : ISerialisable
 {
 	/// <summary>
 	/// The local player.
@@ -172,9 +172,15 @@ public class Player
 
 	#region Transport
 
+	/// <summary>
+	/// Tells whatever follows the local player's progress (e.g. a tutorial) that a track was laid.
+	/// </summary>
 	public void OnAddTrack()
 	{
-		throw new System.NotImplementedException("issue 5");
+		if (IsMe())
+		{
+			GameEventAggregator.Emit("meTrackCreated");
+		}
 	}
 
 	/// <summary>
@@ -318,6 +324,49 @@ public class Player
 	{
 		if (IsMe())
 			UnityEngine.Debug.Log("#FOG# PostUpdateFogOfWar - visible tiles: " + visibleTileHash.Count);
+	}
+
+	#endregion
+
+	#region Serialisation
+
+	public int ppHeadquartersUId = -1;
+
+	public int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Encode(gameId, buffer, offset);
+		offset = DataEncoder.Encode(name, buffer, offset);
+		offset = DataEncoder.Encode(gameplayState, buffer, offset);
+		offset = DataEncoder.Encode(ai2 != null, buffer, offset);
+		offset = DataEncoder.EncodeHash(buildingAvailabilityHash, buffer, offset);
+		offset = DataEncoder.EncodeDict(buildingCountLimitDict, buffer, offset);
+		offset = DataEncoder.EncodeDict(researchedTechCountDict, buffer, offset);
+		offset = DataEncoder.Encode(headquarters != null ? headquarters.uid : -1, buffer, offset);
+		offset = DataEncoder.Encode(proximityBoostMultipler, buffer, offset);
+		offset = DataEncoder.EncodeList(new List<FloorIntVector2>(availableMilitaryCoordHash), buffer, offset);
+		offset = DataEncoder.EncodeList(new List<FloorIntVector2>(bannedMilitaryCoordBuildingUIdDict.Keys), buffer, offset);
+		return DataEncoder.Encode(new List<int>(bannedMilitaryCoordBuildingUIdDict.Values), buffer, offset);
+	}
+
+	public int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out gameId, buffer, offset);
+		offset = DataEncoder.Decode(out name, buffer, offset);
+		offset = DataEncoder.Decode(out gameplayState, buffer, offset);
+		offset = DataEncoder.Decode(out bool isAI, buffer, offset);
+		ai2 = isAI ? new AI2() : null;
+		offset = DataEncoder.DecodeHash(out buildingAvailabilityHash, buffer, offset);
+		offset = DataEncoder.DecodeDict(out buildingCountLimitDict, buffer, offset);
+		offset = DataEncoder.DecodeDict(out researchedTechCountDict, buffer, offset);
+		offset = DataEncoder.Decode(out ppHeadquartersUId, buffer, offset);
+		offset = DataEncoder.Decode(out proximityBoostMultipler, buffer, offset);
+		offset = DataEncoder.DecodeList(out List<FloorIntVector2> militaryCoords, buffer, offset);
+		availableMilitaryCoordHash = new HashSet<FloorIntVector2>(militaryCoords);
+		offset = DataEncoder.DecodeList(out List<FloorIntVector2> bannedCoords, buffer, offset);
+		offset = DataEncoder.Decode(out List<int> bannedUIds, buffer, offset);
+		for (int i = 0; i < bannedCoords.Count; i++)
+			bannedMilitaryCoordBuildingUIdDict[bannedCoords[i]] = bannedUIds[i];
+		return offset;
 	}
 
 	#endregion

@@ -5,6 +5,7 @@ public class PlayerActionTimestamp : ISerialisable
 {
 	public Player player;
 	public int action;
+	byte ppPlayerGameId;
 
 	/// <summary>
 	/// Hands the timestamp back to the pool; it must not be used after.
@@ -19,16 +20,18 @@ public class PlayerActionTimestamp : ISerialisable
 	/// </summary>
 	public void OnPostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 9");
+		player = Game.instance.playerManager.GetPlayer(ppPlayerGameId);
 	}
 
 	public int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Encode(player.gameId, buffer, offset);
+		return DataEncoder.Encode(action, buffer, offset);
 	}
 
 	public int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Decode(out ppPlayerGameId, buffer, offset);
+		return DataEncoder.Decode(out action, buffer, offset);
 	}
 }

@@ -70,7 +70,28 @@ public class PlayerManager : ISerialisable
 	/// </summary>
 	public void CreateScenarioPlayers(ScenarioData scenarioData, bool isInitiatedAsAI, SandboxGameSettings sandboxGameSettings, PlayerOverridesInfo playerOverridesInfo)
 	{
-		throw new System.NotImplementedException("issue 8");
+		Game game = Game.instance;
+		List<ScenarioPlayer> scenarioPlayers = new List<ScenarioPlayer>();
+		foreach (ScenarioTeam team in scenarioData.teams)
+			scenarioPlayers.AddRange(team.players);
+		int teamPlayerCount = scenarioPlayers.Count;
+		scenarioPlayers.AddRange(scenarioData.players);
+		// The first playable slot (any team player, or a loose one marked isPlayer) is the local player; an AI plays the rest.
+		List<PlayerSpec> playerSpecs = new List<PlayerSpec>();
+		bool hasMe = false;
+		for (int i = 0; i < scenarioPlayers.Count; i++)
+		{
+			bool isMe = !hasMe && (i < teamPlayerCount || scenarioPlayers[i].isPlayer);
+			hasMe |= isMe;
+			playerSpecs.Add(new PlayerSpec() { name = "Player " + (i + 1), isAI = !isMe });
+		}
+		// The start markers make way for the headquarters built where they stood.
+		foreach (Utility utility in game.utilities.FindAll((_u) => _u.typeId == UtilityID.Scenario_Player_Start_Marker))
+			game.DestroyUtility(utility);
+		game.floorData.startCoords = scenarioPlayers.ConvertAll((_sp) => _sp.hqStartingLayerRef.coord);
+		CreateRandomPlayers(playerSpecs, null, playerOverridesInfo);
+		if (isInitiatedAsAI)
+			Player.me.ai2 = new AI2();
 	}
 
 	public void OnStartGame()
@@ -96,14 +117,30 @@ public class PlayerManager : ISerialisable
 
 	#region Serialisation
 
+	byte ppMeGameId = 255;
+
+	/// <summary>
+	/// The player with that gameId: Player.noone for 254, null when there is none (255).
+	/// </summary>
+	public Player GetPlayer(byte gameId)
+	{
+		return gameId == Player.noone.gameId ? Player.noone : players.Find(_player => _player.gameId == gameId);
+	}
+
 	public int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.EncodeList(players, buffer, offset);
+		offset = DataEncoder.Encode(Player.me != null ? Player.me.gameId : (byte)255, buffer, offset);
+		offset = DataEncoder.Encode(isTimeUp, buffer, offset);
+		return offset;
 	}
 
 	public int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.DecodeList(out players, buffer, offset);
+		offset = DataEncoder.Decode(out ppMeGameId, buffer, offset);
+		offset = DataEncoder.Decode(out isTimeUp, buffer, offset);
+		return offset;
 	}
 
 	/// <summary>
@@ -111,7 +148,7 @@ public class PlayerManager : ISerialisable
 	/// </summary>
 	public void OnPrePostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 9");
+		Player.me = GetPlayer(ppMeGameId);
 	}
 
 	/// <summary>
@@ -119,7 +156,15 @@ public class PlayerManager : ISerialisable
 	/// </summary>
 	public void OnPostDeserialise0()
 	{
-		throw new System.NotImplementedException("issue 9");
+		// Fog of war seen before the save is seen again.
+		foreach (FloorTile tile in Game.instance.floorData.tiles)
+		{
+			foreach (Player player in players)
+			{
+				if (tile.GetFogOfWar(player) == FloorTile.FogOfWar.VISIBLE)
+					player.visibleTileHash.Add(tile);
+			}
+		}
 	}
 
 	/// <summary>
@@ -127,7 +172,8 @@ public class PlayerManager : ISerialisable
 	/// </summary>
 	public void OnPostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 9");
+		foreach (Player player in players)
+			player.headquarters = Game.instance.GetEntityByUId<Building>(player.ppHeadquartersUId);
 	}
 
 	/// <summary>
@@ -135,7 +181,9 @@ public class PlayerManager : ISerialisable
 	/// </summary>
 	public void OnTempFixTimestamps()
 	{
-		throw new System.NotImplementedException("issue 9");
+		// Timestamps of players that are gone are dropped.
+		foreach (List<PlayerActionTimestamp> timestamps in Game.instance.playerActionTimestampDict.Values)
+			timestamps.RemoveAll(_timestamp => _timestamp.player == null);
 	}
 
 	#endregion

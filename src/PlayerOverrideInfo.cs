@@ -5,11 +5,11 @@ public class PlayerOverrideInfo : ISerialisable
 {
 	public int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		return offset;
 	}
 
 	public int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		return offset;
 	}
 }

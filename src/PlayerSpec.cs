@@ -12,12 +12,16 @@ public class PlayerSpec : ISerialisable
 
 	public int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Encode(name, buffer, offset);
+		offset = DataEncoder.Encode(isAI, buffer, offset);
+		return offset;
 	}
 
 	public int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Decode(out name, buffer, offset);
+		offset = DataEncoder.Decode(out isAI, buffer, offset);
+		return offset;
 	}
 
 	public override string ToString()

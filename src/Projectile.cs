@@ -3,6 +3,8 @@
 /// </summary>
 public class Projectile : Entity
 {
+	int ppOwnerBuildingUId;
+
 	public ProjectileID typeId
 	{
 		get { return (ProjectileID)byteTypeId; }
@@ -24,7 +26,24 @@ public class Projectile : Entity
 #region Overrides
 	public override void OnPostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 9");
+		base.OnPostDeserialise();
+		ownerBuilding = Game.instance.GetEntityByUId<Building>(ppOwnerBuildingUId);
 	}
 #endregion
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.EncodeEntity(ownerBuilding, buffer, offset);
+		offset = DataEncoder.Encode(isFirst, buffer, offset);
+		offset = DataEncoder.Encode(damage, buffer, offset);
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out ppOwnerBuildingUId, buffer, offset);
+		offset = DataEncoder.Decode(out isFirst, buffer, offset);
+		offset = DataEncoder.Decode(out damage, buffer, offset);
+		return base.Deserialise(buffer, offset);
+	}
 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// A condition a placement must meet on a layer or for the player, e.g. a terrain type (targetId
 /// holds a FloorTileLayer.Type) or a terrain category.
 /// </summary>
-public class Requirement
+public class Requirement : ISerialisable
 {
 	public enum Type
 	{
@@ -98,5 +98,21 @@ public class Requirement
 		}
 		TerrainDataInfo terrain = terrainInfo.terrains.Find(_terrain => _terrain.terrainId == terrainId);
 		return terrain != null ? terrain.terrainCategory : default(TerrainCategory);
+	}
+
+	public int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Encode(type, buffer, offset);
+		offset = DataEncoder.Encode(targetId, buffer, offset);
+		offset = DataEncoder.Encode(amount, buffer, offset);
+		return offset;
+	}
+
+	public int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out type, buffer, offset);
+		offset = DataEncoder.Decode(out targetId, buffer, offset);
+		offset = DataEncoder.Decode(out amount, buffer, offset);
+		return offset;
 	}
 }

@@ -1,6 +1,10 @@
+using System;
+using System.IO;
+using UnityEngine;
+
 /// <summary>
 /// Holds the buffer a game is serialised into and deserialised from, and the bundle version being
-/// read.
+/// read; writes saves to and reads them from saveFolder.
 /// </summary>
 public class SaveGameManager : ResourceSingleton<SaveGameManager>
 {
@@ -11,4 +15,101 @@ public class SaveGameManager : ResourceSingleton<SaveGameManager>
 	/// How many bytes of tempGameBuffer the last save wrote.
 	/// </summary>
 	public int lastTempGameBufferLength;
+
+	/// <summary>
+	/// The environment variable SAVE_DIR, or a folder in the system temp folder.
+	/// </summary>
+	public string saveFolder = Environment.GetEnvironmentVariable("SAVE_DIR") ?? Path.Combine(Path.GetTempPath(), "ProjectRomeSaves");
+
+	public string GetPath(string name)
+	{
+		return Path.Combine(saveFolder, name + ".sav");
+	}
+
+	/// <summary>
+	/// Writes the running game to the named file: its bundle version, scenario and mods, then the
+	/// game's bytes. An autosave reusing slot oldestAutosaveId trims the command history.
+	/// </summary>
+	public SaveGame Save(string name, bool isAutosave = false, int oldestAutosaveId = -1)
+	{
+		Game game = Game.instance;
+		lastTempGameBufferLength = game.GetSerialisation(tempGameBuffer);
+		SaveGame saveGame = new SaveGame() { bundleVersion = ResourceSingleton<ProjectRomeSettings>.Instance.bundleVersion, scenarioData = game.scenarioData, activeModInstances = game.activeModIds.ConvertAll(_id => new ModInstance() { id = _id }) };
+		byte[] data = new byte[lastTempGameBufferLength + 64 * 1024];
+		int offset = DataEncoder.Encode(saveGame.bundleVersion, data, 0);
+		offset = DataEncoder.Encode(saveGame.scenarioData.scenarioId, data, offset);
+		offset = DataEncoder.Encode(saveGame.scenarioData.difficulty, data, offset);
+		offset = DataEncoder.EncodeList(saveGame.activeModInstances, data, offset);
+		offset = DataEncoder.Encode(tempGameBuffer, data, offset, lastTempGameBufferLength);
+		Directory.CreateDirectory(saveFolder);
+		using (FileStream stream = File.Create(GetPath(name)))
+		{
+			stream.Write(data, 0, offset);
+		}
+		Debug.Log("Saved " + GetPath(name) + " - tick:" + game.gameTick + ", bytes:" + offset);
+		game.OnGameSaved(saveGame, isAutosave, oldestAutosaveId);
+		return saveGame;
+	}
+
+	/// <summary>
+	/// Reads the named save into tempGameBuffer and returns its header; null (with an error) when
+	/// the file is missing or cut short.
+	/// </summary>
+	public SaveGame Load(string name)
+	{
+		string path = GetPath(name);
+		if (!File.Exists(path))
+		{
+			Debug.LogError("No save file " + path);
+			return null;
+		}
+		byte[] data = File.ReadAllBytes(path);
+		SaveGame saveGame = new SaveGame() { scenarioData = new ScenarioData() };
+		try
+		{
+			int offset = DataEncoder.Decode(out saveGame.bundleVersion, data, 0);
+			offset = DataEncoder.Decode(out saveGame.scenarioData.scenarioId, data, offset);
+			offset = DataEncoder.Decode(out saveGame.scenarioData.difficulty, data, offset);
+			offset = DataEncoder.DecodeList(out saveGame.activeModInstances, data, offset);
+			offset = DataEncoder.Decode(out lastTempGameBufferLength, data, offset);
+			if (lastTempGameBufferLength < 0 || offset + lastTempGameBufferLength > data.Length)
+			{
+				throw new ArgumentOutOfRangeException(nameof(data));
+			}
+			Buffer.BlockCopy(data, offset, tempGameBuffer, 0, lastTempGameBufferLength);
+		}
+		catch (Exception e) when (e is ArgumentOutOfRangeException || e is IndexOutOfRangeException)
+		{
+			Debug.LogError("The save file " + path + " is truncated (" + data.Length + " bytes)");
+			return null;
+		}
+		Debug.Log("Loaded " + path + " - bundleVersion:" + saveGame.bundleVersion + ", bytes:" + lastTempGameBufferLength);
+		return saveGame;
+	}
+
+	/// <summary>
+	/// Loads the named save as a new game that carries on from where it was saved.
+	/// </summary>
+	public void LoadGame(string name)
+	{
+		SaveGame saveGame = Load(name);
+		if (saveGame != null)
+		{
+			Game.instance = new Game();
+			CoreManager.instance.StartCoroutine(Game.instance.LoadSaveGameCo(saveGame, false, null));
+		}
+	}
+
+	/// <summary>
+	/// Replays the named save from its start: a new game plays its recorded commands back.
+	/// </summary>
+	public void ReplayGame(string name)
+	{
+		SaveGame saveGame = Load(name);
+		if (saveGame != null)
+		{
+			Game.instance = new Game();
+			CoreManager.instance.StartCoroutine(Game.instance.ReplaySaveGameCo(saveGame));
+		}
+	}
 }

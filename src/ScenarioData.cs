@@ -68,6 +68,6 @@ public class ScenarioData
 
 	public void OnPostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 8");
+		// Start positions are layer refs, found when used: nothing to link.
 	}
 }

@@ -27,6 +27,8 @@ public class ScenarioGame
 	public Texture2D thumbnail;
 
 	public bool isVerifiedPlayable;
+	/// <summary>The map editor's saved game (settings and terrain), played through SaveGameManager.tempGameBuffer.</summary>
+	public byte[] gameData;
 	[JsonIgnore]
 	public List<ScenarioGameVerificationError> tempVerificationErrors = new List<ScenarioGameVerificationError>();
 

@@ -21,4 +21,9 @@ public class ScenarioGameVerificationError
 	public Type type;
 	public ScenarioPlayer scenarioPlayer;
 	public Entity entity;
+
+	public override string ToString()
+	{
+		return type + (entity != null ? " #" + entity.uid : "");
+	}
 }

@@ -11,6 +11,7 @@ public class ScenarioPlayer
 	/// </summary>
 	public Utility GetStartMarker()
 	{
-		throw new System.NotImplementedException("issue 8");
+		FloorTileLayer layer = hqStartingLayerRef?.GetLayer();
+		return layer != null && layer.occupier is Utility marker && marker.typeId == UtilityID.Scenario_Player_Start_Marker ? marker : null;
 	}
 }

@@ -5,4 +5,5 @@
 public enum StartMode
 {
 	CREATE,
+	LOAD,
 }

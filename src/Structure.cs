@@ -58,6 +58,10 @@ public class Structure : Entity
 		{
 			parentBuilding.structuresData.structures.Add(this);
 		}
+		if(parentBuilding != null && parentBuilding.trainStationData != null && this is TrainPlatformLayer platformLayer)
+		{
+			parentBuilding.trainStationData.AddPlatformLayer(platformLayer);
+		}
 	}
 
 	/// <summary>
@@ -116,6 +120,11 @@ public class Structure : Entity
 		{
 			parentBuilding.structuresData.structures.Remove(this);
 		}
+		if(parentBuilding != null && parentBuilding.trainStationData != null)
+		{
+			parentBuilding.trainStationData.platforms.ForEach(_platform => _platform.platformLayers.Remove(this as TrainPlatformLayer));
+			parentBuilding.trainStationData.platforms.RemoveAll(_platform => _platform.platformLayers.Count == 0);
+		}
 		Game.instance.unownedStructures.Remove(this);
 		base.OnDestroy();
 	}
@@ -146,5 +155,27 @@ public class Structure : Entity
 				structure.AddEvent(EntityEvent.Type.AppearanceUpdated);
 			}
 		}
+	}
+
+	int ppParentBuildingUId;
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.EncodeEntity(parentBuilding, buffer, offset);
+		offset = DataEncoder.Encode(state, buffer, offset);
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out ppParentBuildingUId, buffer, offset);
+		offset = DataEncoder.Decode(out state, buffer, offset);
+		return base.Deserialise(buffer, offset);
+	}
+
+	public override void OnPostDeserialise()
+	{
+		base.OnPostDeserialise();
+		parentBuilding = Game.instance.GetEntityByUId<Building>(ppParentBuildingUId);
 	}
 }

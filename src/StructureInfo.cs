@@ -21,4 +21,24 @@ public class StructureInfo : EntityInfo
 		get => (byte)typeId;
 		set => typeId = (StructureID)value;
 	}
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Encode(category, buffer, offset);
+		offset = DataEncoder.EncodeList(baseOffsets, buffer, offset);
+		offset = DataEncoder.Encode(canRotate, buffer, offset);
+		offset = DataEncoder.Encode(isRequiresFlat, buffer, offset);
+		offset = DataEncoder.Encode(minimumNeighbours, buffer, offset);
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out category, buffer, offset);
+		offset = DataEncoder.DecodeList(out baseOffsets, buffer, offset);
+		offset = DataEncoder.Decode(out canRotate, buffer, offset);
+		offset = DataEncoder.Decode(out isRequiresFlat, buffer, offset);
+		offset = DataEncoder.Decode(out minimumNeighbours, buffer, offset);
+		return base.Deserialise(buffer, offset);
+	}
 }

@@ -31,11 +31,13 @@ public class SyncCheckUserCommand : UserCommand
 
 	public override int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.EncodeObj(syncCheckData, buffer, offset);
+		return base.Serialise(buffer, offset);
 	}
 
 	public override int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.DecodeObj(out syncCheckData, buffer, offset);
+		return base.Deserialise(buffer, offset);
 	}
 }

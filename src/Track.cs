@@ -5,6 +5,8 @@ using System.Collections.Generic;
 /// </summary>
 public class Track : Entity
 {
+	int[] ppPlatformNeighbourUIds;
+
 	public TrackID typeId
 	{
 		get { return (TrackID)byteTypeId; }
@@ -125,17 +127,22 @@ public class Track : Entity
 #region Overrides
 	public override void OnPostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 9");
+		base.OnPostDeserialise();
+		platformNeighbours = Game.instance.GetEntitiesByUIds<TrainPlatformLayer>(ppPlatformNeighbourUIds);
 	}
 
 	public override int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.EncodeEntities(platformNeighbours, buffer, offset);
+		offset = DataEncoder.Encode(height, buffer, offset);
+		return base.Serialise(buffer, offset);
 	}
 
 	public override int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.DecodeEntities(out ppPlatformNeighbourUIds, buffer, offset);
+		offset = DataEncoder.Decode(out height, buffer, offset);
+		return base.Deserialise(buffer, offset);
 	}
 
 	public override string ToString()

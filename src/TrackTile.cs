@@ -7,16 +7,16 @@ public class TrackTile : ISerialisable
 
 	public void OnPostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 9");
+		// A track tile holds no links to entities.
 	}
 
 	public int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		return DataEncoder.Encode(id, buffer, offset);
 	}
 
 	public int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		return DataEncoder.Decode(out id, buffer, offset);
 	}
 }

@@ -5,6 +5,9 @@ using System.Collections.Generic;
 /// </summary>
 public class Train : Entity
 {
+	int ppEngineUId, ppDockedStationUId;
+	int[] ppHopperUIds;
+
 	public TrainID typeId
 	{
 		get { return (TrainID)byteTypeId; }
@@ -72,7 +75,10 @@ public class Train : Entity
 
 	public override void OnPostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 9");
+		base.OnPostDeserialise();
+		engine = Game.instance.GetEntityByUId<TrainEngine>(ppEngineUId);
+		hoppers = Game.instance.GetEntitiesByUIds<TrainHopper>(ppHopperUIds);
+		dockedStation = Game.instance.GetEntityByUId<Building>(ppDockedStationUId);
 	}
 
 	/// <summary>
@@ -80,17 +86,23 @@ public class Train : Entity
 	/// </summary>
 	public void OnPostDeserialise2()
 	{
-		throw new System.NotImplementedException("issue 9");
+		// The station lists its docked trains itself (BuildingTrainStationData), so nothing is left to link.
 	}
 
 	public override int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.EncodeEntity(engine, buffer, offset);
+		offset = DataEncoder.EncodeEntities(hoppers, buffer, offset);
+		offset = DataEncoder.EncodeEntity(dockedStation, buffer, offset);
+		return base.Serialise(buffer, offset);
 	}
 
 	public override int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Decode(out ppEngineUId, buffer, offset);
+		offset = DataEncoder.DecodeEntities(out ppHopperUIds, buffer, offset);
+		offset = DataEncoder.Decode(out ppDockedStationUId, buffer, offset);
+		return base.Deserialise(buffer, offset);
 	}
 #endregion
 }

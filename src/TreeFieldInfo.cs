@@ -4,4 +4,16 @@
 public class TreeFieldInfo : StructureInfo
 {
 	public int growthTime;
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Encode(growthTime, buffer, offset);
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out growthTime, buffer, offset);
+		return base.Deserialise(buffer, offset);
+	}
 }

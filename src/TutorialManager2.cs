@@ -5,16 +5,16 @@ public class TutorialManager2 : ISerialisable
 {
 	public void OnPostDeserialise(string scenarioId)
 	{
-		throw new System.NotImplementedException("issue 9");
+		// The tutorial keeps no links to other objects.
 	}
 
 	public int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		return offset;
 	}
 
 	public int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		return offset;
 	}
 }

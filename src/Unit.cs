@@ -225,4 +225,59 @@ public class Unit : Entity
 		}
 		base.OnDestroy();
 	}
+
+	int ppLandRouteUId, ppWorkBuildingUId, ppWorkStructureUId, ppParentEntityUId;
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.EncodeObj(layer.GetRef(), buffer, offset);
+		offset = DataEncoder.EncodeObj(rotation, buffer, offset);
+		offset = DataEncoder.Encode(buildingUnitId, buffer, offset);
+		offset = DataEncoder.Encode(subState, buffer, offset);
+		offset = DataEncoder.EncodeObj(sourceDemand, buffer, offset);
+		offset = DataEncoder.EncodeEntity(landRoute, buffer, offset);
+		offset = DataEncoder.EncodeEntity(workBuilding, buffer, offset);
+		offset = DataEncoder.EncodeEntity(workStructure, buffer, offset);
+		offset = DataEncoder.EncodeEntity(parentEntity, buffer, offset);
+		offset = DataEncoder.EncodeList(path.ConvertAll(_layer => _layer.GetRef()), buffer, offset);
+		offset = DataEncoder.Encode(isRecycling, buffer, offset);
+		offset = DataEncoder.Encode(processTick, buffer, offset);
+		offset = DataEncoder.Encode(moveTick, buffer, offset);
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.DecodeObj(out FloorTileLayerRef layerRef, buffer, offset);
+		layer = layerRef.GetLayer();
+		offset = DataEncoder.DecodeObj(out rotation, buffer, offset);
+		offset = DataEncoder.Decode(out buildingUnitId, buffer, offset);
+		offset = DataEncoder.Decode(out subState, buffer, offset);
+		offset = DataEncoder.DecodeObj(out sourceDemand, buffer, offset);
+		offset = DataEncoder.Decode(out ppLandRouteUId, buffer, offset);
+		offset = DataEncoder.Decode(out ppWorkBuildingUId, buffer, offset);
+		offset = DataEncoder.Decode(out ppWorkStructureUId, buffer, offset);
+		offset = DataEncoder.Decode(out ppParentEntityUId, buffer, offset);
+		offset = DataEncoder.DecodeList(out List<FloorTileLayerRef> pathRefs, buffer, offset);
+		path = pathRefs.ConvertAll(_ref => _ref.GetLayer());
+		offset = DataEncoder.Decode(out isRecycling, buffer, offset);
+		offset = DataEncoder.Decode(out processTick, buffer, offset);
+		offset = DataEncoder.Decode(out moveTick, buffer, offset);
+		return base.Deserialise(buffer, offset);
+	}
+
+	/// <summary>
+	/// Rejoins its owner's units and links what it works for.
+	/// </summary>
+	public override void OnPostDeserialise()
+	{
+		base.OnPostDeserialise();
+		Game game = Game.instance;
+		sourceDemand?.OnPostDeserialise();
+		landRoute = game.GetEntityByUId<LandRoute>(ppLandRouteUId);
+		workBuilding = game.GetEntityByUId<Building>(ppWorkBuildingUId);
+		workStructure = game.GetEntityByUId<TreeField>(ppWorkStructureUId);
+		parentEntity = game.GetEntityByUId<Entity>(ppParentEntityUId);
+		ownerData.owner.units.Add(this);
+	}
 }

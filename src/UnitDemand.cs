@@ -12,22 +12,32 @@ public class UnitDemand : ISerialisable
 	/// </summary>
 	public int buildingUnitId = -1;
 	public int checkTick = -1;
+	int ppSourcingEntityUId;
 
 	/// <summary>
 	/// Links sourcingEntity and player from the uids read by Deserialise.
 	/// </summary>
 	public void OnPostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 9");
+		sourcingEntity = Game.instance.GetEntityByUId<Entity>(ppSourcingEntityUId);
 	}
 
 	public int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Encode(unitTypeId, buffer, offset);
+		offset = DataEncoder.EncodeEntity(sourcingEntity, buffer, offset);
+		offset = DataEncoder.Encode(player.gameId, buffer, offset);
+		offset = DataEncoder.Encode(buildingUnitId, buffer, offset);
+		return DataEncoder.Encode(checkTick, buffer, offset);
 	}
 
 	public int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Decode(out unitTypeId, buffer, offset);
+		offset = DataEncoder.Decode(out ppSourcingEntityUId, buffer, offset);
+		offset = DataEncoder.Decode(out byte gameId, buffer, offset);
+		player = Game.instance.playerManager.GetPlayer(gameId);
+		offset = DataEncoder.Decode(out buildingUnitId, buffer, offset);
+		return DataEncoder.Decode(out checkTick, buffer, offset);
 	}
 }

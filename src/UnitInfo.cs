@@ -13,4 +13,18 @@ public class UnitInfo : EntityInfo
 		get => (byte)typeId;
 		set => typeId = (UnitID)value;
 	}
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Encode(ticksPerTile, buffer, offset);
+		offset = DataEncoder.Encode(processTicks, buffer, offset);
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out ticksPerTile, buffer, offset);
+		offset = DataEncoder.Decode(out processTicks, buffer, offset);
+		return base.Deserialise(buffer, offset);
+	}
 }

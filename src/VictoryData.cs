@@ -32,16 +32,26 @@ public class VictoryData : ISerialisable
 
 	public void OnPostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 9");
+		// The victory data keeps no links to other objects.
 	}
 
 	public int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Encode(difficulty, buffer, offset);
+		offset = DataEncoder.EncodeList(victoryConditions, buffer, offset);
+		offset = DataEncoder.EncodeList(victoryConditionGroups, buffer, offset);
+		offset = DataEncoder.EncodeList(victoryMeasurements, buffer, offset);
+		offset = DataEncoder.Encode(medalBoundaries, buffer, offset);
+		return offset;
 	}
 
 	public int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Decode(out difficulty, buffer, offset);
+		offset = DataEncoder.DecodeList(out victoryConditions, buffer, offset);
+		offset = DataEncoder.DecodeList(out victoryConditionGroups, buffer, offset);
+		offset = DataEncoder.DecodeList(out victoryMeasurements, buffer, offset);
+		offset = DataEncoder.Decode(out medalBoundaries, buffer, offset);
+		return offset;
 	}
 }

@@ -21,9 +21,14 @@ public class WaterContent : Entity
 	}
 
 #region Overrides
+	public override string ToString()
+	{
+		return "WaterContent[{0}] {1} {2}".FormatString(uid, typeId, occupierData.mainBaseLayer.coord);
+	}
+
 	public override void OnPostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 9");
+		base.OnPostDeserialise();
 	}
 #endregion
 }

@@ -6,21 +6,26 @@ using System.Collections.Generic;
 public class WaterContentGroup : ISerialisable
 {
 	public int id;
+	int[] ppMemberUIds;
 	public WaterContentID typeId;
 	public List<WaterContent> waterContents = new List<WaterContent>();
 
 	public void OnPostDeserialise()
 	{
-		throw new System.NotImplementedException("issue 9");
+		waterContents = Game.instance.GetEntitiesByUIds<WaterContent>(ppMemberUIds);
 	}
 
 	public int Serialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Encode(id, buffer, offset);
+		offset = DataEncoder.Encode(typeId, buffer, offset);
+		return DataEncoder.EncodeEntities(waterContents, buffer, offset);
 	}
 
 	public int Deserialise(byte[] buffer, int offset)
 	{
-		throw new System.NotImplementedException("issue 9");
+		offset = DataEncoder.Decode(out id, buffer, offset);
+		offset = DataEncoder.Decode(out typeId, buffer, offset);
+		return DataEncoder.DecodeEntities(out ppMemberUIds, buffer, offset);
 	}
 }
