@@ -463,7 +463,7 @@ public partial class Game {
         // entrance is enough. The reason for the last failing entrance is still left in
         // validityResult.
         for (int i = allCheckableLayers.Count; i-- > 0;) {
-            if (!IsValidBuildingEntranceLayer(player, allCheckableLayers[i], territoryOwnershipRequirementType, isImpermanentOccupyTest, validityResult)) {
+            if (!IsValidBuildingEntranceLayer(player, allCheckableLayers[i], territoryOwnershipRequirementType, isImpermanentOccupyTest, validityResult) && !(isBypassWaterChecks && validityResult.type == ValidityResultType.Entrance_Below_Water)) {
                 allCheckableLayers.RemoveAt(i);
             }
         }
@@ -625,7 +625,7 @@ public partial class Game {
                 var waterLayerCheck = floorData.GetTopWaterLayer(newCoord);
                 // A hard occupier is reported before any soft occupier. With only soft occupiers,
                 // the first one's uid is reported.
-                if (doesNeedUnOccupied && waterLayerCheck.IsOccupiedIncSoft()) {
+                if (!isBypassWaterChecks && doesNeedUnOccupied && waterLayerCheck.IsOccupiedIncSoft()) {
                     if (waterLayerCheck.occupier != null) {
                         validityResult.type = ValidityResultType.Tile_Occupied;
                         validityResult.coord = waterLayerCheck.coord;

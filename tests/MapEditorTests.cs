@@ -173,4 +173,19 @@ public class MapEditorTests
 		Assert.NotNull(game.playerManager.players[1].ai2);
 		Assert.Empty(game.utilities);
 	}
+
+	[Fact]
+	public void ScenarioPlaysThroughPlayScenarioCoAsTheMultiplayerPathDoes()
+	{
+		string dir = Directory.CreateTempSubdirectory().FullName;
+		System.Environment.SetEnvironmentVariable("SCENARIO_DIR", dir);
+		Editor(Details + "call Game SaveScenarioEditorMap Saved\n");
+		ScenarioGame scenarioGame = ResourceSingleton<ScenarioManager>.Instance.LoadScenarioGame(new ScenarioFile(Path.Combine(dir, "Saved.scenario")));
+
+		Game game = Game.instance = new Game();
+		CoreManager.instance.StartCoroutine(game.PlayScenarioCo(scenarioGame, ScenarioDifficulty.HARD, false, 0, null, null));
+		Run("frames 2\n");
+		Assert.Equal(ScenarioDifficulty.HARD, game.scenarioData.difficulty);
+		Assert.Equal(new[] { new FloorIntVector2(14, 25), new FloorIntVector2(30, 25) }, game.playerManager.players.Select(p => p.headquarters.occupierData.mainBaseLayer.coord + FloorIntVector2.NORTH));
+	}
 }
