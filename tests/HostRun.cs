@@ -6,7 +6,7 @@ using Xunit;
 
 /// <summary>
 /// Runs host script lines in this process and returns what they printed. Each run starts from a
-/// fresh Game, as a new game from the menu would.
+/// fresh Game at normal speed, as a new game from the menu would.
 /// </summary>
 public static class HostRun
 {
@@ -16,6 +16,7 @@ public static class HostRun
 		if (isNewGame)
 		{
 			Game.instance = new Game();
+			CoreManager.instance.SetGameSpeed(1, false);
 		}
 		TextWriter previous = Console.Out;
 		StringWriter output = new StringWriter();
