@@ -165,6 +165,24 @@ public class WorldTests
 	}
 
 	[Fact]
+	public void AnimalAndProjectileBelongToTheirBuildingsOwnerUntilDestroyed()
+	{
+		Game game = StartGame();
+		Building building = P(1).headquarters;
+		Animal animal = game.CreateAnimal(AnimalID.Sheep, building.occupierData.mainBaseLayer, building, null);
+		Projectile projectile = game.CreateProjectile(ProjectileID.Cannonball, building, true, 5);
+		Assert.Same(P(1), animal.ownerData.owner);
+		Assert.Same(P(1), projectile.ownerData.owner);
+		Assert.Same(animal, game.entityDict[animal.uid]);
+		Assert.Same(projectile, game.entityDict[projectile.uid]);
+		game.DestroyAnimal(animal);
+		game.DestroyProjectile(projectile);
+		Assert.Empty(game.animals);
+		Assert.Empty(game.projectiles);
+		Assert.False(game.entityDict.ContainsKey(animal.uid) || game.entityDict.ContainsKey(projectile.uid));
+	}
+
+	[Fact]
 	public void IceOccupiesWaterAndUtilityNeedsFreeDryLand()
 	{
 		Game game = StartGame();
