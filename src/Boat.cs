@@ -27,11 +27,6 @@ public class Boat : Entity
 	}
 
 #region Overrides
-	public override void OnPostDeserialise()
-	{
-		base.OnPostDeserialise();
-	}
-
 	public override string ToString()
 	{
 		return "Boat[{0}] {1}".FormatString(uid, typeId);

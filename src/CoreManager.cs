@@ -90,7 +90,7 @@ public class CoreManager : MonoBehaviour
 	/// </summary>
 	public void SetGameSpeed(int speedIndex, bool isUserChange)
 	{
-		gameSpeedIndex = System.Math.Clamp(speedIndex, 0, gameSpeeds.Length - 1);
+		gameSpeedIndex = speedIndex;
 		if (gameSpeedIndex == 0)
 		{
 			tickCredit = 0;

@@ -11,8 +11,6 @@ using System.Text;
 /// </summary>
 public static class DataEncoder
 {
-	static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
-
 #region Primitives
 	public static int Encode(int value, byte[] buffer, int offset)
 	{
@@ -373,7 +371,7 @@ public static class DataEncoder
 		for (int i = 0; i < count; i++)
 		{
 			offset = Decode(out string typeName, buffer, offset);
-			T item = (T)Activator.CreateInstance(ResolveType(typeName), true);
+			T item = (T)Activator.CreateInstance(Type.GetType(typeName, true), true);
 			offset = item.Deserialise(buffer, offset);
 			list.Add(item);
 		}
@@ -463,17 +461,4 @@ public static class DataEncoder
 		return offset;
 	}
 #endregion
-
-	static Type ResolveType(string typeName)
-	{
-		lock (typeCache)
-		{
-			if (!typeCache.TryGetValue(typeName, out Type type))
-			{
-				type = Type.GetType(typeName, true);
-				typeCache[typeName] = type;
-			}
-			return type;
-		}
-	}
 }

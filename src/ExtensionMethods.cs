@@ -44,11 +44,6 @@ public static class ExtensionMethods
 	/// </summary>
 	public static string ParseGameText(this string text)
 	{
-		if (text == null)
-		{
-			return null;
-		}
-
 		return text.Replace("\\n", "\n");
 	}
 
@@ -57,11 +52,6 @@ public static class ExtensionMethods
 	/// </summary>
 	public static string ToHotkey(this string keyName)
 	{
-		if (keyName == null)
-		{
-			return null;
-		}
-
 		return keyName.ToUpperInvariant();
 	}
 

@@ -45,7 +45,7 @@ public class Flag : Entity
 	/// </summary>
 	public void RefreshAllItemRoutes()
 	{
-		// No item waits at or travels through a flag until item transport (issue 6) exists.
+		// Sourced items go straight from storage to storage (RoutePathfinder.Source), so none waits at a flag.
 	}
 
 	int[] ppOwnerBuildingUIds;

@@ -6,10 +6,6 @@ public class FloorIntVector2Corner
 	public FloorIntVector2 coord;
 	public int cornerIndex;
 
-	public FloorIntVector2Corner()
-	{
-	}
-
 	public FloorIntVector2Corner(FloorIntVector2 coord, int cornerIndex)
 	{
 		this.coord = coord;

@@ -68,10 +68,5 @@ public class Flora : Entity
 	{
 		return "{0}[{1}] {2} {3}".FormatString(GetType().Name, uid, typeId, occupierData != null && occupierData.mainBaseLayer != null ? occupierData.mainBaseLayer.coord.ToString() : "-");
 	}
-
-	public override void OnPostDeserialise()
-	{
-		base.OnPostDeserialise();
-	}
 #endregion
 }

@@ -37,9 +37,6 @@ public class FloraInfo : EntityInfo
 		set => typeId = (FloraID)value;
 	}
 
-	/// <summary>
-	/// Own fields are written before the base class fields; the enums go as ints.
-	/// </summary>
 	public override int Serialise(byte[] buffer, int offset)
 	{
 		offset = DataEncoder.EncodeList(baseOffsets,     buffer, offset);

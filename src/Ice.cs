@@ -16,11 +16,4 @@ public class Ice : Entity
 		AddDataComponent(new EntityOccupierData());
 		occupierData.OccupyLayers(layer, new List<FloorTileLayer>(), FloorIntVector2.DEFAULT_ROTATION, FloorTileLayer.OccupierType.HARD);
 	}
-
-#region Overrides
-	public override void OnPostDeserialise()
-	{
-		base.OnPostDeserialise();
-	}
-#endregion
 }

@@ -30,8 +30,7 @@ public class Item : Entity
 	}
 
 	/// <summary>
-	/// Releases the item's demand and route before it is destroyed; shouldRedemand asks for a
-	/// replacement.
+	/// Leaves its storage and demand before it is destroyed; shouldRedemand asks for a replacement.
 	/// </summary>
 	public void OnPreDestroy(bool shouldRedemand)
 	{

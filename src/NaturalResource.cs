@@ -25,11 +25,4 @@ public class NaturalResource : Entity
 		occupierData.mainBaseLayer.SetIsPassable(true);
 		base.OnDestroy();
 	}
-
-#region Overrides
-	public override void OnPostDeserialise()
-	{
-		base.OnPostDeserialise();
-	}
-#endregion
 }

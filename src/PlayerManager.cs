@@ -34,8 +34,7 @@ public class PlayerManager : ISerialisable
 	#region Creation
 
 	/// <summary>
-	/// Creates the players of a generated map from their specs, with the map's and the game's
-	/// overrides applied.
+	/// Creates the players from their specs, each with its headquarters on its start coord.
 	/// </summary>
 	public void CreateRandomPlayers(List<PlayerSpec> playerSpecs, PlayerOverrideInfo playerOverrideInfo, PlayerOverridesInfo playerOverridesInfo)
 	{

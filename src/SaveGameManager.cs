@@ -52,37 +52,19 @@ public class SaveGameManager : ResourceSingleton<SaveGameManager>
 	}
 
 	/// <summary>
-	/// Reads the named save into tempGameBuffer and returns its header; null (with an error) when
-	/// the file is missing or cut short.
+	/// Reads the named save into tempGameBuffer and returns its header.
 	/// </summary>
 	public SaveGame Load(string name)
 	{
 		string path = GetPath(name);
-		if (!File.Exists(path))
-		{
-			Debug.LogError("No save file " + path);
-			return null;
-		}
 		byte[] data = File.ReadAllBytes(path);
 		SaveGame saveGame = new SaveGame() { scenarioData = new ScenarioData() };
-		try
-		{
-			int offset = DataEncoder.Decode(out saveGame.bundleVersion, data, 0);
-			offset = DataEncoder.Decode(out saveGame.scenarioData.scenarioId, data, offset);
-			offset = DataEncoder.Decode(out saveGame.scenarioData.difficulty, data, offset);
-			offset = DataEncoder.DecodeList(out saveGame.activeModInstances, data, offset);
-			offset = DataEncoder.Decode(out lastTempGameBufferLength, data, offset);
-			if (lastTempGameBufferLength < 0 || offset + lastTempGameBufferLength > data.Length)
-			{
-				throw new ArgumentOutOfRangeException(nameof(data));
-			}
-			Buffer.BlockCopy(data, offset, tempGameBuffer, 0, lastTempGameBufferLength);
-		}
-		catch (Exception e) when (e is ArgumentOutOfRangeException || e is IndexOutOfRangeException)
-		{
-			Debug.LogError("The save file " + path + " is truncated (" + data.Length + " bytes)");
-			return null;
-		}
+		int offset = DataEncoder.Decode(out saveGame.bundleVersion, data, 0);
+		offset = DataEncoder.Decode(out saveGame.scenarioData.scenarioId, data, offset);
+		offset = DataEncoder.Decode(out saveGame.scenarioData.difficulty, data, offset);
+		offset = DataEncoder.DecodeList(out saveGame.activeModInstances, data, offset);
+		offset = DataEncoder.Decode(out lastTempGameBufferLength, data, offset);
+		Buffer.BlockCopy(data, offset, tempGameBuffer, 0, lastTempGameBufferLength);
 		Debug.Log("Loaded " + path + " - bundleVersion:" + saveGame.bundleVersion + ", bytes:" + lastTempGameBufferLength);
 		return saveGame;
 	}
@@ -93,11 +75,8 @@ public class SaveGameManager : ResourceSingleton<SaveGameManager>
 	public void LoadGame(string name)
 	{
 		SaveGame saveGame = Load(name);
-		if (saveGame != null)
-		{
-			Game.instance = new Game();
-			CoreManager.instance.StartCoroutine(Game.instance.LoadSaveGameCo(saveGame, false, null));
-		}
+		Game.instance = new Game();
+		CoreManager.instance.StartCoroutine(Game.instance.LoadSaveGameCo(saveGame, false, null));
 	}
 
 	/// <summary>
@@ -106,10 +85,7 @@ public class SaveGameManager : ResourceSingleton<SaveGameManager>
 	public void ReplayGame(string name)
 	{
 		SaveGame saveGame = Load(name);
-		if (saveGame != null)
-		{
-			Game.instance = new Game();
-			CoreManager.instance.StartCoroutine(Game.instance.ReplaySaveGameCo(saveGame));
-		}
+		Game.instance = new Game();
+		CoreManager.instance.StartCoroutine(Game.instance.ReplaySaveGameCo(saveGame));
 	}
 }

@@ -1,6 +1,5 @@
 /// <summary>
-/// Records a sync check sample in a single player game, so a replay can compare its own state
-/// at the same tick.
+/// A single player game's sync check sample, kept in the command history so replays carry it.
 /// </summary>
 public class SyncCheckUserCommand : UserCommand
 {

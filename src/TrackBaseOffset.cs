@@ -8,9 +8,6 @@ public class TrackBaseOffset : ISerialisable
 	public FloorIntVector2 coord;
 	public int[] heightChanges;
 
-	/// <summary>
-	/// The corner heights are written as a count (-1 for none) and then each value.
-	/// </summary>
 	public int Serialise(byte[] buffer, int offset)
 	{
 		offset = DataEncoder.EncodeObj(coord, buffer, offset);

@@ -16,9 +16,6 @@ public class TrainInfo : EntityInfo
 		set => typeId = (TrainID)value;
 	}
 
-	/// <summary>
-	/// Own fields are written before the base class fields; the ids go as ints.
-	/// </summary>
 	public override int Serialise(byte[] buffer, int offset)
 	{
 		offset = DataEncoder.Encode(amountOfHoppers, buffer, offset);

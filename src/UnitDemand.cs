@@ -15,7 +15,7 @@ public class UnitDemand : ISerialisable
 	int ppSourcingEntityUId;
 
 	/// <summary>
-	/// Links sourcingEntity and player from the uids read by Deserialise.
+	/// Links sourcingEntity from the uid read by Deserialise.
 	/// </summary>
 	public void OnPostDeserialise()
 	{

@@ -25,10 +25,5 @@ public class WaterContent : Entity
 	{
 		return "WaterContent[{0}] {1} {2}".FormatString(uid, typeId, occupierData.mainBaseLayer.coord);
 	}
-
-	public override void OnPostDeserialise()
-	{
-		base.OnPostDeserialise();
-	}
 #endregion
 }

@@ -34,9 +34,6 @@ public class WaterContentInfo : EntityInfo
 		set => typeId = (WaterContentID)value;
 	}
 
-	/// <summary>
-	/// Own fields are written before the base class fields.
-	/// </summary>
 	public override int Serialise(byte[] buffer, int offset)
 	{
 		offset = DataEncoder.EncodeList(baseOffsets, buffer, offset);

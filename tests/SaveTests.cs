@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -180,19 +179,5 @@ public class SaveTests
 		game.CancelReplay();
 		Assert.Equal(new[] { 2, 3 }, game.allUserCommandsTimestampDict.Keys.OrderBy(k => k));
 		Assert.Equal(Game.PlaybackMode.DEFAULT, game.playbackMode);
-	}
-
-	[Fact]
-	public void TruncatedSaveIsRefusedWithAnError()
-	{
-		HostRun.Run(NewGame + "call SaveGameManager Save cut\n");
-		string path = Saves.GetPath("cut");
-		byte[] data = File.ReadAllBytes(path);
-		File.WriteAllBytes(path, data.Take(data.Length / 2).ToArray());
-		Game before = Game.instance;
-		string output = HostRun.Run("call SaveGameManager LoadGame cut\nframes 1\n", false);
-		Assert.Contains("is truncated", output);
-		Assert.Same(before, Game.instance);
-		Assert.Null(Saves.Load("missing-save"));
 	}
 }

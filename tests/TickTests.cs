@@ -6,9 +6,9 @@ public class TickTests
 {
 	const string NewGame = "call Game PlayRandomGameCo {\"seed\":1,\"width\":48,\"height\":48,\"players\":[{\"name\":\"A\"},{\"name\":\"B\",\"isAI\":true}]} \"\" false [] false\n";
 
-	static Game Start(int tickLimit = 0)
+	static Game Start()
 	{
-		HostRun.Run(NewGame.Replace("\"seed\":1", "\"seed\":1,\"tickLimit\":" + tickLimit));
+		HostRun.Run(NewGame);
 		BugReportManager.bugs.Clear();
 		return Game.instance;
 	}

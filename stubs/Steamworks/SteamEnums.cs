@@ -26,9 +26,7 @@ namespace Steamworks
 	public enum ERemoteStoragePublishedFileVisibility
 	{
 		k_ERemoteStoragePublishedFileVisibilityPublic = 0,
-		k_ERemoteStoragePublishedFileVisibilityFriendsOnly = 1,
 		k_ERemoteStoragePublishedFileVisibilityPrivate = 2,
-		k_ERemoteStoragePublishedFileVisibilityUnlisted = 3,
 	}
 
 	/// <summary>Which kind of workshop content a query matches.</summary>
@@ -41,7 +39,6 @@ namespace Steamworks
 	public enum EUGCQuery
 	{
 		k_EUGCQuery_RankedByVote = 0,
-		k_EUGCQuery_RankedByPublicationDate = 1,
 	}
 
 	/// <summary>Which of a user's workshop lists a query reads.</summary>

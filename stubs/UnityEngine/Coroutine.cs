@@ -7,8 +7,6 @@ namespace UnityEngine
 {
 	public class Coroutine
 	{
-		public readonly MonoBehaviour owner;
-
 		/// <summary>
 		/// The routine and the nested IEnumerators it yielded; the top one runs.
 		/// </summary>
@@ -26,9 +24,8 @@ namespace UnityEngine
 		/// </summary>
 		public bool isFailed { get; private set; }
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+		internal Coroutine(IEnumerator routine)
 		{
-			this.owner = owner;
 			stack.Push(routine);
 		}
 

@@ -10,7 +10,7 @@ namespace UnityEngine
 
 		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
-			Coroutine coroutine = new Coroutine(owner, routine);
+			Coroutine coroutine = new Coroutine(routine);
 			running.Add(coroutine);
 			coroutine.Step();
 			if (coroutine.isDone)
@@ -18,16 +18,6 @@ namespace UnityEngine
 				running.Remove(coroutine);
 			}
 			return coroutine;
-		}
-
-		internal static void Stop(Coroutine coroutine)
-		{
-			if (coroutine == null)
-			{
-				return;
-			}
-			coroutine.Stop();
-			running.Remove(coroutine);
 		}
 
 		/// <summary>

@@ -26,11 +26,6 @@ namespace UnityEngine
 			Console.Out.WriteLine("ERROR: " + Text(message));
 		}
 
-		public static void LogErrorFormat(string format, params object[] args)
-		{
-			Console.Out.WriteLine("ERROR: " + string.Format(CultureInfo.InvariantCulture, format, args));
-		}
-
 		static string Text(object message)
 		{
 			return message == null ? "Null" : Convert.ToString(message, CultureInfo.InvariantCulture);

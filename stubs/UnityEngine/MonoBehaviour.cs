@@ -24,11 +24,6 @@ namespace UnityEngine
 			return CoroutineRunner.Start(this, routine);
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			CoroutineRunner.Stop(routine);
-		}
-
 		public static void print(object message)
 		{
 			Debug.Log(message);
