@@ -32,6 +32,33 @@ public class TransportBoat : Boat
 		layer = targetPort.occupierData.mainBaseLayer;
 	}
 
+	int[] ppWorkerUnitUIds;
+	int ppTargetPortUId, ppDockedPortUId;
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.EncodeEntities(workerUnits, buffer, offset);
+		offset = DataEncoder.EncodeEntity(targetPort, buffer, offset);
+		offset = DataEncoder.EncodeEntity(dockedPort, buffer, offset);
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.DecodeEntities(out ppWorkerUnitUIds, buffer, offset);
+		offset = DataEncoder.Decode(out ppTargetPortUId, buffer, offset);
+		offset = DataEncoder.Decode(out ppDockedPortUId, buffer, offset);
+		return base.Deserialise(buffer, offset);
+	}
+
+	public override void OnPostDeserialise()
+	{
+		base.OnPostDeserialise();
+		workerUnits = Game.instance.GetEntitiesByUIds<Unit>(ppWorkerUnitUIds);
+		targetPort = Game.instance.GetEntityByUId<Building>(ppTargetPortUId);
+		dockedPort = Game.instance.GetEntityByUId<Building>(ppDockedPortUId);
+	}
+
 	public override string ToString()
 	{
 		return "TransportBoat[{0}] {1} docked:{2} workers:{3}".FormatString(uid, typeId, dockedPort, workerUnits.ConvertAll(_unit => _unit.typeId + "#" + _unit.uid).PrintList());

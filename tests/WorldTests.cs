@@ -162,6 +162,13 @@ public class WorldTests
 		Assert.Equal(UnitID.CARRIER, carrier.typeId);
 		Assert.Same(boat, carrier.parentEntity);
 		Assert.Contains(carrier, P(0).units);
+
+		// A loaded game keeps the boat docked with its crew.
+		HostRun.Run("call SaveGameManager Save boat\n", false);
+		HostRun.Run("call SaveGameManager LoadGame boat\nframes 1\n");
+		TransportBoat loaded = (TransportBoat)Assert.Single(Game.instance.boats);
+		Assert.Equal(port.uid, loaded.dockedPort.uid);
+		Assert.Equal(carrier.uid, Assert.Single(loaded.workerUnits).uid);
 	}
 
 	[Fact]
