@@ -42,7 +42,7 @@ public class Flora : Entity
 		this.presetColour2 = presetColour2;
 		FloraInfo floraInfo = GetInfo<FloraInfo>();
 		List<FloorTileLayer> layers = new List<FloorTileLayer>();
-		foreach(FloraInfo.BaseOffset offset in floraInfo.baseOffsets)
+		foreach(BuildingBaseOffset offset in floraInfo.baseOffsets)
 		{
 			FloorTileLayer layer = Game.instance.floorData.GetLandLayer(mainBaseLayer.coord + FloorIntVector2.Rotate(offset.coord, rotation.ToRotationInt()));
 			if(layer != null)

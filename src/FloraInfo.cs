@@ -6,26 +6,8 @@ using System.Collections.Generic;
 /// </summary>
 public class FloraInfo : EntityInfo
 {
-	/// <summary>
-	/// One cell a flora covers, relative to its main cell.
-	/// </summary>
-	public class BaseOffset : ISerialisable
-	{
-		public FloorIntVector2 coord;
-
-		public int Serialise(byte[] buffer, int offset)
-		{
-			return DataEncoder.EncodeObj(coord, buffer, offset);
-		}
-
-		public int Deserialise(byte[] buffer, int offset)
-		{
-			return DataEncoder.DecodeObj<FloorIntVector2>(out coord, buffer, offset);
-		}
-	}
-
 	public FloraID typeId;
-	public List<BaseOffset> baseOffsets = new List<BaseOffset>();
+	public List<BuildingBaseOffset> baseOffsets = new List<BuildingBaseOffset>();
 
 	public Flora.Category category;
 	public FloorTileLayer.OccupierType occupierType;

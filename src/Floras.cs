@@ -21,7 +21,7 @@ public class Floras
 		{
 			for (int y = -1; y <= 1; y++)
 			{
-				mountainMine.baseOffsets.Add(new FloraInfo.BaseOffset() { coord = new FloorIntVector2(x, y) });
+				mountainMine.baseOffsets.Add(new BuildingBaseOffset() { coord = new FloorIntVector2(x, y) });
 			}
 		}
 		infos.Add(mountainMine);
@@ -39,7 +39,7 @@ public class Floras
 		{
 			for (int y = 0; y > -depth; y--)
 			{
-				info.baseOffsets.Add(new FloraInfo.BaseOffset() { coord = new FloorIntVector2(x, y) });
+				info.baseOffsets.Add(new BuildingBaseOffset() { coord = new FloorIntVector2(x, y) });
 			}
 		}
 		return info;

@@ -6,26 +6,8 @@ using System.Collections.Generic;
 /// </summary>
 public class WaterContentInfo : EntityInfo
 {
-	/// <summary>
-	/// One cell a water content covers, relative to its main cell.
-	/// </summary>
-	public class BaseOffset : ISerialisable
-	{
-		public FloorIntVector2 coord;
-
-		public int Serialise(byte[] buffer, int offset)
-		{
-			return DataEncoder.EncodeObj(coord, buffer, offset);
-		}
-
-		public int Deserialise(byte[] buffer, int offset)
-		{
-			return DataEncoder.DecodeObj<FloorIntVector2>(out coord, buffer, offset);
-		}
-	}
-
 	public WaterContentID typeId;
-	public List<BaseOffset> baseOffsets = new List<BaseOffset>();
+	public List<BuildingBaseOffset> baseOffsets = new List<BuildingBaseOffset>();
 
 #region Overrides
 	public override byte byteTypeId

@@ -10,10 +10,10 @@ public class WaterContents
 		List<WaterContentInfo> infos = new List<WaterContentInfo>();
 
 		// A shoal of fish spreads over its cell and the one east of it.
-		infos.Add(new WaterContentInfo() { typeId = WaterContentID.Fish, type = EntityInfo.Type.WATER_CONTENT, name = "Fish", baseOffsets = new List<WaterContentInfo.BaseOffset>()
+		infos.Add(new WaterContentInfo() { typeId = WaterContentID.Fish, type = EntityInfo.Type.WATER_CONTENT, name = "Fish", baseOffsets = new List<BuildingBaseOffset>()
 		{
-			new WaterContentInfo.BaseOffset() { coord = new FloorIntVector2(0, 0) },
-			new WaterContentInfo.BaseOffset() { coord = new FloorIntVector2(1, 0) },
+			new BuildingBaseOffset() { coord = new FloorIntVector2(0, 0) },
+			new BuildingBaseOffset() { coord = new FloorIntVector2(1, 0) },
 		} });
 
 		return infos;
