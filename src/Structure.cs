@@ -58,10 +58,6 @@ public class Structure : Entity
 		{
 			parentBuilding.structuresData.structures.Add(this);
 		}
-		if(parentBuilding != null && parentBuilding.trainStationData != null && this is TrainPlatformLayer platformLayer)
-		{
-			parentBuilding.trainStationData.AddPlatformLayer(platformLayer);
-		}
 	}
 
 	/// <summary>
@@ -119,11 +115,6 @@ public class Structure : Entity
 		if(parentBuilding != null && parentBuilding.structuresData != null)
 		{
 			parentBuilding.structuresData.structures.Remove(this);
-		}
-		if(parentBuilding != null && parentBuilding.trainStationData != null)
-		{
-			parentBuilding.trainStationData.platforms.ForEach(_platform => _platform.platformLayers.Remove(this as TrainPlatformLayer));
-			parentBuilding.trainStationData.platforms.RemoveAll(_platform => _platform.platformLayers.Count == 0);
 		}
 		Game.instance.unownedStructures.Remove(this);
 		base.OnDestroy();

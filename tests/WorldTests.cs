@@ -219,13 +219,11 @@ public class WorldTests
 		List<FloorTileLayer> row = FindRow(P(0), n, r => r.All(l => TrackValid(TrackID.STANDARD, l, r[0].avgUpperHeight, null, ref result) && game.floorData.GetLandLayer(l.coord + FloorIntVector2.NORTH).occupier == null));
 		int height = row[0].avgUpperHeight;
 		tracks = row.Select(l => game.CreateTrack(TrackID.STANDARD, P(0), l, FloorIntVector2.EAST, height, TrackLandMode.Land, null)).ToList();
-		TrainStationPlatform platform = new TrainStationPlatform();
 		foreach (FloorTileLayer layer in row.Select(l => game.floorData.GetLandLayer(l.coord + FloorIntVector2.NORTH)))
 		{
 			layer.Flatten(height + 2);
-			platform.platformLayers.Add((TrainPlatformLayer)game.CreateStructure(StructureID.Train_Platform, layer, FloorIntVector2.NORTH, P(0), station));
+			game.CreateStructure(StructureID.Train_Platform, layer, FloorIntVector2.NORTH, P(0), station);
 		}
-		station.trainStationData.platforms.Add(platform);
 		return station;
 	}
 
