@@ -193,11 +193,7 @@ namespace MiroRix.Network
 			offset = DataEncoder.EncodeObj(multiplayerGameSettings, buffer, offset);
 			if (isLoadedGame)
 			{
-				offset = DataEncoder.Encode(saveGame.bundleVersion, buffer, offset);
-				offset = DataEncoder.Encode(saveGame.scenarioData.scenarioId, buffer, offset);
-				offset = DataEncoder.Encode(saveGame.scenarioData.difficulty, buffer, offset);
-				offset = DataEncoder.EncodeList(saveGame.activeModInstances, buffer, offset);
-				offset = DataEncoder.Encode(saveGameManager.tempGameBuffer, buffer, offset, saveGameManager.lastTempGameBufferLength);
+				offset = saveGameManager.EncodeSave(saveGame, buffer, offset);
 			}
 			room.Send(buffer, offset);
 		}
@@ -239,13 +235,7 @@ namespace MiroRix.Network
 					saveGame = null;
 					if (isLoadedGame)
 					{
-						saveGame = new SaveGame() { scenarioData = new ScenarioData() };
-						offset = DataEncoder.Decode(out saveGame.bundleVersion, data, offset);
-						offset = DataEncoder.Decode(out saveGame.scenarioData.scenarioId, data, offset);
-						offset = DataEncoder.Decode(out saveGame.scenarioData.difficulty, data, offset);
-						offset = DataEncoder.DecodeList(out saveGame.activeModInstances, data, offset);
-						DataEncoder.Decode(out byte[] gameData, data, offset);
-						gameData.CopyTo(ResourceSingleton<SaveGameManager>.Instance.tempGameBuffer, 0);
+						saveGame = ResourceSingleton<SaveGameManager>.Instance.DecodeSave(data, offset);
 						Game.instance = new Game();
 					}
 					CoreManager.instance.StartCoroutine(RunGameCo(isLoadedGame, saveGame));

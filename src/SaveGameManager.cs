@@ -36,11 +36,7 @@ public class SaveGameManager : ResourceSingleton<SaveGameManager>
 		lastTempGameBufferLength = game.GetSerialisation(tempGameBuffer);
 		SaveGame saveGame = new SaveGame() { bundleVersion = ResourceSingleton<ProjectRomeSettings>.Instance.bundleVersion, scenarioData = game.scenarioData, activeModInstances = game.activeModIds.ConvertAll(_id => new ModInstance() { id = _id }) };
 		byte[] data = new byte[lastTempGameBufferLength + 64 * 1024];
-		int offset = DataEncoder.Encode(saveGame.bundleVersion, data, 0);
-		offset = DataEncoder.Encode(saveGame.scenarioData.scenarioId, data, offset);
-		offset = DataEncoder.Encode(saveGame.scenarioData.difficulty, data, offset);
-		offset = DataEncoder.EncodeList(saveGame.activeModInstances, data, offset);
-		offset = DataEncoder.Encode(tempGameBuffer, data, offset, lastTempGameBufferLength);
+		int offset = EncodeSave(saveGame, data, 0);
 		Directory.CreateDirectory(saveFolder);
 		using (FileStream stream = File.Create(GetPath(name)))
 		{
@@ -57,15 +53,36 @@ public class SaveGameManager : ResourceSingleton<SaveGameManager>
 	public SaveGame Load(string name)
 	{
 		string path = GetPath(name);
-		byte[] data = File.ReadAllBytes(path);
+		SaveGame saveGame = DecodeSave(File.ReadAllBytes(path), 0);
+		Debug.Log("Loaded " + path + " - bundleVersion:" + saveGame.bundleVersion + ", bytes:" + lastTempGameBufferLength);
+		return saveGame;
+	}
+
+	/// <summary>
+	/// A save as files and the multiplayer setup carry it: its bundle version, scenario and mods, then
+	/// the game's bytes from tempGameBuffer.
+	/// </summary>
+	public int EncodeSave(SaveGame saveGame, byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Encode(saveGame.bundleVersion, buffer, offset);
+		offset = DataEncoder.Encode(saveGame.scenarioData.scenarioId, buffer, offset);
+		offset = DataEncoder.Encode(saveGame.scenarioData.difficulty, buffer, offset);
+		offset = DataEncoder.EncodeList(saveGame.activeModInstances, buffer, offset);
+		return DataEncoder.Encode(tempGameBuffer, buffer, offset, lastTempGameBufferLength);
+	}
+
+	/// <summary>
+	/// Reads what EncodeSave wrote: returns the header and puts the game's bytes in tempGameBuffer.
+	/// </summary>
+	public SaveGame DecodeSave(byte[] data, int offset)
+	{
 		SaveGame saveGame = new SaveGame() { scenarioData = new ScenarioData() };
-		int offset = DataEncoder.Decode(out saveGame.bundleVersion, data, 0);
+		offset = DataEncoder.Decode(out saveGame.bundleVersion, data, offset);
 		offset = DataEncoder.Decode(out saveGame.scenarioData.scenarioId, data, offset);
 		offset = DataEncoder.Decode(out saveGame.scenarioData.difficulty, data, offset);
 		offset = DataEncoder.DecodeList(out saveGame.activeModInstances, data, offset);
 		offset = DataEncoder.Decode(out lastTempGameBufferLength, data, offset);
 		Buffer.BlockCopy(data, offset, tempGameBuffer, 0, lastTempGameBufferLength);
-		Debug.Log("Loaded " + path + " - bundleVersion:" + saveGame.bundleVersion + ", bytes:" + lastTempGameBufferLength);
 		return saveGame;
 	}
 
