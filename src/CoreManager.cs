@@ -1,3 +1,5 @@
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -116,4 +118,43 @@ public class CoreManager : MonoBehaviour
 	{
 		return gameSpeedIndex == 0;
 	}
+
+	#region Starts
+
+	/// <summary>
+	/// Ends the current game: the input state lets go of it and Game.instance is a new Game.
+	/// </summary>
+	public Game NewGame()
+	{
+		InputManager.instance.UnInitGame();
+		return Game.instance = new Game();
+	}
+
+	/// <summary>
+	/// The menus' starts: each runs on a new Game, then sets up fog of war from the players'
+	/// territory and starts the game.
+	/// </summary>
+	public IEnumerator PlayRandomGameCo(MapGenerationSettings mapGenerationSettings, string activeFrontierId, bool isFogOfWar, List<string> activeModIds, bool isDLC1Enabled)
+	{
+		return StartGameCo(NewGame().PlayRandomGameCo(mapGenerationSettings, activeFrontierId, isFogOfWar, activeModIds, isDLC1Enabled));
+	}
+
+	public IEnumerator PlaySandbox(ScenarioGame scenarioGame, SandboxGameSettings sandboxGameSettings, ulong publishedFileId, List<string> injActiveModIds, bool isScenarioTest)
+	{
+		return StartGameCo(NewGame().PlaySandbox(scenarioGame, sandboxGameSettings, publishedFileId, injActiveModIds, isScenarioTest));
+	}
+
+	public IEnumerator StartMapEditorCo(MapGenerationSettings mapGenerationSettings)
+	{
+		return NewGame().StartMapEditorCo(mapGenerationSettings);
+	}
+
+	IEnumerator StartGameCo(IEnumerator setup)
+	{
+		yield return setup;
+		Game.instance.InitAndRefreshFogOfWar();
+		Game.instance.OnStartGame();
+	}
+
+	#endregion
 }

@@ -1398,15 +1398,13 @@ public partial class Game
 	}
 
 	/// <summary>
-	/// The scenario list's play button: loads the file's game data and plays it as a sandbox on a new game.
+	/// The scenario list's play button: loads the file's game data and plays it as a sandbox (a menu start).
 	/// </summary>
 	public static IEnumerator PlayScenarioFileCo(ScenarioFile scenarioFile, SandboxGameSettings sandboxGameSettings)
 	{
 		ScenarioGame scenarioGame = ResourceSingleton<ScenarioManager>.Instance.LoadScenarioGame(scenarioFile);
 		Buffer.BlockCopy(scenarioGame.gameData, 0, ResourceSingleton<SaveGameManager>.Instance.tempGameBuffer, 0, scenarioGame.gameData.Length);
-		InputManager.instance.UnInitGame();
-		instance = new Game();
-		yield return instance.PlaySandbox(scenarioGame, sandboxGameSettings, scenarioGame.workshopPublishedFileId, new List<string>(), false);
+		yield return CoreManager.instance.PlaySandbox(scenarioGame, sandboxGameSettings, scenarioGame.workshopPublishedFileId, new List<string>(), false);
 	}
 
 	#endregion

@@ -79,6 +79,7 @@ namespace MiroRix.Network
 		public IEnumerator StartGameCo(MultiplayerGameSettings multiplayerGameSettings)
 		{
 			this.multiplayerGameSettings = multiplayerGameSettings;
+			CoreManager.instance.NewGame();
 			yield return RunGameCo(false, null);
 		}
 
@@ -89,7 +90,7 @@ namespace MiroRix.Network
 		{
 			this.multiplayerGameSettings = multiplayerGameSettings;
 			saveGame = ResourceSingleton<SaveGameManager>.Instance.Load(saveName);
-			Game.instance = new Game();
+			CoreManager.instance.NewGame();
 			yield return RunGameCo(true, saveGame);
 		}
 
@@ -120,6 +121,7 @@ namespace MiroRix.Network
 				game.StartMultiplayerGame();
 				Send(MessageType.TargetTick, game.mpMaxTick);
 			}
+			game.InitAndRefreshFogOfWar();
 			game.OnStartGame();
 		}
 
@@ -232,12 +234,8 @@ namespace MiroRix.Network
 				case MessageType.GameSetup:
 					offset = DataEncoder.Decode(out bool isLoadedGame, data, offset);
 					offset = DataEncoder.DecodeObj(out multiplayerGameSettings, data, offset);
-					saveGame = null;
-					if (isLoadedGame)
-					{
-						saveGame = ResourceSingleton<SaveGameManager>.Instance.DecodeSave(data, offset);
-						Game.instance = new Game();
-					}
+					saveGame = isLoadedGame ? ResourceSingleton<SaveGameManager>.Instance.DecodeSave(data, offset) : null;
+					CoreManager.instance.NewGame();
 					CoreManager.instance.StartCoroutine(RunGameCo(isLoadedGame, saveGame));
 					return;
 				case MessageType.ClientSetupComplete:

@@ -92,8 +92,7 @@ public class SaveGameManager : ResourceSingleton<SaveGameManager>
 	public void LoadGame(string name)
 	{
 		SaveGame saveGame = Load(name);
-		Game.instance = new Game();
-		CoreManager.instance.StartCoroutine(Game.instance.LoadSaveGameCo(saveGame, false, null));
+		CoreManager.instance.StartCoroutine(CoreManager.instance.NewGame().LoadSaveGameCo(saveGame, false, null));
 	}
 
 	/// <summary>
@@ -102,7 +101,6 @@ public class SaveGameManager : ResourceSingleton<SaveGameManager>
 	public void ReplayGame(string name)
 	{
 		SaveGame saveGame = Load(name);
-		Game.instance = new Game();
-		CoreManager.instance.StartCoroutine(Game.instance.ReplaySaveGameCo(saveGame));
+		CoreManager.instance.StartCoroutine(CoreManager.instance.NewGame().ReplaySaveGameCo(saveGame));
 	}
 }

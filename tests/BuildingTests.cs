@@ -4,7 +4,7 @@ using Xunit;
 
 public class BuildingTests
 {
-	const string NewGame = "call Game PlayRandomGameCo {\"seed\":1,\"width\":40,\"height\":40,\"players\":[{\"name\":\"A\"},{\"name\":\"B\",\"isAI\":true}]} \"\" false [] false\n";
+	const string NewGame = "call CoreManager PlayRandomGameCo {\"seed\":1,\"width\":40,\"height\":40,\"players\":[{\"name\":\"A\"},{\"name\":\"B\",\"isAI\":true}]} \"\" false [] false\n";
 
 	static Game StartGame()
 	{

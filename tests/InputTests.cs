@@ -15,7 +15,7 @@ public class InputTests
 	// A new random game, the sculpt mode set, and a flat 3x3 block of P0's empty land at H around layer.
 	void NewGame(InputManager.InputMode mode, InputSculptState.SculptMode sculptMode = InputSculptState.SculptMode.WHOLE)
 	{
-		HostRun.Run("call Game PlayRandomGameCo {\"seed\":1,\"width\":40,\"height\":40,\"players\":[{\"name\":\"A\"},{\"name\":\"B\",\"isAI\":true}]} \"\" false [] false\nframes 1\n");
+		HostRun.Run("call CoreManager PlayRandomGameCo {\"seed\":1,\"width\":40,\"height\":40,\"players\":[{\"name\":\"A\"},{\"name\":\"B\",\"isAI\":true}]} \"\" false [] false\nframes 1\n");
 		((InputSculptState)InputManager.instance.states[InputManager.InputMode.SCULPT]).ChangeMode(sculptMode);
 		for (int x = 1; x < 39 && layer == null; x++)
 		{

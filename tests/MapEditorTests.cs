@@ -12,7 +12,7 @@ public class MapEditorTests
 
 	static Game Editor(string script = "")
 	{
-		HostRun.Run("call Game StartMapEditorCo {\"seed\":1,\"width\":40,\"height\":40,\"players\":[]}\nframes 1\n" + script);
+		HostRun.Run("call CoreManager StartMapEditorCo {\"seed\":1,\"width\":40,\"height\":40,\"players\":[]}\nframes 1\n" + script);
 		return Game.instance;
 	}
 

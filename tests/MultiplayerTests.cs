@@ -124,7 +124,7 @@ public class MultiplayerTests : IDisposable
 		Assert.Same(G.playerManager.players[0], Player.me);
 		Assert.Equal(50400, G.gameTickLimit);
 		Assert.Equal(0, UnityEngine.QualitySettings.vSyncCount);
-		Assert.Contains("isHost: False, realPlayerCount: 2, me: Player 1 Bob", ClientLog);
+		WaitFor(() => ClientLog.Contains("isHost: False, realPlayerCount: 2, me: Player 1 Bob"));
 		HostUntil(() => G.gameTick > 190);
 		EndGame();
 		Assert.Contains("SYNC CHECK OK - tick: 0", ClientLog);
@@ -153,7 +153,7 @@ public class MultiplayerTests : IDisposable
 	public void LoadSendsTheSaveToTheClientAndBothCarryOnFromItsTick()
 	{
 		ResourceSingleton<SaveGameManager>.Instance.saveFolder = Path.Combine(Path.GetTempPath(), "MultiplayerTests");
-		Host("call Game PlayRandomGameCo {\"seed\":3,\"width\":40,\"height\":40,\"players\":[{\"name\":\"Ann\"},{\"name\":\"Bob\"}]} \"\" false [] false\nframes 30\ncall SaveGameManager Save mp\n", true);
+		Host("call CoreManager PlayRandomGameCo {\"seed\":3,\"width\":40,\"height\":40,\"players\":[{\"name\":\"Ann\"},{\"name\":\"Bob\"}]} \"\" false [] false\nframes 30\ncall SaveGameManager Save mp\n", true);
 		int savedTick = G.gameTick;
 		Host("call GameNetworkManager Connect true\ncall CoreManager SetGameSpeed 3 false\n");
 		StartClient();
@@ -177,7 +177,7 @@ public class MultiplayerTests : IDisposable
 	// Rules of the networked tick, on a single-player game switched to networked.
 	void NetworkedGame()
 	{
-		HostRun.Run("call CoreManager SetGameSpeed 1 false\ncall Game PlayRandomGameCo {\"seed\":1,\"width\":32,\"height\":32,\"players\":[{\"name\":\"A\"},{\"name\":\"B\"}]} \"\" false [] false\n");
+		HostRun.Run("call CoreManager SetGameSpeed 1 false\ncall CoreManager PlayRandomGameCo {\"seed\":1,\"width\":32,\"height\":32,\"players\":[{\"name\":\"A\"},{\"name\":\"B\"}]} \"\" false [] false\n");
 		G.networkMode = Game.NetworkMode.NETWORKED;
 		GameNetworkManager.instance.realPlayerCount = 2;
 	}

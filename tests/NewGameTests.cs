@@ -7,13 +7,13 @@ public class NewGameTests
 
 	static Game PlayRandom(string extraSettings = "", bool isFogOfWar = false, bool isDLC1Enabled = false)
 	{
-		HostRun.Run("call Game PlayRandomGameCo {" + twoPlayers + extraSettings + "} \"\" " + (isFogOfWar ? "true" : "false") + " [] " + (isDLC1Enabled ? "true" : "false") + "\n");
+		HostRun.Run("call CoreManager PlayRandomGameCo {" + twoPlayers + extraSettings + "} \"\" " + (isFogOfWar ? "true" : "false") + " [] " + (isDLC1Enabled ? "true" : "false") + "\n");
 		return Game.instance;
 	}
 
 	static Game PlaySandbox(string settings)
 	{
-		HostRun.Run("call Game PlaySandbox null {" + settings + ",\"mapGenerationSettings\":{" + twoPlayers + "}} 0 [] false\n");
+		HostRun.Run("call CoreManager PlaySandbox null {" + settings + ",\"mapGenerationSettings\":{" + twoPlayers + "}} 0 [] false\n");
 		return Game.instance;
 	}
 
@@ -36,6 +36,17 @@ public class NewGameTests
 		// Without the DLC its building is not in the codex.
 		Assert.False(game.codex.TryGetInfo(EntityInfo.Type.BUILDING, (byte)BuildingID.Floating_Watchtower, out _));
 		Assert.Equal(3, game.marketData.traderReputationLevelInfos.Count);
+	}
+
+	[Fact]
+	public void ASecondStartInOneProcessHoldsNoneOfTheFirstGame()
+	{
+		int entityCount = PlayRandom().entityDict.Count;
+		HostRun.Run("call CoreManager PlayRandomGameCo {" + twoPlayers + "} \"\" false [] false\n", false);
+		Assert.Equal(entityCount, Game.instance.entityDict.Count);
+		HostRun.Run("call CoreManager StartMapEditorCo {" + twoPlayers + "}\n", false);
+		Assert.Empty(Game.instance.playerManager.players);
+		Assert.DoesNotContain(Game.instance.entityDict.Values, _entity => _entity is Building || _entity is Flag);
 	}
 
 	[Fact]
@@ -127,7 +138,6 @@ public class NewGameTests
 	public void FogHidesUnexploredTilesAndShowsOwnTerritory()
 	{
 		Game game = PlayRandom(isFogOfWar: true);
-		HostRun.Run("call Game InitAndRefreshFogOfWar\n", false);
 		foreach (Player player in game.playerManager.players)
 		{
 			foreach (FloorTile tile in game.floorData.tiles)
@@ -153,7 +163,6 @@ public class NewGameTests
 	public void WithoutFogNoTileIsUnexplored()
 	{
 		Game game = PlayRandom();
-		HostRun.Run("call Game InitAndRefreshFogOfWar\n", false);
 		foreach (Player player in game.playerManager.players)
 		{
 			foreach (FloorTile tile in game.floorData.tiles)

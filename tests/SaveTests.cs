@@ -4,7 +4,7 @@ using Xunit;
 
 public class SaveTests
 {
-	const string NewGame = "call Game PlayRandomGameCo {\"seed\":1,\"width\":48,\"height\":48,\"players\":[{\"name\":\"Ann\"},{\"name\":\"Bot\",\"isAI\":true}]} \"\" true [] false\nframes 1\n";
+	const string NewGame = "call CoreManager PlayRandomGameCo {\"seed\":1,\"width\":48,\"height\":48,\"players\":[{\"name\":\"Ann\"},{\"name\":\"Bot\",\"isAI\":true}]} \"\" true [] false\nframes 1\n";
 	const string BuildAndRoad = "call Game CreateBuilding Woodcutter LEVEL_1 @41,44 {\"x\":0,\"y\":1} false 0 P0 UNDER_CONSTRUCTION true false\ncall Game CreateRoad Road [\"@41,43\",\"@41,42\"] P0\n";
 	const string Sculpt = "call InputManager SetInputMode SCULPT\nmouse 40.5 40.5\nframes 1\ndown\nframes 1\nmouse 40.5 41.5\nframes 1\nup\nframes 1\ncall InputManager SetInputMode NONE\n";
 

@@ -4,7 +4,7 @@ using Xunit;
 
 public class TickTests
 {
-	const string NewGame = "call Game PlayRandomGameCo {\"seed\":1,\"width\":48,\"height\":48,\"players\":[{\"name\":\"A\"},{\"name\":\"B\",\"isAI\":true}]} \"\" false [] false\n";
+	const string NewGame = "call CoreManager PlayRandomGameCo {\"seed\":1,\"width\":48,\"height\":48,\"players\":[{\"name\":\"A\"},{\"name\":\"B\",\"isAI\":true}]} \"\" false [] false\n";
 
 	static Game Start()
 	{
