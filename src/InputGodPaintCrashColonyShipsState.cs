@@ -197,10 +197,8 @@ public class InputGodPaintCrashColonyShipsState : InputBaseState {
         // set up temp layers
         tempLayers.Clear();
         var baseOffsets = currentFloraInfo.baseOffsets;
-        // The highlight footprint uses unrotated offsets, unlike placement, which rotates them by
-        // currentRotation.
         for (int i = baseOffsets.Count; i-- > 0;) {
-            var coord = targetLayer.coord + baseOffsets[i].coord;
+            var coord = targetLayer.coord + FloorIntVector2.Rotate(baseOffsets[i].coord, currentRotation);
             var layer = Game.instance.floorData.GetLandLayer(coord);
             if (layer != null) {
                 tempLayers.Add(layer);
