@@ -7,11 +7,12 @@ public class ScenarioPlayer
 	public bool isPlayer;
 
 	/// <summary>
-	/// The start marker utility the map editor placed for this player, or null.
+	/// The start marker utility the map editor placed for this player, or null. It is found among the
+	/// utilities, as another occupier (a painted ship) may stand on its tile.
 	/// </summary>
 	public Utility GetStartMarker()
 	{
 		FloorTileLayer layer = hqStartingLayerRef?.GetLayer();
-		return layer != null && layer.occupier is Utility marker && marker.typeId == UtilityID.Scenario_Player_Start_Marker ? marker : null;
+		return Game.instance.utilities.Find((_u) => _u.typeId == UtilityID.Scenario_Player_Start_Marker && _u.occupierData.mainBaseLayer == layer);
 	}
 }

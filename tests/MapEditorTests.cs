@@ -175,6 +175,16 @@ public class MapEditorTests
 	}
 
 	[Fact]
+	public void AShipOnAStartMarkerMakesItInvalidAndSavingStillWorks()
+	{
+		System.Environment.SetEnvironmentVariable("SCENARIO_DIR", Directory.CreateTempSubdirectory().FullName);
+		Game game = Editor(Details + "call InputManager SetInputMode GOD_PAINT_CRASH_COLONY_SHIPS\n" + Click(30.5f, 25.5f));
+		Assert.Equal(L(30, 25), game.editorCurrentScenarioGame.scenarioData.players[1].GetStartMarker().occupierData.mainBaseLayer);
+		Assert.Equal(new[] { VE.Invalid_Starting_Player_Position }, Verify());
+		Assert.DoesNotContain("failed", Run("call Game SaveScenarioEditorMap Ship\n"));
+	}
+
+	[Fact]
 	public void ScenarioPlaysThroughPlayScenarioCoAsTheMultiplayerPathDoes()
 	{
 		string dir = Directory.CreateTempSubdirectory().FullName;
