@@ -13,7 +13,7 @@ public class Buildings
 	{
 		List<BuildingInfo> infos = new List<BuildingInfo>();
 		infos.Add(Create(BuildingID.Headquarters, 3, 3));
-		infos.Add(Create(BuildingID.Colony_Ship, 2, 2));
+		infos.Add(Create(BuildingID.Colony_Ship, 3, 3));
 		infos.Add(Create(BuildingID.Harbour, 2, 2, new ItemAmount() { itemTypeId = ItemID.Wood, amount = 4 }));
 		// The large harbour stands on the shore with a pier on the water behind its middle.
 		BuildingInfo harbourLarge = Create(BuildingID.Harbour_Large, 3, 3, new ItemAmount() { itemTypeId = ItemID.Wood, amount = 6 }, new ItemAmount() { itemTypeId = ItemID.Stone, amount = 2 });

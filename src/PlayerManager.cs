@@ -34,9 +34,10 @@ public class PlayerManager : ISerialisable
 	#region Creation
 
 	/// <summary>
-	/// Creates the players from their specs, each with its headquarters on its start coord.
+	/// Creates the players from their specs, each with its headquarters on its start coord, facing its
+	/// start rotation if given.
 	/// </summary>
-	public void CreateRandomPlayers(List<PlayerSpec> playerSpecs, PlayerOverrideInfo playerOverrideInfo, PlayerOverridesInfo playerOverridesInfo)
+	public void CreateRandomPlayers(List<PlayerSpec> playerSpecs, PlayerOverrideInfo playerOverrideInfo, PlayerOverridesInfo playerOverridesInfo, List<FloorIntVector2> startRotations = null)
 	{
 		Game game = Game.instance;
 		players.Clear();
@@ -59,7 +60,7 @@ public class PlayerManager : ISerialisable
 		for (int i = 0; i < players.Count; i++)
 		{
 			FloorTileLayer startLayer = game.floorData.GetLandLayer(game.floorData.startCoords[i]);
-			players[i].headquarters = game.CreateBuilding(BuildingID.Headquarters, Age.LEVEL_1, startLayer, FloorIntVector2.DEFAULT_ROTATION, false, 0, players[i], Building.State.ACTIVE, true, false);
+			players[i].headquarters = game.CreateBuilding(BuildingID.Headquarters, Age.LEVEL_1, startLayer, startRotations != null ? startRotations[i] : FloorIntVector2.DEFAULT_ROTATION, false, 0, players[i], Building.State.ACTIVE, true, false);
 		}
 	}
 
@@ -84,11 +85,12 @@ public class PlayerManager : ISerialisable
 			hasMe |= isMe;
 			playerSpecs.Add(new PlayerSpec() { name = "Player " + (i + 1), isAI = !isMe });
 		}
-		// The start markers make way for the headquarters built where they stood.
+		// The start markers make way for the headquarters built where they stood, facing their way.
+		List<FloorIntVector2> startRotations = scenarioPlayers.ConvertAll((_sp) => _sp.GetStartMarker().occupierData.rotation);
 		foreach (Utility utility in game.utilities.FindAll((_u) => _u.typeId == UtilityID.Scenario_Player_Start_Marker))
 			game.DestroyUtility(utility);
 		game.floorData.startCoords = scenarioPlayers.ConvertAll((_sp) => _sp.hqStartingLayerRef.coord);
-		CreateRandomPlayers(playerSpecs, null, playerOverridesInfo);
+		CreateRandomPlayers(playerSpecs, null, playerOverridesInfo, startRotations);
 		if (isInitiatedAsAI)
 			Player.me.ai2 = new AI2();
 	}

@@ -185,6 +185,23 @@ public class MapEditorTests
 	}
 
 	[Fact]
+	public void ScenarioStartBuildsOnTheVerifiedFootprintFacingItsMarker()
+	{
+		string dir = Directory.CreateTempSubdirectory().FullName;
+		System.Environment.SetEnvironmentVariable("SCENARIO_DIR", dir);
+		Game editor = Editor(Details + "call Game PlaceScenarioStartMarker -1 0 @14,25 {\"x\":1,\"y\":0}\n");
+		// A rock at the back of the east-facing footprint fails the marker.
+		Flora rock = editor.CreateFlora(FloraID.Rock_Small, L(11, 25), FloorIntVector2.NORTH);
+		Assert.Equal(new[] { VE.Invalid_Starting_Player_Position }, Verify());
+		editor.DestroyFlora(rock);
+		Run("call Game SaveScenarioEditorMap Saved\ncall Game PlayScenarioFileCo {\"path\":\"" + Path.Combine(dir, "Saved.scenario") + "\"} {}\n");
+		Building hq = Game.instance.playerManager.players[0].headquarters;
+		Assert.Equal(FloorIntVector2.EAST, hq.occupierData.rotation);
+		Assert.Equal(new FloorIntVector2(14, 25), hq.occupierData.mainBaseLayer.coord + FloorIntVector2.EAST);
+		Assert.Contains(L(11, 25), hq.occupierData.additionalBaseLayers);
+	}
+
+	[Fact]
 	public void ScenarioPlaysThroughPlayScenarioCoAsTheMultiplayerPathDoes()
 	{
 		string dir = Directory.CreateTempSubdirectory().FullName;
