@@ -437,11 +437,12 @@ public static class Program
 	}
 
 	/// <summary>
-	/// The simple public fields of a ref or out argument, e.g. a ValidityResult's type and coord.
+	/// The simple public fields of a ref or out argument, e.g. a ValidityResult's type and coord; a
+	/// list's items.
 	/// </summary>
 	static string FormatFields(object value)
 	{
-		if (value == null || value.GetType().IsPrimitive || value is string || value.GetType().IsEnum)
+		if (value == null || value.GetType().IsPrimitive || value is string || value.GetType().IsEnum || value is IEnumerable)
 		{
 			return FormatValue(value);
 		}
@@ -468,6 +469,15 @@ public static class Program
 				parts.Add(FormatValue(item));
 			}
 			return "[" + string.Join(", ", parts) + "]";
+		}
+		// An entity without a ToString of its own prints its kind and uid, as those with one do.
+		if (value is Entity entity && entity.ToString() == entity.GetType().ToString())
+		{
+			return entity.GetType().Name + "[" + entity.uid + "]";
+		}
+		if (value is EntityDeployResult deployResult)
+		{
+			return deployResult.isSuccess ? "success" : "error: " + deployResult.error;
 		}
 		return Convert.ToString(value, CultureInfo.InvariantCulture);
 	}

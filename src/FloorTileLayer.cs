@@ -544,8 +544,10 @@ public class FloorTileLayer
 		{
 			return false;
 		}
-		int[] mine = upperHeightData;
-		int[] theirs = other.upperHeightData;
+		// A layer being previewed (its heights stored) joins by its shown heights, so the preview's
+		// neighbour checks see what it would join.
+		int[] mine = isHeightStored ? renderUpperHeightData : upperHeightData;
+		int[] theirs = other.isHeightStored ? other.renderUpperHeightData : other.upperHeightData;
 		if (direction == FloorIntVector2.NORTH)
 		{
 			return mine[0] == theirs[2] && mine[1] == theirs[3];
@@ -667,7 +669,6 @@ public class FloorTileLayer
 
 	public void ResetFromStoredHeight()
 	{
-		System.Array.Copy(storedHeightData, upperHeightData, 4);
 		SetToStoredHeight();
 	}
 
@@ -680,8 +681,7 @@ public class FloorTileLayer
 	public void AdjustCornerHeightFromStored(int cornerIndex, int heightChange, bool isGod = false, bool isAutoTerrain = false)
 	{
 		int height = storedHeightData[cornerIndex] + heightChange;
-		// The preview moves the live heights too, so GetNeighbours sees what the drag joins.
-		upperHeightData[cornerIndex] = renderUpperHeightData[cornerIndex] = isGod ? height : LimitCornerHeight(cornerIndex, height);
+		renderUpperHeightData[cornerIndex] = isGod ? height : LimitCornerHeight(cornerIndex, height);
 		OnChanged(FloorTileLayerRender.RefreshTypes.FLOOR);
 	}
 
@@ -710,13 +710,18 @@ public class FloorTileLayer
 	}
 
 	/// <summary>
-	/// Sets every corner's confirmed and shown height to height.
+	/// Sets every corner's shown height to height, and its confirmed height too unless a sculpt
+	/// preview stored the heights.
 	/// </summary>
 	public void Flatten(int height, bool isAlt = false, bool isAutoTerrain = false)
 	{
 		for (int c = 0; c < 4; c++)
 		{
-			upperHeightData[c] = renderUpperHeightData[c] = height;
+			renderUpperHeightData[c] = height;
+			if (!isHeightStored)
+			{
+				upperHeightData[c] = height;
+			}
 		}
 		OnChanged(FloorTileLayerRender.RefreshTypes.FLOOR);
 	}

@@ -76,6 +76,17 @@ public class InputTests
 	}
 
 	[Fact]
+	public void ModeSwitchMidDragLeavesTheConfirmedHeights()
+	{
+		NewGame(InputManager.InputMode.SCULPT);
+		Drag(0.5f, 0.5f, "call InputManager SetInputMode STRUCTURE\nframes 1\nup\nframes 1\n", 2f);
+
+		Assert.Equal(H + 5, layer.renderUpperHeightData[0]);
+		Assert.Equal(new[] { H, H, H, H }, layer.upperHeightData);
+		Assert.Equal(0, SculptCommandCount());
+	}
+
+	[Fact]
 	public void ScrollWrapsBothWaysAndACornerDragMovesOneCorner()
 	{
 		NewGame(InputManager.InputMode.SCULPT);
