@@ -13,31 +13,26 @@ public class BuildingTrainStationData : EntityDataComponent
 	}
 
 	/// <summary>
-	/// The station's platform layers (its structures) in platforms: a layer joins the platform it lines
-	/// up with (a neighbouring layer facing the same way), else it starts a new one; layers are in
-	/// order along the platform.
+	/// The station's platforms, one for each platformGroupSpec of its info: the platform layers (its
+	/// structures) standing on the spec's offsets, in the spec's order at the station's rotation and
+	/// flip, so the order they were placed in doesn't matter. An offset with no layer is skipped.
 	/// </summary>
 	public List<TrainStationPlatform> platforms
 	{
 		get
 		{
 			List<TrainStationPlatform> result = new List<TrainStationPlatform>();
-			BuildingStructuresData structuresData = ((Building)entity).structuresData;
-			if(structuresData == null)
+			Building station = (Building)entity;
+			List<TrainPlatformLayer> layers = station.structuresData.structures.OfType<TrainPlatformLayer>().ToList();
+			foreach(TrainPlatformGroupSpec spec in station.GetInfo<BuildingInfo>().GetCompInfo<BuildingTrainStationDataInfo>(TypeID.Building_Train_Station).platformGroupSpecs)
 			{
-				return result;
-			}
-			foreach(TrainPlatformLayer layer in structuresData.structures.OfType<TrainPlatformLayer>())
-			{
-				FloorIntVector2 coord = layer.occupierData.mainBaseLayer.coord;
-				TrainStationPlatform platform = result.Find(_platform => _platform.platformLayers.Exists(_layer => _layer.occupierData.rotation == layer.occupierData.rotation && FloorIntVector2.Distance(_layer.occupierData.mainBaseLayer.coord, coord) == 1));
-				if(platform == null)
+				TrainStationPlatform platform = new TrainStationPlatform();
+				foreach(FloorIntVector2 offset in spec.offsets)
 				{
-					platform = new TrainStationPlatform();
-					result.Add(platform);
+					FloorIntVector2 coord = station.occupierData.mainBaseLayer.coord + FloorIntVector2.Rotate(station.isFlipped ? FloorIntVector2.Flip(offset) : offset, station.occupierData.rotation);
+					platform.platformLayers.AddRange(layers.FindAll(_layer => _layer.occupierData.mainBaseLayer.coord == coord));
 				}
-				platform.platformLayers.Add(layer);
-				platform.platformLayers.Sort((_a, _b) => (_a.occupierData.mainBaseLayer.coord.x + _a.occupierData.mainBaseLayer.coord.y).CompareTo(_b.occupierData.mainBaseLayer.coord.x + _b.occupierData.mainBaseLayer.coord.y));
+				result.Add(platform);
 			}
 			return result;
 		}

@@ -241,6 +241,16 @@ public partial class Game
             trains[i].OnPostDeserialise();
         }
 
+        for (int i = 0, iLen = trainEngines.Count; i < iLen; i++)
+        {
+            trainEngines[i].OnPostDeserialise();
+        }
+
+        for (int i = 0, iLen = trainHoppers.Count; i < iLen; i++)
+        {
+            trainHoppers[i].OnPostDeserialise();
+        }
+
         for (int i = 0, iLen = allLoadedBuildings.Count; i < iLen; i++)
         {
             allLoadedBuildings[i].OnPostDeserialise();

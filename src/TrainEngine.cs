@@ -9,6 +9,8 @@ public class TrainEngine : Entity
 		set { byteTypeId = (byte)value; }
 	}
 
+	int ppTrainUId, ppCurrentTrackUId;
+
 	public Train train;
 	public Track currentTrack;
 	public FloorIntVector2 rotation;
@@ -24,5 +26,28 @@ public class TrainEngine : Entity
 	public override string ToString()
 	{
 		return "TrainEngine[{0}] on {1}".FormatString(uid, currentTrack);
+	}
+
+	public override void OnPostDeserialise()
+	{
+		base.OnPostDeserialise();
+		train = Game.instance.GetEntityByUId<Train>(ppTrainUId);
+		currentTrack = Game.instance.GetEntityByUId<Track>(ppCurrentTrackUId);
+	}
+
+	public override int Serialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.EncodeEntity(train, buffer, offset);
+		offset = DataEncoder.EncodeEntity(currentTrack, buffer, offset);
+		offset = DataEncoder.EncodeObj(rotation, buffer, offset);
+		return base.Serialise(buffer, offset);
+	}
+
+	public override int Deserialise(byte[] buffer, int offset)
+	{
+		offset = DataEncoder.Decode(out ppTrainUId, buffer, offset);
+		offset = DataEncoder.Decode(out ppCurrentTrackUId, buffer, offset);
+		offset = DataEncoder.DecodeObj(out rotation, buffer, offset);
+		return base.Deserialise(buffer, offset);
 	}
 }

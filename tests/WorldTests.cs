@@ -207,22 +207,25 @@ public class WorldTests
 		Assert.True(game.IsValidUtilityPosition(UtilityID.Scenario_Player_Start_Marker, FindRow(P(0), 1)[0], FloorIntVector2.NORTH, ref result));
 	}
 
-	// A station whose platform has n platform layers, each with a straight track south of it.
-	static Building StationWithPlatform(int n, out List<Track> tracks)
+	// A station facing rotation with platform layers on its back tiles, placed in the given order (indices
+	// into its platform offsets), each with a straight track behind it; tracks[i] is behind offset i.
+	static Building StationWithPlatform(FloorIntVector2 rotation, int[] order, out List<Track> tracks)
 	{
 		Game game = Game.instance;
-		FloorIntVector2 hq = P(0).headquarters.occupierData.mainBaseLayer.coord;
-		FloorTileLayer spot = game.floorData.tiles.Cast<FloorTile>().OrderBy(t => FloorIntVector2.Distance(t.coord, hq)).Select(t => t.landLayer)
-			.First(l => { ValidityResult r = new ValidityResult(); return game.IsValidBuildingPosition(P(0), l, BuildingID.Train_Station, Age.LEVEL_1, FloorIntVector2.NORTH, false, 0, TerritoryOwnershipRequirementType.PlayerOwnerOnly, false, ref r); });
-		Building station = game.CreateBuilding(BuildingID.Train_Station, Age.LEVEL_1, spot, FloorIntVector2.NORTH, false, 0, P(0), Building.State.ACTIVE, false, false);
 		ValidityResult result = new ValidityResult();
-		List<FloorTileLayer> row = FindRow(P(0), n, r => r.All(l => TrackValid(TrackID.STANDARD, l, r[0].avgUpperHeight, null, ref result) && game.floorData.GetLandLayer(l.coord + FloorIntVector2.NORTH).occupier == null));
+		System.Func<List<FloorTileLayer>, List<FloorTileLayer>> behind = r => rotation == FloorIntVector2.NORTH ? r : Enumerable.Reverse(r).ToList();
+		// The entrance: offset i's track is at the base origin + (i - 1, -2), turned by the rotation.
+		System.Func<List<FloorTileLayer>, FloorTileLayer> spot = r => game.floorData.GetLandLayer(behind(r)[0].coord + FloorIntVector2.Rotate(new FloorIntVector2(1, 3), rotation));
+		List<FloorTileLayer> row = FindRow(P(0), order.Length, r => spot(r) != null && r.All(l => TrackValid(TrackID.STANDARD, l, r[0].avgUpperHeight, null, ref result))
+			&& game.IsValidBuildingPosition(P(0), spot(r), BuildingID.Train_Station, Age.LEVEL_1, rotation, false, 0, TerritoryOwnershipRequirementType.PlayerOwnerOnly, false, ref result));
+		Building station = game.CreateBuilding(BuildingID.Train_Station, Age.LEVEL_1, spot(row), rotation, false, 0, P(0), Building.State.ACTIVE, false, false);
 		int height = row[0].avgUpperHeight;
-		tracks = row.Select(l => game.CreateTrack(TrackID.STANDARD, P(0), l, FloorIntVector2.EAST, height, TrackLandMode.Land, null)).ToList();
-		foreach (FloorTileLayer layer in row.Select(l => game.floorData.GetLandLayer(l.coord + FloorIntVector2.NORTH)))
+		tracks = behind(row).Select(l => game.CreateTrack(TrackID.STANDARD, P(0), l, FloorIntVector2.EAST, height, TrackLandMode.Land, null)).ToList();
+		foreach (int i in order)
 		{
+			FloorTileLayer layer = game.floorData.GetLandLayer(tracks[i].occupierData.mainBaseLayer.coord + rotation);
 			layer.Flatten(height + 2);
-			game.CreateStructure(StructureID.Train_Platform, layer, FloorIntVector2.NORTH, P(0), station);
+			game.CreateStructure(StructureID.Train_Platform, layer, rotation, P(0), station);
 		}
 		return station;
 	}
@@ -231,7 +234,7 @@ public class WorldTests
 	public void TrainIsCreatedDockedOnThePlatformTracks()
 	{
 		Game game = StartGame();
-		Building station = StationWithPlatform(4, out List<Track> tracks);
+		Building station = StationWithPlatform(FloorIntVector2.NORTH, new[] { 0, 1, 2, 3 }, out List<Track> tracks);
 		Assert.Same(station.trainStationData.platforms[0].platformLayers[0], Assert.Single(tracks[0].platformNeighbours));
 		ValidityResult result = new ValidityResult();
 		Assert.True(game.CanCreateTrain(station, ref result));
@@ -256,11 +259,46 @@ public class WorldTests
 	public void TrainNeedsHoppersPlusTwoTracksAndAFreePlatform()
 	{
 		Game game = StartGame();
-		Building station = StationWithPlatform(3, out List<Track> tracks);
+		Building station = StationWithPlatform(FloorIntVector2.NORTH, new[] { 0, 1, 2 }, out List<Track> tracks);
 		Assert.Throws<System.ArgumentOutOfRangeException>(() => game.CreateTrain(P(0), station, 0, TrainID.Steam_Train));
 		// The engine and first hopper made before the throw stand on platform tracks: blocked, though none is docked.
 		ValidityResult result = new ValidityResult();
 		Assert.False(game.CanCreateTrain(station, ref result));
 		Assert.Equal(ValidityResultType.Create_Train_Invalid_Blocked, result.type);
+	}
+
+	[Fact]
+	public void PlatformLayersPlacedOutOfOrderMakeTheStationsPlatform()
+	{
+		Game game = StartGame();
+		Building station = StationWithPlatform(FloorIntVector2.SOUTH, new[] { 0, 3, 2, 1 }, out List<Track> tracks);
+		Assert.Equal(4, Assert.Single(station.trainStationData.platforms).platformLayers.Count);
+		// The engine takes the same end, relative to the station, as at the north-facing station above.
+		Train train = game.CreateTrain(P(0), station, 0, TrainID.Steam_Train);
+		Assert.Same(tracks[3], train.engine.currentTrack);
+		Assert.Equal(new[] { tracks[1], tracks[0] }, train.hoppers.Select(h => h.currentTrack));
+	}
+
+	[Fact]
+	public void TrainKeepsItsTracksThroughSaveAndLoad()
+	{
+		Game game = StartGame();
+		Building station = StationWithPlatform(FloorIntVector2.NORTH, new[] { 0, 1, 2, 3 }, out List<Track> tracks);
+		Train train = game.CreateTrain(P(0), station, 0, TrainID.Steam_Train);
+		HostRun.Run("call SaveGameManager Save train\n", false);
+		HostRun.Run("call SaveGameManager LoadGame train\nframes 1\n");
+		game = Game.instance;
+		TrainEngine engine = Assert.Single(game.trainEngines);
+		Assert.Equal(train.uid, engine.train.uid);
+		Assert.Equal(tracks[3].uid, engine.currentTrack.uid);
+		Assert.Equal(FloorIntVector2.SOUTH, engine.rotation);
+		Assert.Equal(new[] { tracks[1].uid, tracks[0].uid }, game.trainHoppers.Select(h => h.currentTrack.uid));
+		Assert.All(game.trainHoppers, h => Assert.Same(engine.train, h.train));
+		Assert.True(engine.currentTrack.IsBlocked(null));
+		station = game.GetEntityByUId<Building>(station.uid);
+		ValidityResult result = new ValidityResult();
+		Assert.False(game.CanCreateTrain(station, ref result));
+		game.DestroyTrain(engine.train);
+		Assert.True(game.CanCreateTrain(station, ref result));
 	}
 }
