@@ -1258,7 +1258,6 @@ public partial class Game
 		startMode = StartMode.CREATE;
 		this.isScenarioTest = isScenarioTest;
 		this.publishedFileId = publishedFileId;
-		this.multiplayerGameSettings = multiplayerGameSettings;
 		scenarioData = scenarioGame.scenarioData;
 		scenarioData.difficulty = difficulty;
 		SaveGameManager.currentDeserialiseBundleVersion = currentBundleVersion = scenarioBundleVersion = scenarioGame.bundleVersion;
@@ -1272,6 +1271,7 @@ public partial class Game
 		Buffer.BlockCopy(scenarioGame.gameData, 0, ResourceSingleton<SaveGameManager>.Instance.tempGameBuffer, 0, scenarioGame.gameData.Length);
 		Deserialise(ResourceSingleton<SaveGameManager>.Instance.tempGameBuffer);
 		scenarioData = scenarioGame.scenarioData;
+		this.multiplayerGameSettings = multiplayerGameSettings;
 		isMarketEnabled = scenarioData.isMarketEnabled;
 		isTerritoryEnabled = true;
 		creationBundleVersion = ResourceSingleton<ProjectRomeSettings>.Instance.bundleVersion;
@@ -1543,7 +1543,9 @@ public partial class Game
 		currentBundleVersion = ResourceSingleton<ProjectRomeSettings>.Instance.bundleVersion;
 		if (!isReplay)
 			RecordUserCommand(new LoadGameUserCommand(), Player.me);
-		OnStartGame();
+		// A networked game is started by GameNetworkManager once every peer is set up.
+		if (multiplayerGameSettings == null)
+			OnStartGame();
 		yield break;
 	}
 

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Text;
 using UnityEngine;
 
 namespace MiroRix.Network
@@ -79,6 +80,10 @@ namespace MiroRix.Network
 		public IEnumerator StartGameCo(MultiplayerGameSettings multiplayerGameSettings)
 		{
 			this.multiplayerGameSettings = multiplayerGameSettings;
+			if (multiplayerGameSettings.scenarioGameType != ScenarioGame.Type.Random)
+			{
+				ResourceSingleton<MultiplayerManager>.Instance.activeScenarioGame = ResourceSingleton<ScenarioManager>.Instance.FindScenarioGame(multiplayerGameSettings.scenarioPublishedFileId);
+			}
 			CoreManager.instance.NewGame();
 			yield return RunGameCo(false, null);
 		}
@@ -105,23 +110,24 @@ namespace MiroRix.Network
 			game.mpMaxTick = 0;
 			if (isLoadedGame)
 			{
-				// Loading starts the game (OnStartGame); the host extends mpMaxTick from the saved tick.
+				// The host holds at the saved tick until every client is set up, then extends mpMaxTick from it.
 				yield return CoreManager.instance.StartCoroutine(game.LoadMultiplayerSaveGameCo(multiplayerGameSettings, saveGame));
 				if (!isHost)
 				{
 					SendClientSetupComplete();
 				}
-				yield break;
 			}
-
-			yield return CoreManager.instance.StartCoroutine(game.PlayMultiplayerScenarioCo(multiplayerGameSettings));
-			// Clients wait for the host's first target tick.
-			if (isHost)
+			else
 			{
-				game.StartMultiplayerGame();
-				Send(MessageType.TargetTick, game.mpMaxTick);
+				yield return CoreManager.instance.StartCoroutine(game.PlayMultiplayerScenarioCo(multiplayerGameSettings));
+				// Clients wait for the host's first target tick.
+				if (isHost)
+				{
+					game.StartMultiplayerGame();
+					Send(MessageType.TargetTick, game.mpMaxTick);
+				}
+				game.InitAndRefreshFogOfWar();
 			}
-			game.InitAndRefreshFogOfWar();
 			game.OnStartGame();
 		}
 
@@ -183,16 +189,19 @@ namespace MiroRix.Network
 		}
 
 		/// <summary>
-		/// Sends the lobby's settings to the clients and, for a loaded game, the save (header and game bytes).
+		/// Sends the lobby's settings to the clients, with the scenario of a new scenario game (its file's
+		/// text) and, for a loaded game, the save (header and game bytes).
 		/// </summary>
 		public void SendGameSetup(bool isLoadedGame)
 		{
 			SetupPlayerCount = 1;
 			SaveGameManager saveGameManager = ResourceSingleton<SaveGameManager>.Instance;
-			byte[] buffer = isLoadedGame ? new byte[saveGameManager.lastTempGameBufferLength + sendBuffer.Length] : sendBuffer;
+			string scenarioJson = isLoadedGame || multiplayerGameSettings.scenarioGameType == ScenarioGame.Type.Random ? null : ResourceSingleton<ScenarioManager>.Instance.ToJson(ResourceSingleton<MultiplayerManager>.Instance.activeScenarioGame);
+			byte[] buffer = new byte[(isLoadedGame ? saveGameManager.lastTempGameBufferLength : 0) + (scenarioJson != null ? Encoding.UTF8.GetByteCount(scenarioJson) : 0) + sendBuffer.Length];
 			int offset = DataEncoder.Encode((byte)MessageType.GameSetup, buffer, 0);
 			offset = DataEncoder.Encode(isLoadedGame, buffer, offset);
 			offset = DataEncoder.EncodeObj(multiplayerGameSettings, buffer, offset);
+			offset = DataEncoder.Encode(scenarioJson, buffer, offset);
 			if (isLoadedGame)
 			{
 				offset = saveGameManager.EncodeSave(saveGame, buffer, offset);
@@ -234,6 +243,11 @@ namespace MiroRix.Network
 				case MessageType.GameSetup:
 					offset = DataEncoder.Decode(out bool isLoadedGame, data, offset);
 					offset = DataEncoder.DecodeObj(out multiplayerGameSettings, data, offset);
+					offset = DataEncoder.Decode(out string scenarioJson, data, offset);
+					if (scenarioJson != null)
+					{
+						ResourceSingleton<MultiplayerManager>.Instance.activeScenarioGame = ResourceSingleton<ScenarioManager>.Instance.FromJson(scenarioJson);
+					}
 					saveGame = isLoadedGame ? ResourceSingleton<SaveGameManager>.Instance.DecodeSave(data, offset) : null;
 					CoreManager.instance.NewGame();
 					CoreManager.instance.StartCoroutine(RunGameCo(isLoadedGame, saveGame));

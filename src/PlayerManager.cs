@@ -76,14 +76,15 @@ public class PlayerManager : ISerialisable
 			scenarioPlayers.AddRange(team.players);
 		int teamPlayerCount = scenarioPlayers.Count;
 		scenarioPlayers.AddRange(scenarioData.players);
-		// The first playable slot (any team player, or a loose one marked isPlayer) is the local player; an AI plays the rest.
+		// The first playable slots (any team player, or a loose one marked isPlayer) go to the people: the local
+		// player, or the multiplayer lobby's humans in join order; an AI plays the rest.
+		int humanCount = game.multiplayerGameSettings != null ? System.Math.Max(1, game.multiplayerGameSettings.playerSpecs.FindAll((_ps) => !_ps.isAI).Count) : 1;
 		List<PlayerSpec> playerSpecs = new List<PlayerSpec>();
-		bool hasMe = false;
 		for (int i = 0; i < scenarioPlayers.Count; i++)
 		{
-			bool isMe = !hasMe && (i < teamPlayerCount || scenarioPlayers[i].isPlayer);
-			hasMe |= isMe;
-			playerSpecs.Add(new PlayerSpec() { name = "Player " + (i + 1), isAI = !isMe });
+			bool isHuman = humanCount > 0 && (i < teamPlayerCount || scenarioPlayers[i].isPlayer);
+			humanCount -= isHuman ? 1 : 0;
+			playerSpecs.Add(new PlayerSpec() { name = "Player " + (i + 1), isAI = !isHuman });
 		}
 		// The start markers make way for the headquarters built where they stood, facing their way.
 		List<FloorIntVector2> startRotations = scenarioPlayers.ConvertAll((_sp) => _sp.GetStartMarker().occupierData.rotation);

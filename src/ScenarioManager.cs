@@ -68,9 +68,29 @@ public class ScenarioManager : ResourceSingleton<ScenarioManager>
 
 	public ScenarioGame LoadScenarioGame(ScenarioFile scenarioFile)
 	{
-		ScenarioGame scenarioGame = JsonConvert.DeserializeObject<ScenarioGame>(File.ReadAllText(scenarioFile.path), fileSettings);
+		ScenarioGame scenarioGame = FromJson(File.ReadAllText(scenarioFile.path));
 		scenarioGame.filename = Path.GetFileNameWithoutExtension(scenarioFile.path);
 		return scenarioGame;
+	}
+
+	/// <summary>A scenario as the text of its file (as a multiplayer host sends it), and back.</summary>
+	public string ToJson(ScenarioGame scenarioGame)
+	{
+		return JsonConvert.SerializeObject(scenarioGame, fileSettings);
+	}
+
+	public ScenarioGame FromJson(string json)
+	{
+		return JsonConvert.DeserializeObject<ScenarioGame>(json, fileSettings);
+	}
+
+	/// <summary>The scenario with this workshop id among the local scenarios and the installed workshop items, or null.</summary>
+	public ScenarioGame FindScenarioGame(ulong publishedFileId)
+	{
+		RefreshScenarios(ScenarioGame.Type.Workshop);
+		List<ScenarioFile> files = new List<string>(Directory.GetFiles(GetSaveDirectory(), "*" + fileExtension)).ConvertAll((_path) => new ScenarioFile(_path));
+		files.AddRange(scenarioFiles[ScenarioGame.Type.Workshop]);
+		return files.ConvertAll(LoadScenarioGame).Find((_scenarioGame) => _scenarioGame.workshopPublishedFileId == publishedFileId);
 	}
 
 	/// <summary>Re-reads the scenario files of one kind (e.g. after a workshop item was installed); only workshop items have files.</summary>
@@ -95,7 +115,7 @@ public class ScenarioManager : ResourceSingleton<ScenarioManager>
 	public void WriteSave(ScenarioGame scenarioGame, bool writeWorkshopCopy = false)
 	{
 		scenarioGame.bundleVersion = ResourceSingleton<ProjectRomeSettings>.Instance.bundleVersion;
-		string json = JsonConvert.SerializeObject(scenarioGame, fileSettings);
+		string json = ToJson(scenarioGame);
 		File.WriteAllText(Path.Combine(GetSaveDirectory(), scenarioGame.filename + fileExtension), json);
 		if (writeWorkshopCopy)
 		{

@@ -166,6 +166,42 @@ public class MultiplayerTests : IDisposable
 	}
 
 	[Fact]
+	public void HostHoldsALoadedGameAtItsSavedTickUntilTheClientsAreSetUp()
+	{
+		ResourceSingleton<SaveGameManager>.Instance.saveFolder = Path.Combine(Path.GetTempPath(), "MultiplayerTests");
+		Host("call CoreManager PlayRandomGameCo {\"seed\":3,\"width\":32,\"height\":32,\"players\":[{\"name\":\"Ann\"},{\"name\":\"Bob\"}]} \"\" false [] false\nframes 30\ncall SaveGameManager Save held\n", true);
+		int savedTick = G.gameTick;
+		Host("call GameNetworkManager Connect true\ncall CoreManager SetGameSpeed 3 false\ncall GameNetworkManager LoadGameCo {\"playerSpecs\":[{\"name\":\"Ann\"},{\"name\":\"Bob\"}]} held\nframes 60\n");
+		Assert.Contains("MULTIPLAYER WAITING FOR 2 players", hostLog.ToString());
+		Assert.False(GameNetworkManager.instance.isGameActive);
+		Assert.Equal(savedTick, G.gameTick);
+	}
+
+	[Fact]
+	public void BothPeersPlayTheHostsScenarioEachInItsOwnSlot()
+	{
+		Environment.SetEnvironmentVariable("SCENARIO_DIR", Directory.CreateTempSubdirectory().FullName);
+		HostRun.Run("call CoreManager StartMapEditorCo {\"seed\":1,\"width\":40,\"height\":40,\"players\":[]}\n"
+			+ "call Game SetScenarioEditorDetails MpMap {\"width\":8,\"height\":8} {\"players\":[{\"isPlayer\":true},{\"isPlayer\":true},{}],\"victoryConditionGroups\":[{\"conditions\":[{\"typeId\":\"Domination\",\"difficulty\":\"NORMAL\"}]}]}\n"
+			+ "call Game PlaceScenarioStartMarker -1 0 @14,25 {\"x\":0,\"y\":1}\ncall Game PlaceScenarioStartMarker -1 1 @30,25 {\"x\":0,\"y\":1}\ncall Game PlaceScenarioStartMarker -1 2 @22,10 {\"x\":0,\"y\":1}\n");
+		G.editorCurrentScenarioGame.workshopPublishedFileId = 77;
+		Host("call Game SaveScenarioEditorMap MpMap\ncall GameNetworkManager Connect true\ncall CoreManager SetGameSpeed 3 false\n");
+		StartClient();
+		Host("call GameNetworkManager StartGameCo {\"scenarioGameType\":\"Workshop\",\"scenarioPublishedFileId\":77,\"playerSpecs\":[{\"name\":\"Ann\"},{\"name\":\"Bob\"}]}\n");
+		Client("frames 60\n");
+		HostUntil(() => GameNetworkManager.instance.isGameActive);
+		Assert.Equal(new[] { false, false, true }, G.playerManager.players.Select(p => p.ai2 != null));
+		Assert.Same(G.playerManager.players[0], Player.me);
+		WaitFor(() => ClientLog.Contains("isHost: False, realPlayerCount: 2, me: Player 1 Player 2"));
+		FloorTileLayer clientLayer = SculptSpot(G.playerManager.players[1]);
+		Client(Drag(clientLayer));
+		HostUntil(() => G.processedUserCommands.OfType<DoSculptUserCommand>().Any());
+		EndGame();
+		Assert.Contains("SYNC CHECK OK", ClientLog);
+		Assert.DoesNotContain("MISMATCH", ClientLog);
+	}
+
+	[Fact]
 	public void HostWaitsForAClientThatNeverReportsSetup()
 	{
 		Host("call GameNetworkManager Connect true\ncall GameNetworkManager StartGameCo " + Settings + "\nframes 30\n", true);
