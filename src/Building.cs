@@ -249,12 +249,26 @@ public class Building : Entity
 	}
 
 	/// <summary>
-	/// Leaves its flag and its structures: those that go with the building are destroyed, the
+	/// Leaves its flag, drops its unit demands and the entrance paths on its own tiles (where no
+	/// road runs), and leaves its structures: those that go with the building are destroyed, the
 	/// others (fields) stay behind unowned.
 	/// </summary>
 	protected override void OnDestroy()
 	{
 		flag?.ownerBuildings.Remove(this);
+		foreach(UnitDemand unitDemand in unitDemands.ToArray())
+		{
+			Game.instance.RemoveUnitDemand(unitDemand, true);
+		}
+		foreach(FloorTileLayer layer in new List<FloorTileLayer>(occupierData.additionalBaseLayers) { occupierData.mainBaseLayer })
+		{
+			if(layer.landRouteTypeId.IsPath() && layer.roads.Count == 0)
+			{
+				layer.landRouteTypeId = LandRouteID._None;
+				layer.pathDirectionHash = null;
+				layer.RefreshLandRoute();
+			}
+		}
 		if(structuresData != null)
 		{
 			foreach(Structure structure in structuresData.structures.ToArray())

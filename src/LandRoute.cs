@@ -9,7 +9,7 @@ public class LandRoute : Entity
 	public Flag flag1;
 	public Flag flag2;
 	/// <summary>
-	/// The carrier working the route, if one has arrived.
+	/// The carrier working the route, from when it is sent toward the route.
 	/// </summary>
 	public Unit unit;
 

@@ -94,6 +94,14 @@ public class Structure : Entity
 		}
 	}
 
+	/// <summary>
+	/// A lost structure (no parent building) does no more work: its pending actions are dropped.
+	/// </summary>
+	public override bool ProcessAction(int action)
+	{
+		return parentBuilding == null;
+	}
+
 	public void OnDestructionStart()
 	{
 		state = State.UNDER_DESTRUCTION_1;

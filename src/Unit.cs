@@ -114,8 +114,6 @@ public class Unit : Entity
 		}
 		if (sourceDemand.sourcingEntity is LandRoute route)
 		{
-			landRoute = route;
-			route.unit = this;
 			Debug.Log(GetName() + " #" + uid + " took up route #" + route.uid + " at " + layer.coord + ", tick " + Game.instance.gameTick);
 		}
 		else if (sourceDemand.sourcingEntity is Building building)

@@ -220,4 +220,28 @@ public class BuildingTests
 		game.RecordUserCommand(new DestroyStructureUserCommand(platform), P(0));
 		Assert.Same(platform, layer.occupier);
 	}
+
+	[Fact]
+	public void DestroyedBuildingRoadAndFieldLeaveNothingBehind()
+	{
+		string output = HostRun.Run(NewGame.Replace("\"seed\":1", "\"seed\":23") + @"call Game CreateBuilding Forester LEVEL_1 @7,34 {""x"":0,""y"":1} false 0 P0 ACTIVE true false
+call Game CreateRoad Road [""@3,36"",""@4,36"",""@5,36"",""@6,36"",""@7,36"",""@7,35"",""@7,34""] P0
+call Game CreateBuilding Space_Port LEVEL_1 @6,31 {""x"":0,""y"":1} false 0 P0 ACTIVE true false
+call Game CreateRoad Road [""@6,31"",""@6,32"",""@6,33"",""@6,34"",""@7,34""] P0
+call Game CreateBuilding Forester LEVEL_1 @10,36 {""x"":0,""y"":1} false 0 P0 ACTIVE true false
+call Game CreateStructure Tree_Field @12,36 {""x"":0,""y"":1} P0 #17
+call Game DestroyBuilding #9
+call CoreManager SetGameSpeed 3 true
+frames 3
+call Game DestroyLandRoute #14 true
+call Game DestroyBuilding #17
+frames 700
+call Game IsValidBuildingPosition P0 @7,34 Forester LEVEL_1 {""x"":0,""y"":1} false 0 PlayerOwnerOnly false {}
+");
+		Assert.Contains("took up route #10", output);
+		Assert.DoesNotContain("joined Forester", output);
+		Assert.DoesNotContain("took up route #14", output);
+		Assert.DoesNotContain("BUG REGISTERED", output);
+		Assert.Contains("IsValidBuildingPosition returned: True", output);
+	}
 }
