@@ -43,6 +43,10 @@ public class Building : Entity
 	/// Unit demands this building is the source of.
 	/// </summary>
 	public List<UnitDemand> unitDemands = new List<UnitDemand>();
+	/// <summary>
+	/// Item demands this building is the source of, waiting, parked (checkTick -1) or met.
+	/// </summary>
+	public List<ItemDemand> itemDemands = new List<ItemDemand>();
 
 	public BuildingActiveNeedsData activeNeedsData;
 	public BuildingBotCreationData botCreationData;
@@ -123,7 +127,8 @@ public class Building : Entity
 		{
 			foreach(ItemAmount cost in GetInfo<BuildingInfo>().GetAgeCompInfo<BuildingConstructionDataInfo>(age).costs)
 			{
-				Game.instance.MarkItemDemand(new ItemDemand() { itemTypeId = cost.itemTypeId, amount = cost.amount, sourcingBuilding = this }, Game.instance.gameTick + 1);
+				itemDemands.Add(new ItemDemand() { itemTypeId = cost.itemTypeId, amount = cost.amount, sourcingBuilding = this });
+				Game.instance.MarkItemDemand(itemDemands[itemDemands.Count - 1], Game.instance.gameTick + 1);
 			}
 		}
 		else if(!IsUnderConstruction())
@@ -226,7 +231,8 @@ public class Building : Entity
 	}
 
 	/// <summary>
-	/// Recomputes which flags and roads the building is connected through.
+	/// Recomputes which flags and roads the building is connected through; on gaining a flag its
+	/// parked unit demands are checked again next tick.
 	/// </summary>
 	public void ReassignTransportConnections()
 	{
@@ -246,12 +252,19 @@ public class Building : Entity
 		flag?.ownerBuildings.Remove(this);
 		flag = newFlag;
 		flag?.ownerBuildings.Add(this);
+		foreach(UnitDemand unitDemand in unitDemands)
+		{
+			if(flag != null && unitDemand.checkTick == -1)
+			{
+				Game.instance.MarkUnitDemand(unitDemand, Game.instance.gameTick + 1);
+			}
+		}
 	}
 
 	/// <summary>
-	/// Leaves its flag, drops its unit demands and the entrance paths on its own tiles (where no
-	/// road runs), and leaves its structures: those that go with the building are destroyed, the
-	/// others (fields) stay behind unowned.
+	/// Leaves its flag, drops its unit and item demands, the items on their way to it and the
+	/// entrance paths on its own tiles (where no road runs), and leaves its structures: those that
+	/// go with the building are destroyed, the others (fields) stay behind unowned.
 	/// </summary>
 	protected override void OnDestroy()
 	{
@@ -259,6 +272,17 @@ public class Building : Entity
 		foreach(UnitDemand unitDemand in unitDemands.ToArray())
 		{
 			Game.instance.RemoveUnitDemand(unitDemand, true);
+		}
+		foreach(ItemDemand itemDemand in itemDemands)
+		{
+			Game.instance.RemoveItemDemand(itemDemand);
+		}
+		foreach(Item item in ownerData.owner.items.ToArray())
+		{
+			if(item.targetBuilding == this && item.currentStorage != storageData)
+			{
+				Game.instance.DestroyUnroutableItem(ownerData.owner, item, this, item.currentStorage?.entity, false);
+			}
 		}
 		foreach(FloorTileLayer layer in new List<FloorTileLayer>(occupierData.additionalBaseLayers) { occupierData.mainBaseLayer })
 		{
@@ -324,10 +348,9 @@ public class Building : Entity
 	}
 
 	int ppFlagUId;
-	List<ItemDemand> loadedItemDemands;
 
 	/// <summary>
-	/// Also writes the building's item demands waiting in the game's timetable.
+	/// Also writes the building's item demands.
 	/// </summary>
 	public override int Serialise(byte[] buffer, int offset)
 	{
@@ -336,9 +359,6 @@ public class Building : Entity
 		offset = DataEncoder.Encode(isFlipped, buffer, offset);
 		offset = DataEncoder.EncodeEntity(flag, buffer, offset);
 		offset = DataEncoder.EncodeList(entranceLayers.ConvertAll(_layer => _layer.GetRef()), buffer, offset);
-		List<ItemDemand> itemDemands = new List<ItemDemand>();
-		foreach (List<ItemDemand> demands in Game.instance.itemDemandTimestampDict.Values)
-			itemDemands.AddRange(demands.FindAll(_demand => _demand.sourcingBuilding == this));
 		offset = DataEncoder.EncodeList(itemDemands, buffer, offset);
 		return base.Serialise(buffer, offset);
 	}
@@ -351,7 +371,8 @@ public class Building : Entity
 		offset = DataEncoder.Decode(out ppFlagUId, buffer, offset);
 		offset = DataEncoder.DecodeList(out List<FloorTileLayerRef> entranceRefs, buffer, offset);
 		entranceLayers = entranceRefs.ConvertAll(_ref => _ref.GetLayer());
-		offset = DataEncoder.DecodeList(out loadedItemDemands, buffer, offset);
+		offset = DataEncoder.DecodeList(out itemDemands, buffer, offset);
+		itemDemands.ForEach(_demand => _demand.sourcingBuilding = this);
 		offset = base.Deserialise(buffer, offset);
 		storageData.onAddItem += OnStorageAddItem;
 		return offset;
@@ -372,14 +393,15 @@ public class Building : Entity
 	}
 
 	/// <summary>
-	/// Last load pass, after the players are linked.
+	/// Last load pass, after the players are linked: item demands waiting for a check go back into
+	/// the timetable.
 	/// </summary>
 	public void OnPostDeserialise2()
 	{
-		foreach (ItemDemand itemDemand in loadedItemDemands)
+		foreach (ItemDemand itemDemand in itemDemands)
 		{
-			itemDemand.sourcingBuilding = this;
-			Game.instance.MarkItemDemand(itemDemand, itemDemand.checkTick);
+			if (itemDemand.checkTick > -1 && itemDemand.amount > 0)
+				Game.instance.MarkItemDemand(itemDemand, itemDemand.checkTick);
 		}
 	}
 #endregion

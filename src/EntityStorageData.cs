@@ -19,7 +19,8 @@ public class EntityStorageData : EntityDataComponent
 	}
 
 	/// <summary>
-	/// Whether one more item can be stored or sent here.
+	/// Whether one more item can be stored or sent here; a building's items still on their way to
+	/// it count as stored.
 	/// </summary>
 	public bool HasRoom()
 	{
@@ -27,6 +28,10 @@ public class EntityStorageData : EntityDataComponent
 		foreach (int itemCount in itemCountDict.Values)
 		{
 			count += itemCount;
+		}
+		if (entity is Building building)
+		{
+			count += building.ownerData.owner.items.FindAll(_item => _item.targetBuilding == building && _item.currentStorage != building.storageData).Count;
 		}
 		return count < capacity;
 	}

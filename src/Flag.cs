@@ -29,6 +29,7 @@ public class Flag : Entity
 		AddDataComponent(new EntityOwnerData() { owner = owner });
 		AddDataComponent(new EntityOccupierData());
 		occupierData.OccupyLayers(layer, new List<FloorTileLayer>(), FloorIntVector2.DEFAULT_ROTATION, FloorTileLayer.OccupierType.HARD);
+		AddDataComponent(new EntityStorageData());
 	}
 
 	protected override void OnDestroy()
@@ -41,11 +42,44 @@ public class Flag : Entity
 	}
 
 	/// <summary>
-	/// Recomputes the routes of the items waiting at or heading through this flag.
+	/// Takes an item put down here: into its target building when this is the target's flag, else
+	/// into the flag's storage to wait for its next route.
+	/// </summary>
+	public void PutItem(Item item)
+	{
+		if(item.targetBuilding.flag == this)
+		{
+			item.targetBuilding.storageData.AddItem(item);
+			return;
+		}
+		storageData.AddItem(item);
+		RouteItem(item);
+	}
+
+	/// <summary>
+	/// Recomputes the routes of the items waiting at this flag.
 	/// </summary>
 	public void RefreshAllItemRoutes()
 	{
-		// Sourced items go straight from storage to storage (RoutePathfinder.Source), so none waits at a flag.
+		foreach(Item item in storageData.items.ToArray())
+		{
+			RouteItem(item);
+		}
+	}
+
+	/// <summary>
+	/// Gives the item the route one step nearer its target and calls that route's carrier; an item
+	/// with no way left to its target is destroyed and asked for again.
+	/// </summary>
+	void RouteItem(Item item)
+	{
+		item.nextLandRoute = RoutePathfinder.GetNextRoute(this, item.targetBuilding.flag);
+		if(item.nextLandRoute == null)
+		{
+			Game.instance.DestroyUnroutableItem(item.ownerData.owner, item, item.targetBuilding, this);
+			return;
+		}
+		item.nextLandRoute.unit?.CheckForWork();
 	}
 
 	int[] ppOwnerBuildingUIds;

@@ -1,5 +1,6 @@
 /// <summary>
-/// One item carried between buildings.
+/// One item carried between buildings: sourced for a target building, it waits at flags for its
+/// next route and is carried over each by the route's carrier.
 /// </summary>
 public class Item : Entity
 {
@@ -15,6 +16,14 @@ public class Item : Entity
 	/// The demand the item was sourced for, if any.
 	/// </summary>
 	public ItemDemand itemDemand;
+	/// <summary>
+	/// The building the item was sourced for, if any.
+	/// </summary>
+	public Building targetBuilding;
+	/// <summary>
+	/// The route the item waits at its flag to be carried over; null while carried or stored.
+	/// </summary>
+	public LandRoute nextLandRoute;
 	public EntityStorageData currentStorage;
 	/// <summary>
 	/// The tick the item was last put into a storage; -1 before that.
@@ -37,19 +46,23 @@ public class Item : Entity
 		currentStorage?.RemoveItem(this);
 		if (shouldRedemand && itemDemand != null)
 		{
+			UnityEngine.Debug.Log(GetName() + " #" + uid + " is asked for again by " + itemDemand.sourcingBuilding.GetName() + " #" + itemDemand.sourcingBuilding.uid + ", tick " + Game.instance.gameTick);
 			itemDemand.amount++;
 			Game.instance.UpdateItemDemand(itemDemand);
 		}
 		itemDemand = null;
 	}
 
-	int ppSourceBuildingUId, ppCreatorUnitUId;
+	int ppSourceBuildingUId, ppCreatorUnitUId, ppTargetBuildingUId, ppNextLandRouteUId, ppItemDemandIndex;
 
 	public override int Serialise(byte[] buffer, int offset)
 	{
 		offset = DataEncoder.EncodeEntity(sourceBuilding, buffer, offset);
 		offset = DataEncoder.EncodeEntity(creatorUnit, buffer, offset);
 		offset = DataEncoder.Encode(lastCurrentStorageAddedTick, buffer, offset);
+		offset = DataEncoder.EncodeEntity(targetBuilding, buffer, offset);
+		offset = DataEncoder.EncodeEntity(nextLandRoute, buffer, offset);
+		offset = DataEncoder.Encode(targetBuilding != null ? targetBuilding.itemDemands.IndexOf(itemDemand) : -1, buffer, offset);
 		return base.Serialise(buffer, offset);
 	}
 
@@ -58,17 +71,24 @@ public class Item : Entity
 		offset = DataEncoder.Decode(out ppSourceBuildingUId, buffer, offset);
 		offset = DataEncoder.Decode(out ppCreatorUnitUId, buffer, offset);
 		offset = DataEncoder.Decode(out lastCurrentStorageAddedTick, buffer, offset);
+		offset = DataEncoder.Decode(out ppTargetBuildingUId, buffer, offset);
+		offset = DataEncoder.Decode(out ppNextLandRouteUId, buffer, offset);
+		offset = DataEncoder.Decode(out ppItemDemandIndex, buffer, offset);
 		return base.Deserialise(buffer, offset);
 	}
 
 	/// <summary>
-	/// Rejoins its owner's items; its storage links it back (EntityStorageData.OnPostDeserialise).
+	/// Rejoins its owner's items and its target's demand; its storage links it back
+	/// (EntityStorageData.OnPostDeserialise).
 	/// </summary>
 	public override void OnPostDeserialise()
 	{
 		base.OnPostDeserialise();
 		sourceBuilding = Game.instance.GetEntityByUId<Building>(ppSourceBuildingUId);
 		creatorUnit = Game.instance.GetEntityByUId<Unit>(ppCreatorUnitUId);
+		targetBuilding = Game.instance.GetEntityByUId<Building>(ppTargetBuildingUId);
+		nextLandRoute = Game.instance.GetEntityByUId<LandRoute>(ppNextLandRouteUId);
+		itemDemand = ppItemDemandIndex > -1 ? targetBuilding.itemDemands[ppItemDemandIndex] : null;
 		ownerData.owner.items.Add(this);
 	}
 }

@@ -20,9 +20,18 @@ public class LandRoute : Entity
 
 	/// <summary>
 	/// Leaves its layers; a layer left with no road and no path loses its route type and joins.
+	/// The item its carrier holds is lost and asked for again, and the items waiting at its flags
+	/// look for another way.
 	/// </summary>
 	protected override void OnDestroy()
 	{
+		if(unit != null)
+		{
+			foreach(Item item in unit.storageData.items.ToArray())
+			{
+				Game.instance.DestroyUnroutableItem(item.ownerData.owner, item, item.targetBuilding, unit);
+			}
+		}
 		foreach(FloorTileLayer layer in layers)
 		{
 			layer.roads.Remove(this);
@@ -36,7 +45,28 @@ public class LandRoute : Entity
 		{
 			layer.RefreshLandRoute();
 		}
+		flag1?.RefreshAllItemRoutes();
+		flag2?.RefreshAllItemRoutes();
 		base.OnDestroy();
+	}
+
+	public Flag GetOtherFlag(Flag flag)
+	{
+		return flag == flag1 ? flag2 : flag1;
+	}
+
+	/// <summary>
+	/// The layers walked from one end flag to the other, without fromFlag's layer.
+	/// </summary>
+	public List<FloorTileLayer> GetPathFrom(Flag fromFlag)
+	{
+		List<FloorTileLayer> path = new List<FloorTileLayer>(layers);
+		if(fromFlag != flag1)
+		{
+			path.Reverse();
+		}
+		path.RemoveAt(0);
+		return path;
 	}
 
 	public void AddLayer(FloorTileLayer layer)

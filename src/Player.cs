@@ -202,25 +202,22 @@ public class Player : ISerialisable
 	}
 
 	/// <summary>
-	/// Has every waiting item demand of this player checked again next tick, as the transport
-	/// network changed.
+	/// Has every waiting or parked (checkTick -1) item demand of this player's buildings checked
+	/// again next tick, as the transport network or the stock changed.
 	/// </summary>
 	public void RecheckAllItemDemands()
 	{
 		Game game = Game.instance;
-		List<ItemDemand> demands = ReusableData.GetItemDemandList();
-		foreach (KeyValuePair<int, List<ItemDemand>> kvp in game.itemDemandTimestampDict)
+		foreach (Building building in buildings)
 		{
-			if (kvp.Key > game.gameTick + 1)
+			foreach (ItemDemand demand in building.itemDemands)
 			{
-				demands.AddRange(kvp.Value.FindAll(_demand => _demand.sourcingBuilding != null && _demand.sourcingBuilding.ownerData.owner == this));
+				if (demand.amount > 0 && (demand.checkTick == -1 || demand.checkTick > game.gameTick + 1))
+				{
+					game.UpdateItemDemand(demand);
+				}
 			}
 		}
-		foreach (ItemDemand demand in demands)
-		{
-			game.UpdateItemDemand(demand);
-		}
-		ReusableData.Release(demands);
 	}
 
 	/// <summary>

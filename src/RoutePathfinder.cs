@@ -57,17 +57,21 @@ public static class RoutePathfinder
 			return path;
 		}
 		// Each flag's route leads one step nearer toFlag.
-		for (Flag flag = fromFlag; flag != toFlag;)
+		for (Flag flag = fromFlag; flag != toFlag; flag = reached[flag].GetOtherFlag(flag))
 		{
-			LandRoute route = reached[flag];
-			bool isForward = route.flag1 == flag;
-			for (int i = 1; i < route.layers.Count; i++)
-			{
-				path.Add(route.layers[isForward ? i : route.layers.Count - 1 - i]);
-			}
-			flag = isForward ? route.flag2 : route.flag1;
+			path.AddRange(reached[flag].GetPathFrom(flag));
 		}
 		return path;
+	}
+
+	/// <summary>
+	/// The route that leads from fromFlag one step nearer toFlag over the roads; null when they are
+	/// the same flag or not joined.
+	/// </summary>
+	public static LandRoute GetNextRoute(Flag fromFlag, Flag toFlag)
+	{
+		Search(toFlag).TryGetValue(fromFlag, out LandRoute route);
+		return route;
 	}
 
 	/// <summary>
@@ -101,8 +105,9 @@ public static class RoutePathfinder
 	}
 
 	/// <summary>
-	/// Moves items of a matching type from the nearest buildings' storage (only imports when
-	/// importBuildings is given) into the target's storage until amount is 0 or no source is left.
+	/// Sends items of a matching type from the nearest buildings' storage (only imports when
+	/// importBuildings is given; not from sites holding their costs) out at their flag toward the
+	/// target until amount is 0, the target has no room or no source is left.
 	/// </summary>
 	static void Source(Building target, Func<ItemID, bool> isMatch, ref int amount, ItemDemand itemDemand, HashSet<Building> importBuildings)
 	{
@@ -110,7 +115,7 @@ public static class RoutePathfinder
 		{
 			foreach (Building building in flag.ownerBuildings)
 			{
-				if (building == target || building.storageData == null || (importBuildings != null && !importBuildings.Contains(building)))
+				if (building == target || building.storageData == null || building.IsUnderConstruction() || (importBuildings != null && !importBuildings.Contains(building)))
 				{
 					continue;
 				}
@@ -120,8 +125,9 @@ public static class RoutePathfinder
 					{
 						Item item = building.storageData.TakeItem(itemTypeId, target.ownerData.owner);
 						item.itemDemand = itemDemand;
+						item.targetBuilding = target;
 						amount--;
-						target.storageData.AddItem(item);
+						flag.PutItem(item);
 					}
 				}
 			}

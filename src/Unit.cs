@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// A bot: a carrier working a land route or a worker of a building. It walks its path one tile
-/// per ticksPerTile ticks (UNIT_MOVE timestamps) and takes up its demand's work on arrival.
+/// per ticksPerTile ticks (UNIT_MOVE timestamps) and takes up its demand's work on arrival; a
+/// carrier then carries items (in its storage) between its route's flags.
 /// </summary>
 public class Unit : Entity
 {
@@ -50,6 +51,7 @@ public class Unit : Entity
 		this.buildingUnitId = buildingUnitId;
 		AddDataComponent(new EntityOwnerData() { owner = owner });
 		CreateTimestampData();
+		AddDataComponent(new EntityStorageData());
 		owner.units.Add(this);
 	}
 
@@ -99,7 +101,8 @@ public class Unit : Entity
 	}
 
 	/// <summary>
-	/// At the end of its path a carrier takes up its route and a worker joins its building.
+	/// At the end of its path a carrier takes up its route and a worker joins its building; a
+	/// carrier at work puts down at the flag what it carried and looks for more.
 	/// </summary>
 	void OnArrive()
 	{
@@ -110,11 +113,19 @@ public class Unit : Entity
 		}
 		if (sourceDemand == null)
 		{
+			foreach (Item item in storageData.items.ToArray())
+			{
+				storageData.RemoveItem(item);
+				layer.flag.PutItem(item);
+			}
+			CheckForWork();
 			return;
 		}
 		if (sourceDemand.sourcingEntity is LandRoute route)
 		{
+			UnsetSourceDemand();
 			Debug.Log(GetName() + " #" + uid + " took up route #" + route.uid + " at " + layer.coord + ", tick " + Game.instance.gameTick);
+			CheckForWork();
 		}
 		else if (sourceDemand.sourcingEntity is Building building)
 		{
@@ -122,6 +133,31 @@ public class Unit : Entity
 			Debug.Log(GetName() + " #" + uid + " joined " + building.GetName() + " #" + building.uid + ", tick " + Game.instance.gameTick);
 			building.CheckForIdleWorkerUnits();
 		}
+	}
+
+	/// <summary>
+	/// A carrier standing at an end of its route takes an item waiting there for the route and
+	/// carries it to the other end, or walks there empty when an item waits at that end.
+	/// </summary>
+	public void CheckForWork()
+	{
+		if (landRoute == null || sourceDemand != null || moveTick > -1)
+		{
+			return;
+		}
+		Flag flag = layer == landRoute.flag1.layer ? landRoute.flag1 : landRoute.flag2;
+		Item item = flag.storageData.items.Find(_item => _item.nextLandRoute == landRoute);
+		if (item != null)
+		{
+			flag.storageData.RemoveItem(item);
+			item.nextLandRoute = null;
+			storageData.AddItem(item);
+		}
+		else if (!landRoute.GetOtherFlag(flag).storageData.items.Exists(_item => _item.nextLandRoute == landRoute))
+		{
+			return;
+		}
+		MoveTo(landRoute.GetPathFrom(flag));
 	}
 
 	/// <summary>
@@ -136,8 +172,8 @@ public class Unit : Entity
 	}
 
 	/// <summary>
-	/// A finished harvest puts one wood into the building's storage; the worker then looks for
-	/// more work.
+	/// A finished harvest puts one wood into the building's storage, where waiting demands may now
+	/// find it; the worker then looks for more work.
 	/// </summary>
 	void CompleteProcess()
 	{
@@ -149,6 +185,7 @@ public class Unit : Entity
 		{
 			Debug.Log(GetName() + " #" + uid + " harvested " + field.GetName() + " #" + field.uid + ", tick " + Game.instance.gameTick);
 			workBuilding.storageData.AddItem(Game.instance.CreateItem(ItemID.Wood, ownerData.owner, workBuilding, this));
+			ownerData.owner.RecheckAllItemDemands();
 		}
 		workBuilding.CheckForIdleWorkerUnits();
 	}
