@@ -129,7 +129,7 @@ public class TickTests
 
 	// A forester 4 tiles east of the headquarters' flag (road #10) and a woodcutter #13 whose flag
 	// Road2 joins to the forester's, or Road14 to the headquarters' flag.
-	const string Sites = "call Game PlayRandomGameCo {\"seed\":7,\"width\":40,\"height\":40,\"players\":[{\"name\":\"A\"},{\"name\":\"B\",\"isAI\":true}]} \"\" false [] false\n"
+	const string Sites = "call CoreManager PlayRandomGameCo {\"seed\":7,\"width\":40,\"height\":40,\"players\":[{\"name\":\"A\"},{\"name\":\"B\",\"isAI\":true}]} \"\" false [] false\n"
 		+ "call Game CreateBuilding Forester LEVEL_1 @7,7 {\"x\":0,\"y\":1} false 0 P0 UNDER_CONSTRUCTION true false\ncall Game CreateRoad Road [\"@3,7\",\"@4,7\",\"@5,7\",\"@6,7\",\"@7,7\"] P0\n"
 		+ "call Game CreateBuilding Woodcutter LEVEL_1 @7,11 {\"x\":1,\"y\":0} false 0 P0 UNDER_CONSTRUCTION true false\ncall CoreManager SetGameSpeed 3 true\n";
 	const string Road2 = "call Game CreateRoad Road [\"@7,7\",\"@7,8\",\"@7,9\",\"@7,10\",\"@7,11\"] P0\n";
