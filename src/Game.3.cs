@@ -54,7 +54,7 @@ public partial class Game {
                 }
                 var newCoord = FloorIntVector2.Rotate(coord, buildingRotation);
 
-                FloorTileLayer layer = instance.floorData.GetLandLayer(mainFloorTileLayer.coord + newCoord);
+                FloorTileLayer layer = instance.floorData.GetLandLayer(mainFloorTileLayer.coord - buildingRotation + newCoord);
                 if (layer != null && layer.HasOccupier(out Building occupierBuilding) && occupierBuilding.typeId == buildingTypeId) {
                     if (foundMatchBuilding == null) {
                         foundMatchBuilding = occupierBuilding;
@@ -676,7 +676,7 @@ public partial class Game {
                 }
 
                 if (isOccupied) {
-                    if ((isImpermanentOccupyTest && (checkLayer.occupier.type == EntityInfo.Type.NATURAL_RESOURCE || checkLayer.occupier is Tree)) == false || isImpermanentOccupyTest == false) {
+                    if ((isImpermanentOccupyTest && checkLayer.occupier != null && (checkLayer.occupier.type == EntityInfo.Type.NATURAL_RESOURCE || checkLayer.occupier is Tree)) == false || isImpermanentOccupyTest == false) {
                         bool isMatching = false;
                         // An occupied platform tile is accepted only if its Train_Station_Platform
                         // track faces a direction in one of the match sets. The result height is

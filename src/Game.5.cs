@@ -737,7 +737,7 @@ public partial class Game {
 			foreach(ScenarioPlayer scenarioPlayer in scenarioTeam.players) {
 				var startMarker = scenarioPlayer.GetStartMarker();
 
-				if(scenarioPlayer.hqStartingLayerRef == null && startMarker == null) {
+				if(scenarioPlayer.hqStartingLayerRef == null || startMarker == null) {
 					verificationErrors.Add(new ScenarioGameVerificationError() {
 						type = ScenarioGameVerificationError.Type.Unset_Starting_Player_Position,
 						scenarioPlayer = scenarioPlayer,
@@ -765,7 +765,7 @@ public partial class Game {
 
 			var startMarker = scenarioPlayer.GetStartMarker();
 
-			if(scenarioPlayer.hqStartingLayerRef == null && startMarker == null) {
+			if(scenarioPlayer.hqStartingLayerRef == null || startMarker == null) {
 				verificationErrors.Add(new ScenarioGameVerificationError() {
 					type = ScenarioGameVerificationError.Type.Unset_Starting_Player_Position,
 					scenarioPlayer = scenarioPlayer,

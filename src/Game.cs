@@ -160,26 +160,28 @@ public partial class Game
 			}
 		}
 
-		// With the research-all setting only the local player receives every available tech during
-		// replay, while PlaySandbox grants them to every player. Techs with a repeat amount are
-		// added once per repeat, so a repeat amount of 3 adds the tech three times; 0 adds it
-		// once.
+		// With the research-all setting every player receives every available tech during replay,
+		// as PlaySandbox grants them. Techs with a repeat amount are added once per repeat, so a
+		// repeat amount of 3 adds the tech three times; 0 adds it once.
 		if (sandboxGameSettings != null && sandboxGameSettings.techResearchSetting == GameSettingTechResearch.ALL)
 		{
 			List<TechInfo> availableTechs = new List<TechInfo>();
 			codex.GetAvailableTechs(ref availableTechs);
 			foreach (TechInfo techId in availableTechs)
 			{
-				if (techId.repeatAmount > 0)
+				foreach (Player player in playerManager.players)
 				{
-					for (int i = 0; i < techId.repeatAmount; i++)
+					if (techId.repeatAmount > 0)
 					{
-						Player.me.AddResearchedTech(techId.typeId, null);
+						for (int i = 0; i < techId.repeatAmount; i++)
+						{
+							player.AddResearchedTech(techId.typeId, null);
+						}
 					}
-				}
-				else
-				{
-					Player.me.AddResearchedTech(techId.typeId, null);
+					else
+					{
+						player.AddResearchedTech(techId.typeId, null);
+					}
 				}
 			}
 		}

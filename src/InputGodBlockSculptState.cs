@@ -77,7 +77,9 @@ public class InputGodBlockSculptState : InputBaseState {
     }
 
     public override void OnLeftMouseUp() {
-        CompleteSculpting();
+        if (isSculpting) {
+            CompleteSculpting();
+        }
     }
 
     public override void OnScrollLeft() {
@@ -117,9 +119,12 @@ public class InputGodBlockSculptState : InputBaseState {
     /// <summary>
     /// Steps through the SculptMode values and wraps at both ends. For example, VERTEX (3) + 1
     /// gives WHOLE (0), and WHOLE - 1 gives VERTEX. This relies on the enum values being contiguous
-    /// from 0.
+    /// from 0. The mode stays fixed while dragging, as the corner and side do.
     /// </summary>
     private void ChangeSculptIndex(int change) {
+        if (isSculpting) {
+            return;
+        }
         int sculptMode = (int)this.sculptMode;
         int maxSculptMode = Enum.GetNames(typeof(SculptMode)).Length;
         sculptMode += change;
@@ -542,10 +547,9 @@ public class InputGodBlockSculptState : InputBaseState {
 
                 for (int i = 0; i < layerCornerList.Count; i++) {
                     TerrainOverlayTypeId overlayTypeId = TerrainOverlayTypeId._None;
-                    // The check runs on the hovered layer with each neighbour's corner index, not
-                    // on that neighbour's own layer. One failing corner hides the whole vertex
-                    // highlight.
-                    if (!currentFloorTileLayer.CanSetToHeight(layerCornerList[i].cornerIndex, -1, true)) {
+                    // Each corner is checked on its own layer. One failing corner hides the whole
+                    // vertex highlight.
+                    if (!layerCornerList[i].layer.CanSetToHeight(layerCornerList[i].cornerIndex, -1, true)) {
                         return;
                     }
 

@@ -119,9 +119,12 @@ public class InputSculptState : InputBaseState
 
     public override void OnLeftMouseUp()
     {
-        // Runs on every mouse release, even when no drag started. With empty lists it records a
-        // command holding no layers.
-        CompleteSculpting();
+        // Only a release that ends a drag completes it, so a click that started none records no
+        // command.
+        if (isSculpting)
+        {
+            CompleteSculpting();
+        }
     }
 
     public override void OnScrollLeft()
@@ -162,10 +165,15 @@ public class InputSculptState : InputBaseState
 
     /// <summary>
     /// Steps the mode by one and wraps at both ends. For example, stepping back from WHOLE (0)
-    /// gives the last member, SIDE_SNAP (5).
+    /// gives the last member, SIDE_SNAP (5). The mode stays fixed while dragging, as the corner and
+    /// side do.
     /// </summary>
     void ChangeSculptIndex(int change)
     {
+        if (isSculpting)
+        {
+            return;
+        }
         // The count comes from the enum names, so adding a member extends the cycle automatically.
         int count     = System.Enum.GetNames(typeof(SculptMode)).Length;
         int index     = (int) sculptMode + change;
@@ -717,14 +725,13 @@ public class InputSculptState : InputBaseState
                             Game.instance.floorData.GetCornerIndex(currentTerrainInputPosition));
                     }
 
-                    // The CanSetToHeight check uses the hovered layer with each entry's corner
-                    // index, not the entry's own layer. One failing corner aborts the loop with
-                    // part of the overlay drawn.
+                    // The CanSetToHeight check uses each entry's own layer and corner index. One
+                    // failing corner aborts the loop with part of the overlay drawn.
                     int currentVertexLayersCount = currentSculptingVertexLayers.Count;
                     for (int i = 0; i < currentVertexLayersCount; i++)
                     {
                         TerrainOverlayTypeId typeId = TerrainOverlayTypeId._None;
-                        if (!currentFloorTileLayer.CanSetToHeight(currentSculptingVertexLayers[i].cornerIndex))
+                        if (!currentSculptingVertexLayers[i].layer.CanSetToHeight(currentSculptingVertexLayers[i].cornerIndex))
                         {
                             return;
                         }

@@ -62,7 +62,10 @@ public class InputSculptWholeState : InputBaseState
 
     public override void OnLeftMouseUp()
     {
-        CompleteSculpting();
+        if (isSculpting)
+        {
+            CompleteSculpting();
+        }
     }
 
     public override void Update()

@@ -278,7 +278,10 @@ public class WorkshopManager : ResourceSingleton<WorkshopManager>
             {
                 if (modData.publishedFileId == pCallback.m_nPublishedFileId)
                 {
-                    modData.modEntry.OnUnpublish();
+                    if (pCallback.m_eResult == EResult.k_EResultOK)
+                    {
+                        modData.modEntry.OnUnpublish();
+                    }
                     unpublishProgressList.RemoveAt(i);
                     onModUnpublishComplete?.Invoke(modData.modEntry, pCallback.m_nPublishedFileId.m_PublishedFileId, pCallback.m_eResult);
                     return;
@@ -343,6 +346,20 @@ public class WorkshopManager : ResourceSingleton<WorkshopManager>
     {
         Debug.Log("[" + 3403 + " - CreateItemResult] - " + pCallback.m_eResult + " -- " + pCallback.m_nPublishedFileId + " -- " + pCallback.m_bUserNeedsToAcceptWorkshopLegalAgreement);
         PublishableProgressData progressData = publishProgressList[publishProgressList.Count - 1];
+        // With no item created there is nothing to update: the publish ends with the failing result.
+        if (pCallback.m_eResult != EResult.k_EResultOK)
+        {
+            publishProgressList.Remove(progressData);
+            if (progressData is PublishMapProgressData failedData)
+            {
+                onScenarioPublishComplete?.Invoke(failedData.scenarioFile, failedData.scenarioGame, 0, pCallback.m_eResult, pCallback.m_bUserNeedsToAcceptWorkshopLegalAgreement);
+            }
+            else if (progressData is PublishModProgressData failedModData)
+            {
+                onModPublishComplete?.Invoke(failedModData.modEntry, 0, pCallback.m_eResult, pCallback.m_bUserNeedsToAcceptWorkshopLegalAgreement);
+            }
+            return;
+        }
         if (progressData is PublishMapProgressData data)
         {
             data.scenarioGame.workshopPublishedFileId = pCallback.m_nPublishedFileId.m_PublishedFileId;
@@ -646,6 +663,13 @@ public class WorkshopManager : ResourceSingleton<WorkshopManager>
     {
         Debug.Log("QueryItemPreview - publishedFileId:" + publishedFileId);
         Init();
+        // A query still in flight on the same call result would be dropped, so this one waits in
+        // the queue; the full item query it runs then also loads the preview.
+        if (OnSteamUGCQueryCompletedCallResult.IsActive())
+        {
+            queuedQueryHandles.Enqueue(publishedFileId.m_PublishedFileId);
+            return;
+        }
 
         SteamAPICall_t activeQueryHandle = SteamUGC.SendQueryUGCRequest(SteamUGC.CreateQueryUGCDetailsRequest(new PublishedFileId_t[] { publishedFileId }, 1));
         OnSteamUGCQueryCompletedCallResult.Set(activeQueryHandle);
@@ -691,6 +715,8 @@ public class WorkshopManager : ResourceSingleton<WorkshopManager>
         }
         itemChildrenDict[details.m_nPublishedFileId.m_PublishedFileId] = childList;
 
+        SteamUGC.ReleaseQueryUGCRequest(pCallback.m_handle);
+
         AddOrUpdateDetails(details);
         onQueryItemCompleted?.Invoke(details.m_nPublishedFileId.m_PublishedFileId);
 
@@ -726,6 +752,7 @@ public class WorkshopManager : ResourceSingleton<WorkshopManager>
 
             onPreviewImageLoaded?.Invoke(fileId);
         }
+        www.Dispose();
     }
 
 
@@ -924,6 +951,7 @@ public class WorkshopManager : ResourceSingleton<WorkshopManager>
                 publishedFieldHash.Add(details.m_nPublishedFileId);
             }
         }
+        SteamUGC.ReleaseQueryUGCRequest(pCallback.m_handle);
 
         Debug.Log("--------- my published:" + publishedFieldHash.Count);
     }
@@ -991,6 +1019,7 @@ public class WorkshopManager : ResourceSingleton<WorkshopManager>
             SteamUGC.GetQueryUGCResult(pCallback.m_handle, i, out SteamUGCDetails_t details);
             favouritedDetails.Add(details);
         }
+        SteamUGC.ReleaseQueryUGCRequest(pCallback.m_handle);
     }
     void OnGetAppDependenciesCompleted(GetAppDependenciesResult_t pCallback, bool bIOFailure)
     {

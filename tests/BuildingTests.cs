@@ -90,6 +90,36 @@ public class BuildingTests
 	}
 
 	[Fact]
+	public void MatchOffsetTakesTheHeightOfTheSameTypeBuildingItFinds()
+	{
+		Game game = StartGame();
+		BuildingID.Woodcutter.ToInfo().baseOffsets.Add(new BuildingBaseOffset() { coord = FloorIntVector2.EAST, isOccupy = false, doesNeedUnoccupied = false, isMatchBuilding = true });
+		FloorTileLayer spot = FindSpot(P(0), BuildingID.Woodcutter);
+		Building first = game.CreateBuilding(BuildingID.Woodcutter, Age.LEVEL_1, spot, FloorIntVector2.NORTH, false, 0, P(0), Building.State.UNDER_CONSTRUCTION, false, false);
+		// The west edge of the tile beside it is raised, so that tile's own mean lies 3 above the first one.
+		FloorTileLayer secondBase = game.floorData.GetLandLayer(first.occupierData.mainBaseLayer.coord - FloorIntVector2.EAST);
+		List<LayerAdjustment> raise = new List<LayerAdjustment>();
+		foreach (int corner in new[] { 0, 2 })
+			game.floorData.AddVertexAdjustment(null, FloorData.GetCornerVertex(secondBase.coord, corner), first.occupierData.mainBaseLayer.upperHeightData[0] + 6, raise, new List<FloorTileLayer>());
+		raise.ForEach(a => a.ApplyAdjustment(false));
+		// The second one's match offset, taken from its base origin, is the first one's base tile.
+		Building second = game.CreateBuilding(BuildingID.Woodcutter, Age.LEVEL_1, game.floorData.GetLandLayer(spot.coord - FloorIntVector2.EAST), FloorIntVector2.NORTH, false, 0, P(0), Building.State.UNDER_CONSTRUCTION, false, false);
+		Assert.Same(secondBase, second.occupierData.mainBaseLayer);
+		Assert.Equal(first.occupierData.mainBaseLayer.upperHeightData, secondBase.upperHeightData);
+	}
+
+	[Fact]
+	public void ReservedTileFailsAnImpermanentOccupyTest()
+	{
+		Game game = StartGame();
+		FloorTileLayer spot = FindSpot(P(0), BuildingID.Woodcutter);
+		game.floorData.GetLandLayer(spot.coord - FloorIntVector2.NORTH).preparedOccupier = P(0).headquarters;
+		ValidityResult result = new ValidityResult();
+		Assert.False(game.IsValidBuildingPosition(P(0), spot, BuildingID.Woodcutter, Age.LEVEL_1, FloorIntVector2.NORTH, false, 0, TerritoryOwnershipRequirementType.PlayerOwnerOnly, false, ref result, isImpermanentOccupyTest: true));
+		Assert.Equal((ValidityResultType.Tile_Occupied, -1), (result.type, result.entityUId));
+	}
+
+	[Fact]
 	public void BuildingOnWaterOrOutsideTerritoryIsRefused()
 	{
 		Game game = StartGame();

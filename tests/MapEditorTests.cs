@@ -87,6 +87,16 @@ public class MapEditorTests
 	}
 
 	[Fact]
+	public void StartLayerWhoseMarkerIsGoneIsUnsetForLooseAndTeamPlayers()
+	{
+		Game game = Editor(Details);
+		ScenarioData data = game.editorCurrentScenarioGame.scenarioData;
+		game.DestroyUtility(data.players[1].GetStartMarker());
+		data.teams.Add(new ScenarioTeam() { players = new List<ScenarioPlayer>() { new ScenarioPlayer() { hqStartingLayerRef = L(20, 25).GetRef() } } });
+		Assert.Equal(2, Verify().Count(t => t == VE.Unset_Starting_Player_Position));
+	}
+
+	[Fact]
 	public void BlockSculptRaisesDraggedTilesAndCancelRestores()
 	{
 		Game game = Editor("call InputManager SetInputMode GOD_BLOCK_SCULPT\n");

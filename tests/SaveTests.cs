@@ -147,7 +147,7 @@ public class SaveTests
 	[Fact]
 	public void ReplayQueuesCommandsPerTimestampInOrderAndCompletes()
 	{
-		HostRun.Run(NewGame + Sculpt + "frames 60\n" + Sculpt.Replace("40.5 4", "42.5 3") + "frames 30\ncall SaveGameManager Save replay\n");
+		HostRun.Run(NewGame + Sculpt + "frames 60\n" + Sculpt.Replace("40.5 40", "42.5 38").Replace("40.5 41", "42.5 39") + "frames 30\ncall SaveGameManager Save replay\n");
 		Game original = Game.instance;
 		List<UserCommand> recorded = original.processedUserCommands.Where(c => c.timestamp > 0).ToList();
 		Assert.Equal(2, recorded.OfType<DoSculptUserCommand>().Count());
@@ -165,6 +165,15 @@ public class SaveTests
 		Assert.Equal(Heights(original), Heights(replay));
 		Assert.True(CoreManager.instance.IsPaused());
 		CoreManager.instance.SetGameSpeed(1, false);
+	}
+
+	[Fact]
+	public void ReplayOfAResearchAllSandboxGivesEveryPlayerEveryTech()
+	{
+		HostRun.Run("call CoreManager PlaySandbox null {\"techResearchSetting\":\"ALL\",\"mapGenerationSettings\":{\"seed\":1,\"width\":40,\"height\":40,\"players\":[{\"name\":\"Ann\"},{\"name\":\"Bot\",\"isAI\":true}]}} 0 [] false\n"
+			+ "frames 1\ncall SaveGameManager Save replayall\ncall SaveGameManager ReplayGame replayall\nframes 1\n");
+		Assert.Equal(Game.PlaybackMode.REPLAY, Game.instance.playbackMode);
+		Assert.All(Game.instance.playerManager.players, p => Assert.Equal(3, p.researchedTechCountDict[TechID.Shipbuilding]));
 	}
 
 	[Fact]

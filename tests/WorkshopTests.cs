@@ -203,6 +203,26 @@ public class WorkshopTests
 	}
 
 	[Fact]
+	public void RefusedItemCreationEndsThePublishWithoutAnId()
+	{
+		// Steam answers the create call with a refusal.
+		void Refuse() => ((CallResult<CreateItemResult_t>)typeof(WorkshopManager).GetField("OnCreateItemResultCallResult", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(W)).Set(CallbackDispatcher.QueueCallResult(new CreateItemResult_t { m_eResult = EResult.k_EResultAccessDenied }));
+		WriteMap("DeniedMap", "Denied Map");
+		Run("call WorkshopManager PublishMap " + MapJson("DeniedMap") + " 0 note");
+		Refuse();
+		Directory.CreateDirectory(Path.Combine(modDir, "DeniedMod"));
+		File.WriteAllText(Path.Combine(modDir, "DeniedMod", "MetaData.json"), "{\"title\":\"DeniedMod\"}");
+		string output = Run("frames 1\ncall WorkshopManager PublishMod {\"id\":\"DeniedMod\"} 0 note");
+		Refuse();
+		output += Run("frames 3");
+
+		Assert.Equal(new[] { "map published 0 k_EResultAccessDenied", "mod published 0 k_EResultAccessDenied" }, events);
+		Assert.False(W.IsAnyPublishing());
+		Assert.DoesNotContain("StartItemUpdate", output);
+		Assert.False(File.Exists(Path.Combine(modDir, "DeniedMod", "PublishedFileId.txt")));
+	}
+
+	[Fact]
 	public void SecondPublishUpdatesInsteadOfCreating()
 	{
 		ulong id = PublishMap("AgainMap", "Again Map");

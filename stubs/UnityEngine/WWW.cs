@@ -4,7 +4,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public class WWW
+	public class WWW : IDisposable
 	{
 		public readonly string url;
 		/// <summary>The bytes read; null when the read failed.</summary>
@@ -49,6 +49,11 @@ namespace UnityEngine
 				}
 				return tex;
 			}
+		}
+
+		/// <summary>Nothing is held open here: the file was read whole when the WWW was made.</summary>
+		public void Dispose()
+		{
 		}
 	}
 }
