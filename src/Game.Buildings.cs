@@ -483,7 +483,7 @@ public partial class Game {
             // Marks every coord closer than minDistance to any target offset of the player's
             // existing buildings of this type. For minDistance 3, a 7×7 square of 49 coords is
             // scanned, and only those with distance under 3 are kept.
-            int minGreatDistance = proximityLimitsInfo.minDistance;
+            int minDistance = proximityLimitsInfo.minDistance;
             HashSet<FloorIntVector2> restrictedBuildingCoordHash = ReusableData.GetCoordHash();
 
             if (player.buildingsDict.TryGetValue(buildingTypeId, out List<Building> buildingList)) {
@@ -495,10 +495,10 @@ public partial class Game {
                         }
                         offset = FloorIntVector2.Rotate(offset, building.occupierData.rotation);
                         var coord = building.occupierData.mainBaseLayer.coord + offset;
-                        for (int xc = -minGreatDistance; xc <= minGreatDistance; xc++) {
-                            for (int yc = -minGreatDistance; yc <= minGreatDistance; yc++) {
+                        for (int xc = -minDistance; xc <= minDistance; xc++) {
+                            for (int yc = -minDistance; yc <= minDistance; yc++) {
                                 var newCoord = new FloorIntVector2(coord.x + xc, coord.y + yc);
-                                if (FloorIntVector2.Distance(coord, newCoord) < minGreatDistance) {
+                                if (FloorIntVector2.Distance(coord, newCoord) < minDistance) {
                                     restrictedBuildingCoordHash.Add(newCoord);
                                 }
                             }
@@ -555,12 +555,12 @@ public partial class Game {
         for (int i = 0; i < baseOffsetCount; i++) {
             BuildingBaseOffset baseOffset = tempBuildingInfo.baseOffsets[i];
 
-            var coordToRelease = baseOffset.coord;
+            var offsetCoord = baseOffset.coord;
             if (isFlipped) {
-                coordToRelease.Flip();
+                offsetCoord.Flip();
             }
-            coordToRelease.Rotate(buildingRotation.ToRotationInt());
-            coordToRelease -= buildingRotation;
+            offsetCoord.Rotate(buildingRotation.ToRotationInt());
+            offsetCoord -= buildingRotation;
 
             FloorTileLayer checkLayer = null;
 
@@ -585,7 +585,7 @@ public partial class Game {
                 }
             }
 
-            var newCoord = useFloorTileLayer.coord + coordToRelease;
+            var newCoord = useFloorTileLayer.coord + offsetCoord;
             if (player.ai2 != null) {
                 if (player.ai2.IsCoordReservationBlocking(newCoord, buildingTypeId)) {
                     validityResult.type = ValidityResultType.Banned;
@@ -760,12 +760,12 @@ public partial class Game {
                 // For AI players, a free roadless main tile needs at least one neighbour that is
                 // one of the building's own base tiles and is free, owned and roadless.
                 if (useFloorTileLayer.occupier == null && useFloorTileLayer.GetRoadCount() == 0) {
-                    var checkLayerNeighbours = useFloorTileLayer.GetNeighbours();
-                    int i = checkLayerNeighbours.Count;
+                    var mainLayerNeighbours = useFloorTileLayer.GetNeighbours();
+                    int i = mainLayerNeighbours.Count;
 
                     bool isAnyNeighbourMatch = false;
                     while (--i >= 0 && isAnyNeighbourMatch == false) {
-                        var neighbour = checkLayerNeighbours[i];
+                        var neighbour = mainLayerNeighbours[i];
                         bool isNeighbourInBuilding = false;
                         foreach (var item in tempLayers) {
                             if (item.coord == neighbour.coord) {
@@ -802,8 +802,8 @@ public partial class Game {
             if (useFloorTileLayer.occupier == null && useFloorTileLayer.GetRoadCount() == 0) {
                 // The building's own base coords are passed to the pathfinder. No path found means
                 // the spot is refused.
-                var pathCheckCoords = FloorTileLayerPathfinder.CalculateNearestAvailablePath(player, player.ai2, useFloorTileLayer, 12, tempCoordHash);
-                if (pathCheckCoords.Count == 0) {
+                var pathLayers = FloorTileLayerPathfinder.CalculateNearestAvailablePath(player, player.ai2, useFloorTileLayer, 12, tempCoordHash);
+                if (pathLayers.Count == 0) {
                     validityResult.type = ValidityResultType.No_Path_Can_Be_Made;
                     return false;
                 }
@@ -836,14 +836,14 @@ public partial class Game {
         tempCoordHash.Clear();
         for (int i = 0; i < baseOffsetCount; i++) {
             BuildingBaseOffset baseOffset = tempBuildingInfo.baseOffsets[i];
-            var coordToRelease = baseOffset.coord;
+            var offsetCoord = baseOffset.coord;
             if (isFlipped) {
-                coordToRelease.Flip();
+                offsetCoord.Flip();
             }
-            coordToRelease.Rotate(buildingRotation.ToRotationInt());
-            coordToRelease -= buildingRotation;
+            offsetCoord.Rotate(buildingRotation.ToRotationInt());
+            offsetCoord -= buildingRotation;
 
-            var newCoord = flagFloorTileLayer.coord + coordToRelease;
+            var newCoord = flagFloorTileLayer.coord + offsetCoord;
 
             foreach (var dir in FloorIntVector2.GetDirections()) {
                 var offset = newCoord + (dir * 2);

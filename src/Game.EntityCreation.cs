@@ -55,13 +55,13 @@ public partial class Game{
             requirements.Clear();
 
             //Check for if structures can be built on water
-            var newFilterReqs = offset.requirements.FindAll(_req => _req.type == Requirement.Type.Terrain_Type);
+            var terrainTypeReqs = offset.requirements.FindAll(_req => _req.type == Requirement.Type.Terrain_Type);
 
             //if the constructed water structure has any specified terrain requirements, use that. 
             requirements.AddRange(offset.requirements.FindAll(_req => _req.type != Requirement.Type.Terrain_Type));
             
             //if do not have terrain requirements..
-            if (newFilterReqs.Count == 0)
+            if (terrainTypeReqs.Count == 0)
             {
                 //get land layer from all land layers
                 offsetTileLayer = floorData.GetLandLayer(mainFloorTileLayer.coord + offsetCoord);
@@ -85,7 +85,7 @@ public partial class Game{
                 requirements.Add(new Requirement()
                 {
                     type = Requirement.Type.Terrain_Type,
-                    targetId = 0,
+                    targetId = (int)FloorTileLayer.Type.LAND,
                     amount = terrainReq != null ? terrainReq.amount : 0
                 });
             }
@@ -505,9 +505,9 @@ public partial class Game{
 
     public Train CreateTrain(Player player, Building initStation, int platformIndex, TrainID trainTypeId)
     {
-        List<Track> tracks = new List<Track>();
-        initStation.trainStationData.GetPlatform(platformIndex).GetTracks(tracks);
-        Debug.LogFormat("CreateTrain() - tracks: {0}", tracks.PrintList());
+        List<Track> platformTracks = new List<Track>();
+        initStation.trainStationData.GetPlatform(platformIndex).GetTracks(platformTracks);
+        Debug.LogFormat("CreateTrain() - tracks: {0}", platformTracks.PrintList());
         TrainInfo trainInfo = trainTypeId.ToInfo();
         
         // Every hopper has the same type. An amountOfHoppers of 0 yields a train with only an
@@ -518,7 +518,7 @@ public partial class Game{
             trainHopperIds.Add(trainInfo.hopperId);
         }
 
-        Train train = CreateTrain(trainTypeId, trainInfo.engineId, trainHopperIds, player, initStation, tracks);
+        Train train = CreateTrain(trainTypeId, trainInfo.engineId, trainHopperIds, player, initStation, platformTracks);
         // Docking happens only after the engine and hoppers exist and the train is registered.
         train.DockAtStation(initStation);
         return train;

@@ -301,9 +301,9 @@ public partial class Game
             }
         }
 
-        foreach (var itemToDestroyy in itemsToDestroy)
+        foreach (var itemToDestroy in itemsToDestroy)
         {
-            DestroyItem(itemToDestroyy.ownerData.owner, itemToDestroyy, false);
+            DestroyItem(itemToDestroy.ownerData.owner, itemToDestroy, false);
         }
 
         for (int i = 0, iLen = naturalResources.Count; i < iLen; i++)

@@ -25,9 +25,9 @@ public partial class Game {
 
 		LandRoute newLandRoute = null;
 
-		var maxTempLayers = floorTileLayers.Count;
+		var layerCount = floorTileLayers.Count;
 		
-		for(var i = 0; i < maxTempLayers; i++) {
+		for(var i = 0; i < layerCount; i++) {
 
 			FloorTileLayer floorTileLayer = floorTileLayers[i];
 
@@ -54,7 +54,7 @@ public partial class Game {
 		ReusableData.tempCreatedFlags.Clear();
 		List<FloorTileLayer> tempAffectedLayers = new List<FloorTileLayer>();
 
-		if(maxTempLayers == 1) {
+		if(layerCount == 1) {
 
 			var tempLayer = floorTileLayers[0];
 			
@@ -81,8 +81,8 @@ public partial class Game {
 				}
 
 
-				// maxTempLayers is 1 in this branch, so this runs once.
-				for(int i = 0; i < maxTempLayers; i++) {
+				// layerCount is 1 in this branch, so this runs once.
+				for(int i = 0; i < layerCount; i++) {
                     tempLayer = floorTileLayers[i];
 
                     tempLayer.AddRoad(newLandRoute);
@@ -110,7 +110,7 @@ public partial class Game {
 				landRoutes.Add(newLandRoute);
 			}
 		}
-		else if(maxTempLayers > 1) {
+		else if(layerCount > 1) {
 			var tempLayer = floorTileLayers[0];
 
 			//REQUIRE ALL TO BE SAME OWNER
@@ -141,7 +141,7 @@ public partial class Game {
 					newLandRoute = CreateEntity<LandRoute>((byte)routeTypeId);
 				}
 
-				for(int i = 0; i < maxTempLayers; i++) {
+				for(int i = 0; i < layerCount; i++) {
 					tempLayer = floorTileLayers[i];
 
 					tempLayer.AddRoad(newLandRoute);
@@ -156,7 +156,7 @@ public partial class Game {
 
 						tempLayer.pathDirectionHash.Add(floorTileLayers[i-1].coord - tempLayer.coord);
 					}
-					if(i < maxTempLayers-1) {
+					if(i < layerCount-1) {
 						if(tempLayer.pathDirectionHash == null) {
 							tempLayer.pathDirectionHash = new HashSet<FloorIntVector2>(FloorIntVector2IDComparer.instance);
 						}
@@ -194,10 +194,10 @@ public partial class Game {
                         // tile.
                         this.tempLayers.Clear();
                         this.tempLayer.GetNeighbours(this.tempLayers);
-                        var maxTempLayers2 = this.tempLayers.Count;
-                        while (maxTempLayers2 --> 0)
+                        var neighbourIndex = this.tempLayers.Count;
+                        while (neighbourIndex --> 0)
                         {
-                            this.tempLayers[maxTempLayers2].RefreshLandRoute();
+                            this.tempLayers[neighbourIndex].RefreshLandRoute();
                         }
                     }
 				}
@@ -325,9 +325,9 @@ public partial class Game {
 		TerritoryOwnershipRequirementType territoryOwnershipRequirementType=TerritoryOwnershipRequirementType.PlayerOwned,
 		bool shouldAutoAdjustHeights=true) {
 
-		var maxTempLayers = layers.Count;
+		var layerCount = layers.Count;
 
-		for(var i = 0; i < maxTempLayers; i++) {
+		for(var i = 0; i < layerCount; i++) {
 			
 			var tempLayer = layers[i];
 
@@ -351,7 +351,7 @@ public partial class Game {
 
 
 
-		for(int i = 0; i < maxTempLayers; i++) {
+		for(int i = 0; i < layerCount; i++) {
 			
 			FloorTileLayer tempLayer = layers[i];
 			// Only empty layers or layers that are already paths are set. A layer holding a road
@@ -369,7 +369,7 @@ public partial class Game {
 					}
 					tempLayer.pathDirectionHash.Add(layers[i-1].coord - tempLayer.coord);
 				}
-				if(i < maxTempLayers-1) {
+				if(i < layerCount-1) {
 					if(tempLayer.pathDirectionHash == null) {
 						tempLayer.pathDirectionHash = new HashSet<FloorIntVector2>(FloorIntVector2IDComparer.instance);
 					}
@@ -378,15 +378,15 @@ public partial class Game {
 			}
 		}
 
-		for(int i = 0; i < maxTempLayers; i++) {
+		for(int i = 0; i < layerCount; i++) {
 			FloorTileLayer tempLayer = layers[i];
 			tempLayer.RefreshLandRoute(); //it's in a function so don't remove the separation between these two lines
 
 			tempLayers.Clear();
 			tempLayer.GetNeighbours(tempLayers);
-			int maxTempLayers2 = tempLayers.Count;
-			while(maxTempLayers2 --> 0) {
-				tempLayers[maxTempLayers2].RefreshLandRoute();
+			int neighbourIndex = tempLayers.Count;
+			while(neighbourIndex --> 0) {
+				tempLayers[neighbourIndex].RefreshLandRoute();
 			}
 
 
@@ -719,8 +719,7 @@ public partial class Game {
 
 	#region Region Functions
 	public void RefreshScenarioEditorMapVerification() {
-		bool isVerified = VerifyScenarioEditorMap();
-		editorCurrentScenarioGame.isVerifiedPlayable = isVerified;
+		editorCurrentScenarioGame.isVerifiedPlayable = VerifyScenarioEditorMap();
 	}
 	/// <summary>
 	/// Collects every error instead of stopping at the first. The list is stored on the scenario,
@@ -858,16 +857,16 @@ public partial class Game {
 		) {
 			//check runestones
 
-			int flaraCount = 0;
-			List<Flora> floras;
-			if(floraDict.TryGetValue(FloraID.Small_Runestone, out floras)) {
-				flaraCount += floras.Count;
+			int runestoneCount = 0;
+			List<Flora> runestones;
+			if(floraDict.TryGetValue(FloraID.Small_Runestone, out runestones)) {
+				runestoneCount += runestones.Count;
 			}
-			if(floraDict.TryGetValue(FloraID.Large_Runestone, out floras)) {
-				flaraCount += floras.Count;
+			if(floraDict.TryGetValue(FloraID.Large_Runestone, out runestones)) {
+				runestoneCount += runestones.Count;
 			}
 
-			if(flaraCount == 0) {
+			if(runestoneCount == 0) {
 				verificationErrors.Add(new ScenarioGameVerificationError() {
 					type = ScenarioGameVerificationError.Type.Victory_Point_Goal_No_Runestones,
 				});
@@ -876,9 +875,9 @@ public partial class Game {
 		if(editorCurrentScenarioGame.scenarioData.HasVictoryConditionType(ScenarioDifficulty.NORMAL, ScenarioVictoryID.Recover_Crashed_Colony_Ship)) {
 			
 			int crashedColonyShipCount = 0;
-			List<Flora> floras;
-			if(floraDict.TryGetValue(FloraID.Crashed_Colony_Ship, out floras)) {
-				crashedColonyShipCount += floras.Count;
+			List<Flora> crashedColonyShips;
+			if(floraDict.TryGetValue(FloraID.Crashed_Colony_Ship, out crashedColonyShips)) {
+				crashedColonyShipCount += crashedColonyShips.Count;
 			}
 
 			if(crashedColonyShipCount == 0) {
@@ -897,7 +896,7 @@ public partial class Game {
 
 				var mountainNaturalResourceMine = flora as MountainNaturalResourceMine;
 
-				var maxHeight = 0;
+				var userHeightOffset = 0;
 				var mountainEntranceRotation = mountainNaturalResourceMine.occupierData.rotation;
 
 
@@ -914,11 +913,11 @@ public partial class Game {
 
 					offset = FloorIntVector2.Rotate(offset, FloorIntVector2.Reverse(mountainEntranceRotation));
 					
-					var buildingMB = mountainNaturalResourceMine.occupierData.mainBaseLayer.coord + offset;
+					var entranceCoord = mountainNaturalResourceMine.occupierData.mainBaseLayer.coord + offset;
 					
 					ReusableData.tempValidityResult.Reset();
 					// The entrance is checked as a level 2 shaft mine with water checks bypassed.
-					if(IsValidBuildingPosition(Player.mapEditor, floorData.GetLandLayer(buildingMB), BuildingID.Shaft_Mine, Age.LEVEL_2, mountainEntranceRotation, isFlipped, maxHeight, TerritoryOwnershipRequirementType.Any, false, ref ReusableData.tempValidityResult, isBypassWaterChecks:true)) {
+					if(IsValidBuildingPosition(Player.mapEditor, floorData.GetLandLayer(entranceCoord), BuildingID.Shaft_Mine, Age.LEVEL_2, mountainEntranceRotation, isFlipped, userHeightOffset, TerritoryOwnershipRequirementType.Any, false, ref ReusableData.tempValidityResult, isBypassWaterChecks:true)) {
 						isValid = true;
 						break;
 					}

@@ -167,20 +167,20 @@ public partial class Game
 		{
 			List<TechInfo> availableTechs = new List<TechInfo>();
 			codex.GetAvailableTechs(ref availableTechs);
-			foreach (TechInfo techId in availableTechs)
+			foreach (TechInfo techInfo in availableTechs)
 			{
 				foreach (Player player in playerManager.players)
 				{
-					if (techId.repeatAmount > 0)
+					if (techInfo.repeatAmount > 0)
 					{
-						for (int i = 0; i < techId.repeatAmount; i++)
+						for (int i = 0; i < techInfo.repeatAmount; i++)
 						{
-							player.AddResearchedTech(techId.typeId, null);
+							player.AddResearchedTech(techInfo.typeId, null);
 						}
 					}
 					else
 					{
-						player.AddResearchedTech(techId.typeId, null);
+						player.AddResearchedTech(techInfo.typeId, null);
 					}
 				}
 			}
@@ -366,20 +366,20 @@ public partial class Game
 		{
 			List<TechInfo> availableTechs = new List<TechInfo>();
 			codex.GetAvailableTechs(ref availableTechs);
-			foreach (TechInfo techId in availableTechs)
+			foreach (TechInfo techInfo in availableTechs)
 			{
 				foreach (Player player in playerManager.players)
 				{
-					if (techId.repeatAmount > 0)
+					if (techInfo.repeatAmount > 0)
 					{
-						for (int i = 0; i < techId.repeatAmount; i++)
+						for (int i = 0; i < techInfo.repeatAmount; i++)
 						{
-							player.AddResearchedTech(techId.typeId, null);
+							player.AddResearchedTech(techInfo.typeId, null);
 						}
 					}
 					else
 					{
-						player.AddResearchedTech(techId.typeId, null);
+						player.AddResearchedTech(techInfo.typeId, null);
 					}
 				}
 			}

@@ -31,8 +31,7 @@ public class MultiplayerSyncCheckUserCommand : UserCommand
 	/// </summary>
 	public override bool Process()
 	{
-		Game game = Game.instance;
-		if (!game.multiplayerSyncCheckDataDict.Remove(tick, out SyncCheckData own))
+		if (!Game.instance.multiplayerSyncCheckDataDict.Remove(tick, out SyncCheckData own))
 		{
 			return true;
 		}

@@ -12,7 +12,7 @@ public class WaterContents
 		// A shoal of fish spreads over its cell and the one east of it.
 		infos.Add(new WaterContentInfo() { typeId = WaterContentID.Fish, type = EntityInfo.Type.WATER_CONTENT, name = "Fish", baseOffsets = new List<BuildingBaseOffset>()
 		{
-			new BuildingBaseOffset() { coord = new FloorIntVector2(0, 0) },
+			new BuildingBaseOffset() { coord = FloorIntVector2.ZERO },
 			new BuildingBaseOffset() { coord = new FloorIntVector2(1, 0) },
 		} });
 

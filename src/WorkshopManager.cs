@@ -125,7 +125,7 @@ public class WorkshopManager : ResourceSingleton<WorkshopManager>
     Dictionary<ulong, List<ulong>> itemChildrenDict = new Dictionary<ulong, List<ulong>>();
     Dictionary<ulong, ulong> subscriberCountDict = new Dictionary<ulong, ulong>();
 
-    Queue<ulong> queuedQueryHandles = new Queue<ulong>();
+    Queue<ulong> queuedPublishedFileIds = new Queue<ulong>();
 
 #if UNITY_STANDALONE && !UNITY_EDITOR_OSX
 
@@ -171,8 +171,7 @@ public class WorkshopManager : ResourceSingleton<WorkshopManager>
 
             if (punBytesTotal > 0)
             {
-                float progress = (float)punBytesProcessed / (float)punBytesTotal;
-                data.progress = progress;
+                data.progress = (float)punBytesProcessed / (float)punBytesTotal;
             }
 
             publishProgressList[i] = data;
@@ -392,7 +391,7 @@ public class WorkshopManager : ResourceSingleton<WorkshopManager>
     void StartModItemUpdate(string changeNote, PublishModProgressData data)
     {
         PublishedFileId_t publishedFileId = new PublishedFileId_t(data.modEntry.workshopPublishedFileId);
-        EItemState state = (EItemState)(int)SteamUGC.GetItemState(publishedFileId);
+        EItemState state = (EItemState)SteamUGC.GetItemState(publishedFileId);
 
         Debug.Log("StartitemUpdate - state:" + state.PrintFlags());
 
@@ -461,7 +460,7 @@ public class WorkshopManager : ResourceSingleton<WorkshopManager>
         data.scenarioGame.publishedTimestamp = DateTime.UtcNow;
 
         PublishedFileId_t publishedFileId = new PublishedFileId_t(data.scenarioGame.workshopPublishedFileId);
-        EItemState state = (EItemState)(int)SteamUGC.GetItemState(publishedFileId);
+        EItemState state = (EItemState)SteamUGC.GetItemState(publishedFileId);
 
         Debug.Log("StartitemUpdate - state:" + state.PrintFlags());
 
@@ -616,11 +615,11 @@ public class WorkshopManager : ResourceSingleton<WorkshopManager>
         }
     }
 
-    public Texture2D GetPreviewImage(PublishedFileId_t fieldId)
+    public Texture2D GetPreviewImage(PublishedFileId_t publishedFileId)
     {
-        if (previewImageDict.ContainsKey(fieldId))
+        if (previewImageDict.ContainsKey(publishedFileId))
         {
-            return previewImageDict[fieldId];
+            return previewImageDict[publishedFileId];
         }
         return null;
     }
@@ -643,7 +642,7 @@ public class WorkshopManager : ResourceSingleton<WorkshopManager>
         Init();
         if (OnSteamUGCQueryCompletedCallResult.IsActive())
         {
-            queuedQueryHandles.Enqueue(publishedFileId.m_PublishedFileId);
+            queuedPublishedFileIds.Enqueue(publishedFileId.m_PublishedFileId);
         }
         else
         {
@@ -667,12 +666,12 @@ public class WorkshopManager : ResourceSingleton<WorkshopManager>
         // the queue; the full item query it runs then also loads the preview.
         if (OnSteamUGCQueryCompletedCallResult.IsActive())
         {
-            queuedQueryHandles.Enqueue(publishedFileId.m_PublishedFileId);
+            queuedPublishedFileIds.Enqueue(publishedFileId.m_PublishedFileId);
             return;
         }
 
-        SteamAPICall_t activeQueryHandle = SteamUGC.SendQueryUGCRequest(SteamUGC.CreateQueryUGCDetailsRequest(new PublishedFileId_t[] { publishedFileId }, 1));
-        OnSteamUGCQueryCompletedCallResult.Set(activeQueryHandle);
+        SteamAPICall_t apiCall = SteamUGC.SendQueryUGCRequest(SteamUGC.CreateQueryUGCDetailsRequest(new PublishedFileId_t[] { publishedFileId }, 1));
+        OnSteamUGCQueryCompletedCallResult.Set(apiCall);
     }
 
 
@@ -701,12 +700,12 @@ public class WorkshopManager : ResourceSingleton<WorkshopManager>
             }
         }
 
-        PublishedFileId_t[] m_ChildrenIDs = new PublishedFileId_t[20];
+        PublishedFileId_t[] childrenIds = new PublishedFileId_t[20];
 
-        SteamUGC.GetQueryUGCChildren(pCallback.m_handle, 0, m_ChildrenIDs, 20);
+        SteamUGC.GetQueryUGCChildren(pCallback.m_handle, 0, childrenIds, 20);
         var childList = new List<ulong>();
 
-        foreach (var child in m_ChildrenIDs)
+        foreach (var child in childrenIds)
         {
             if (child.m_PublishedFileId != 0)
             {
@@ -729,10 +728,10 @@ public class WorkshopManager : ResourceSingleton<WorkshopManager>
         yield return null;
         Debug.LogFormat("1 - IsActive:{0}", OnSteamUGCQueryCompletedCallResult.IsActive());
 
-        if (queuedQueryHandles.Count > 0)
+        if (queuedPublishedFileIds.Count > 0)
         {
             activeQueryHandle = default(SteamAPICall_t);
-            ulong queuedPublishedFileId = queuedQueryHandles.Dequeue();
+            ulong queuedPublishedFileId = queuedPublishedFileIds.Dequeue();
             QueryItem(queuedPublishedFileId);
         }
     }
@@ -1209,17 +1208,17 @@ public class WorkshopManager : ResourceSingleton<WorkshopManager>
 
         for (int i = 0; i < subscribedItemCount; i++)
         {
-            PublishedFileId_t publisherItemID = publishedFileIdArray[i];
+            PublishedFileId_t subscribedItemId = publishedFileIdArray[i];
 
             //If state is k_EItemStateInstalled, then the item contents synced to this user for playing and would return information about that instance.
-            if ((SteamUGC.GetItemState(publisherItemID) & (uint)EItemState.k_EItemStateInstalled) > 0U)
+            if ((SteamUGC.GetItemState(subscribedItemId) & (uint)EItemState.k_EItemStateInstalled) > 0U)
             {
                 ulong punSizeOnDisk;
                 string installFolder = "";
                 try
                 {
-                    var getInstallSuccess = SteamUGC.GetItemInstallInfo(publisherItemID, out punSizeOnDisk, out installFolder, 1024, out var punTimeStamp);
-                    Debug.LogFormat("getInstallSuccess: {0} - {1}", getInstallSuccess, publisherItemID);
+                    var getInstallSuccess = SteamUGC.GetItemInstallInfo(subscribedItemId, out punSizeOnDisk, out installFolder, 1024, out var punTimeStamp);
+                    Debug.LogFormat("getInstallSuccess: {0} - {1}", getInstallSuccess, subscribedItemId);
 
                 }
                 catch (Exception ex)
@@ -1227,7 +1226,7 @@ public class WorkshopManager : ResourceSingleton<WorkshopManager>
                     Debug.Log(ex.ToString());
                 }
 
-                directories.Add(new InstalledFile { directory = installFolder, publishedFileId = publisherItemID.m_PublishedFileId });
+                directories.Add(new InstalledFile { directory = installFolder, publishedFileId = subscribedItemId.m_PublishedFileId });
             }
         }
 
@@ -1243,7 +1242,7 @@ public class WorkshopManager : ResourceSingleton<WorkshopManager>
     public bool CheckItemState(ulong publishedId, EItemState checkState)
     {
         uint state = SteamUGC.GetItemState(new PublishedFileId_t(publishedId));
-        if (((EItemState)(int)state).HasFlag(checkState))
+        if (((EItemState)state).HasFlag(checkState))
         {
             return true;
         }
@@ -1252,8 +1251,7 @@ public class WorkshopManager : ResourceSingleton<WorkshopManager>
 
     public EItemState GetItemState(ulong publishedId)
     {
-        uint state = SteamUGC.GetItemState(new PublishedFileId_t(publishedId));
-        return (EItemState)(int)state;
+        return (EItemState)SteamUGC.GetItemState(new PublishedFileId_t(publishedId));
     }
 
     public void SetUserItemVote(ulong publishedFileId, bool voteUp)
