@@ -125,17 +125,17 @@ public class InputGodBlockSculptState : InputBaseState {
         if (isSculpting) {
             return;
         }
-        int sculptMode = (int)this.sculptMode;
-        int maxSculptMode = Enum.GetNames(typeof(SculptMode)).Length;
-        sculptMode += change;
-        if (sculptMode < 0) {
-            sculptMode = maxSculptMode - 1;
+        int modeIndex = (int)this.sculptMode;
+        int modeCount = Enum.GetNames(typeof(SculptMode)).Length;
+        modeIndex += change;
+        if (modeIndex < 0) {
+            modeIndex = modeCount - 1;
         }
-        else if (sculptMode >= maxSculptMode) {
-            sculptMode = 0;
+        else if (modeIndex >= modeCount) {
+            modeIndex = 0;
         }
 
-        this.ChangeMode((SculptMode)sculptMode);
+        this.ChangeMode((SculptMode)modeIndex);
     }
 
     public void ChangeMode(SculptMode sculptMode) {
@@ -171,8 +171,7 @@ public class InputGodBlockSculptState : InputBaseState {
         currentSculptMousePosition = Input.mousePosition;
         currentSculptStartingDist = Camera.main.WorldToScreenPoint(currentTerrainInputPosition).z;
         Vector3 sculptStartingScreenPosition = Camera.main.WorldToScreenPoint(currentTerrainInputPosition);
-        Vector3 sculptStartingWorldPosition = Camera.main.ScreenToWorldPoint(new Vector3(currentSculptMousePosition.x, currentSculptMousePosition.y, sculptStartingScreenPosition.z));
-        currentSculptStartingPos = sculptStartingWorldPosition;
+        currentSculptStartingPos = Camera.main.ScreenToWorldPoint(new Vector3(currentSculptMousePosition.x, currentSculptMousePosition.y, sculptStartingScreenPosition.z));
 
         if (this.sculptMode == SculptMode.VERTEX) {
             sculptCornerIndex = Game.instance.floorData.GetCornerIndex(currentTerrainInputPosition);
@@ -211,7 +210,7 @@ public class InputGodBlockSculptState : InputBaseState {
     private void UpdateSculpt() {
         // The vertical world offset is scaled by 19 to give height steps. For example, a 0.1 world
         // rise gives 1.9 and then amount 1.
-        float rawAmount = (Camera.main.ScreenToWorldPoint(new Vector3(currentPointerPosition.x, currentPointerPosition.y, currentSculptStartingDist)).y - currentSculptStartingPos.y) * 1.0f * 19f;
+        float rawAmount = (Camera.main.ScreenToWorldPoint(new Vector3(currentPointerPosition.x, currentPointerPosition.y, currentSculptStartingDist)).y - currentSculptStartingPos.y) * 19f;
         int amount = 0;
         // Raw values between -1 and 1 map to 0, so a small jitter does not move the terrain.
         // Flooring or ceiling toward zero keeps steps symmetric: 2.7 gives 2 and -2.7 gives -2.
@@ -226,12 +225,12 @@ public class InputGodBlockSculptState : InputBaseState {
                 case SculptMode.VERTEX: {
                     // Neighbour counts are recorded before the change. A changed count after the
                     // change means the vertex edit split or merged a neighbour group.
-                    List<int> sculptingTileLayersCount = new List<int>();
+                    List<int> neighbourCounts = new List<int>();
 
                     int length = sculptingVertexFloorTileLayers.Count;
                     for (int i = 0; i < length; i++) {
                         FloorTileLayerCorner floorTileLayerCorner = sculptingVertexFloorTileLayers[i];
-                        sculptingTileLayersCount.Add(floorTileLayerCorner.layer.GetNeighbours().Count);
+                        neighbourCounts.Add(floorTileLayerCorner.layer.GetNeighbours().Count);
                     }
 
                     for (int i = 0; i < length; i++) {
@@ -243,9 +242,9 @@ public class InputGodBlockSculptState : InputBaseState {
 
                     // undo if create new neighbour group
                     bool success = true;
-                    int valueCount = sculptingTileLayersCount.Count;
+                    int valueCount = neighbourCounts.Count;
                     for (int i = 0; i < valueCount; i++) {
-                        if (sculptingVertexFloorTileLayers[i].layer.GetNeighbours().Count != sculptingTileLayersCount[i]) {
+                        if (sculptingVertexFloorTileLayers[i].layer.GetNeighbours().Count != neighbourCounts[i]) {
                             success = false;
                             break;
                         }
@@ -324,28 +323,28 @@ public class InputGodBlockSculptState : InputBaseState {
                                 // Maps side index to its two corners: 0 gives {0,1}, 1 gives
                                 // {1,3}, 2 gives {0,2} and 3 gives {2,3}. This must match the
                                 // corner order used by the highlight code below.
-                                List<int> sides = new List<int>();
+                                List<int> sideCornerIndexes = new List<int>();
                                 if (sculptSideIndex == 0) {
-                                    sides.Add(0);
-                                    sides.Add(1);
+                                    sideCornerIndexes.Add(0);
+                                    sideCornerIndexes.Add(1);
                                 }
                                 else if (sculptSideIndex == 1) {
-                                    sides.Add(1);
-                                    sides.Add(3);
+                                    sideCornerIndexes.Add(1);
+                                    sideCornerIndexes.Add(3);
                                 }
                                 else if (sculptSideIndex == 2) {
-                                    sides.Add(0);
-                                    sides.Add(2);
+                                    sideCornerIndexes.Add(0);
+                                    sideCornerIndexes.Add(2);
                                 }
                                 else if (sculptSideIndex == 3) {
-                                    sides.Add(2);
-                                    sides.Add(3);
+                                    sideCornerIndexes.Add(2);
+                                    sideCornerIndexes.Add(3);
                                 }
 
                                 List<int> changes = new List<int>();
 
-                                for (int o = 0; o < sides.Count; o++) {
-                                    int cornerIndex = sides[o];
+                                for (int o = 0; o < sideCornerIndexes.Count; o++) {
+                                    int cornerIndex = sideCornerIndexes[o];
 
                                     // try and find closest tile height to increase to
                                     List<FloorIntVector2Corner> neighbours = FloorIntVector2.GetNeighbourCorners(cornerIndex);
@@ -357,18 +356,18 @@ public class InputGodBlockSculptState : InputBaseState {
                                     int closestHeight = floorTileLayer.storedHeightData[cornerIndex];
                                     for (int j = 0; j < neighbours.Count; j++) {
                                         FloorIntVector2 coord = floorTileLayer.coord + neighbours[j].coord;
-                                        int _cornerIndex = neighbours[j].cornerIndex;
+                                        int neighbourCornerIndex = neighbours[j].cornerIndex;
                                         FloorTile floorTile = Game.instance.floorData.GetFloorTile(coord);
                                         if (floorTile != null) {
                                             for (int layerIndex = 0; layerIndex < floorTile.layers.Count; layerIndex++) {
                                                 FloorTileLayer neighbourLayer = floorTile.layers[layerIndex];
-                                                int heightDiff = neighbourLayer.renderUpperHeightData[_cornerIndex] - (floorTileLayer.storedHeightData[cornerIndex] + amount);
+                                                int heightDiff = neighbourLayer.renderUpperHeightData[neighbourCornerIndex] - (floorTileLayer.storedHeightData[cornerIndex] + amount);
                                                 if (heightDiff < 0) {
                                                     heightDiff = -heightDiff;
                                                 }
                                                 if (heightDiff < closestHeightDiff) {
                                                     closestHeightDiff = heightDiff;
-                                                    closestHeight = neighbourLayer.renderUpperHeightData[_cornerIndex];
+                                                    closestHeight = neighbourLayer.renderUpperHeightData[neighbourCornerIndex];
                                                 }
                                             }
                                         }
@@ -377,7 +376,7 @@ public class InputGodBlockSculptState : InputBaseState {
                                     changes.Add(closestHeight - floorTileLayer.storedHeightData[cornerIndex]);
                                 }
 
-                                floorTileLayer.AdjustCornerHeightFromStored(sides, changes, true, false);
+                                floorTileLayer.AdjustCornerHeightFromStored(sideCornerIndexes, changes, true, false);
                             }
                         }
                     }

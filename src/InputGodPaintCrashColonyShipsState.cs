@@ -79,8 +79,8 @@ public class InputGodPaintCrashColonyShipsState : InputBaseState {
         UpdateHighlights();
     }
 
-    public void ChangeUtility(FloraID FloraID) {
-        this.currentFloraID = FloraID;
+    public void ChangeUtility(FloraID floraId) {
+        this.currentFloraID = floraId;
         this.currentFloraInfo = this.currentFloraID.ToInfo();
         CreatePrefab();
 

@@ -177,7 +177,6 @@ public class InputSculptState : InputBaseState
         // The count comes from the enum names, so adding a member extends the cycle automatically.
         int count     = System.Enum.GetNames(typeof(SculptMode)).Length;
         int index     = (int) sculptMode + change;
-        SculptMode sm = sculptMode;
         if (index < 0)
         {
             index = count - 1;
@@ -186,8 +185,7 @@ public class InputSculptState : InputBaseState
         {
             index = 0;
         }
-        sm = (SculptMode)index;
-        ChangeMode(sm);
+        ChangeMode((SculptMode)index);
     }
 
     public void ChangeMode(SculptMode sculptMode)
@@ -231,9 +229,8 @@ public class InputSculptState : InputBaseState
         // The depth is kept so later pointer positions are projected back onto the same
         // camera-distance plane. Vertical mouse motion then maps to world y.
         currentSculptStartingDist = CameraManager.instance.cam.WorldToScreenPoint(currentTerrainInputPosition).z;
-        Vector3 cursorViewport = CameraManager.instance.cam.WorldToScreenPoint(currentTerrainInputPosition);
-        Vector3 wp = CameraManager.instance.cam.ScreenToWorldPoint(new Vector3(currentSculptMousePosition.x, currentSculptMousePosition.y, cursorViewport.z));
-        currentSculptStartingPos = wp;
+        Vector3 cursorScreenPosition = CameraManager.instance.cam.WorldToScreenPoint(currentTerrainInputPosition);
+        currentSculptStartingPos = CameraManager.instance.cam.ScreenToWorldPoint(new Vector3(currentSculptMousePosition.x, currentSculptMousePosition.y, cursorScreenPosition.z));
 
         if (sculptMode == SculptMode.VERTEX)
         {
@@ -279,8 +276,8 @@ public class InputSculptState : InputBaseState
     /// </summary>
     void UpdateSculpt()
     {
-        Vector3 cpp = new Vector3(currentPointerPosition.x, currentPointerPosition.y, currentSculptStartingDist);
-        Vector3 wp  = CameraManager.instance.cam.ScreenToWorldPoint(cpp);
+        Vector3 pointerScreenPosition = new Vector3(currentPointerPosition.x, currentPointerPosition.y, currentSculptStartingDist);
+        Vector3 pointerWorldPosition  = CameraManager.instance.cam.ScreenToWorldPoint(pointerScreenPosition);
         if (isPaintingReset)
         {
             // Fires every frame while the pointer stays on an eligible tile, so one tile can
@@ -294,17 +291,17 @@ public class InputSculptState : InputBaseState
         {
             // One world unit of vertical drag equals 19 height steps. For example, a 0.3 rise
             // gives 5.7, which floors to 5.
-            float temp             = ((wp.y - currentSculptStartingPos.y) * 1f) * 19f;
+            float rawHeightChange  = (pointerWorldPosition.y - currentSculptStartingPos.y) * 19f;
             int   heightChangedInt = 0;
             // Offsets between -1 and 1 stay at zero. Floor and ceiling round toward zero, so -2.6
             // becomes -2.
-            if (temp > 1f)
+            if (rawHeightChange > 1f)
             {
-                heightChangedInt = Mathf.FloorToInt(temp);
+                heightChangedInt = Mathf.FloorToInt(rawHeightChange);
             }
-            else if (temp < -1f)
+            else if (rawHeightChange < -1f)
             {
-                heightChangedInt = Mathf.CeilToInt(temp);
+                heightChangedInt = Mathf.CeilToInt(rawHeightChange);
             }
 
             if (heightChangedInt != previousSculptingHeightChange)
@@ -320,16 +317,16 @@ public class InputSculptState : InputBaseState
                         int count = sculptingVertexFloorTileLayers.Count;
                         for (int i = 0; i < count; i++)
                         {
-                            FloorTileLayerCorner ftlc = sculptingVertexFloorTileLayers[i];
-                            neighbourCounts.Add(ftlc.layer.GetNeighbours().Count);
+                            FloorTileLayerCorner layerCorner = sculptingVertexFloorTileLayers[i];
+                            neighbourCounts.Add(layerCorner.layer.GetNeighbours().Count);
                         }
 
                         for (int i = 0; i < count; i++)
                         {
-                            FloorTileLayerCorner ftlc = sculptingVertexFloorTileLayers[i];
-                            if (ftlc.layer.CanSetToHeight(ftlc.cornerIndex))
+                            FloorTileLayerCorner layerCorner = sculptingVertexFloorTileLayers[i];
+                            if (layerCorner.layer.CanSetToHeight(layerCorner.cornerIndex))
                             {
-                                ftlc.layer.AdjustCornerHeightFromStored(ftlc.cornerIndex, heightChangedInt);
+                                layerCorner.layer.AdjustCornerHeightFromStored(layerCorner.cornerIndex, heightChangedInt);
                             }
                         }
 
@@ -353,10 +350,10 @@ public class InputSculptState : InputBaseState
                         {
                             for (int i = 0; i < count; i++)
                             {
-                                FloorTileLayerCorner ftlc = sculptingVertexFloorTileLayers[i];
-                                if (ftlc.layer.CanSetToHeight(ftlc.cornerIndex))
+                                FloorTileLayerCorner layerCorner = sculptingVertexFloorTileLayers[i];
+                                if (layerCorner.layer.CanSetToHeight(layerCorner.cornerIndex))
                                 {
-                                    ftlc.layer.AdjustCornerHeightFromStored(ftlc.cornerIndex,
+                                    layerCorner.layer.AdjustCornerHeightFromStored(layerCorner.cornerIndex,
                                         lastValidSculptingHeightChange);
                                 }
                             }
@@ -388,7 +385,7 @@ public class InputSculptState : InputBaseState
                                     // Starting reference: staying at the stored height is as far
                                     // from the target as the offset itself. For example, an offset
                                     // of -3 gives a reference of 3.
-                                    int bestRef    = heightChangedInt < 0 ? -heightChangedInt : heightChangedInt;
+                                    int closestHeightDiff = heightChangedInt < 0 ? -heightChangedInt : heightChangedInt;
                                     int bestHeight = floorTileLayer.storedHeightData[sculptCornerIndex];
 
                                     int cornerCount = neighbourCorners.Count;
@@ -415,9 +412,9 @@ public class InputSculptState : InputBaseState
                                                     difference = -difference;
                                                 }
 
-                                                if (difference < bestRef)
+                                                if (difference < closestHeightDiff)
                                                 {
-                                                    bestRef    = difference;
+                                                    closestHeightDiff = difference;
                                                     bestHeight = neighbourLayer.renderUpperHeightData[cornerIndex];
                                                 }
                                             }
@@ -482,7 +479,7 @@ public class InputSculptState : InputBaseState
                                     for (int k = 0; k < startingIndexCount; k++)
                                     {
                                         int       sculptIndex       = startingIndexes[k];
-                                        int       bestRef           = heightChangedInt < 0 ? -heightChangedInt : heightChangedInt;
+                                        int       closestHeightDiff = heightChangedInt < 0 ? -heightChangedInt : heightChangedInt;
                                         int       bestHeight        = floorTileLayer.storedHeightData[sculptIndex];
                                         var       neighbourCorners  = FloorIntVector2.GetNeighbourCorners(sculptIndex);
                                         int       neighbourCornerCount = neighbourCorners.Count;
@@ -511,9 +508,9 @@ public class InputSculptState : InputBaseState
                                                         difference = -difference;
                                                     }
 
-                                                    if (difference < bestRef)
+                                                    if (difference < closestHeightDiff)
                                                     {
-                                                        bestRef    = difference;
+                                                        closestHeightDiff = difference;
                                                         bestHeight =
                                                             neighbourLayer.renderUpperHeightData[cornerIndex];
                                                     }
@@ -788,16 +785,16 @@ public class InputSculptState : InputBaseState
         for (int i = 0; i < count; i++)
         {
             FloorIntVector2Corner corner  = neighbours[i];
-            int                   ncIndex = corner.cornerIndex;
-            FloorTile             ft      = Game.instance.floorData.GetFloorTile(coreLayer.coord + corner.coord);
-            if (ft != null)
+            int                   neighbourCornerIndex = corner.cornerIndex;
+            FloorTile             floorTile            = Game.instance.floorData.GetFloorTile(coreLayer.coord + corner.coord);
+            if (floorTile != null)
             {
-                for (int j = 0; j < ft.layers.Count; j++)
+                for (int j = 0; j < floorTile.layers.Count; j++)
                 {
-                    FloorTileLayer ftl = ft.layers[j];
-                    if (ftl.renderUpperHeightData[ncIndex] == coreHeight)
+                    FloorTileLayer floorTileLayer = floorTile.layers[j];
+                    if (floorTileLayer.renderUpperHeightData[neighbourCornerIndex] == coreHeight)
                     {
-                        returned.Add(new FloorTileLayerCorner(ftl, ncIndex));//添加邻居同高tile
+                        returned.Add(new FloorTileLayerCorner(floorTileLayer, neighbourCornerIndex));//添加邻居同高tile
                     }
                 }
             }
@@ -873,8 +870,7 @@ public class InputSculptState : InputBaseState
         }
         else
         {
-            int layerCount2 = layers.Count;
-            for (int i = 0; i < layerCount2; i++)
+            for (int i = 0; i < layerCount; i++)
             {
                 layers[i].ConfirmUpperHeights(true);
             }

@@ -120,9 +120,8 @@ public class InputSculptWholeState : InputBaseState
 
         currentSculptMousePosition = Input.mousePosition;
         currentSculptStartingDist = CameraManager.instance.cam.WorldToScreenPoint(currentTerrainInputPosition).z;
-        Vector3 cursorViewport = CameraManager.instance.cam.WorldToScreenPoint(currentTerrainInputPosition);
-        Vector3 wp = CameraManager.instance.cam.ScreenToWorldPoint(new Vector3(currentSculptMousePosition.x, currentSculptMousePosition.y, cursorViewport.z));
-        currentSculptStartingPos = wp;
+        Vector3 cursorScreenPosition = CameraManager.instance.cam.WorldToScreenPoint(currentTerrainInputPosition);
+        currentSculptStartingPos = CameraManager.instance.cam.ScreenToWorldPoint(new Vector3(currentSculptMousePosition.x, currentSculptMousePosition.y, cursorScreenPosition.z));
 
         // The list is reused, so StartSculpt discards any layers left from an unfinished drag.
         sculptingFloorTileLayers.Clear();
@@ -135,21 +134,21 @@ public class InputSculptWholeState : InputBaseState
 
     void UpdateSculpt()
     {
-        Vector3 cpp = new Vector3(currentPointerPosition.x, currentPointerPosition.y, currentSculptStartingDist);
-        Vector3 wp = CameraManager.instance.cam.ScreenToWorldPoint(cpp);
+        Vector3 pointerScreenPosition = new Vector3(currentPointerPosition.x, currentPointerPosition.y, currentSculptStartingDist);
+        Vector3 pointerWorldPosition = CameraManager.instance.cam.ScreenToWorldPoint(pointerScreenPosition);
 
         // One world unit of vertical drag equals 19 height steps, rounded toward zero. Values
         // within ±1 give no change.
-        float temp = ((wp.y - currentSculptStartingPos.y) * 1f) * 19f;
+        float rawHeightChange = (pointerWorldPosition.y - currentSculptStartingPos.y) * 19f;
 
         int heightChangedInt = 0;
-        if (temp > 1f)
+        if (rawHeightChange > 1f)
         {
-            heightChangedInt = Mathf.FloorToInt(temp);
+            heightChangedInt = Mathf.FloorToInt(rawHeightChange);
         }
-        else if (temp < -1f)
+        else if (rawHeightChange < -1f)
         {
-            heightChangedInt = Mathf.CeilToInt(temp);
+            heightChangedInt = Mathf.CeilToInt(rawHeightChange);
         }
 
         int count = sculptingFloorTileLayers.Count;

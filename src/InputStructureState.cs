@@ -23,7 +23,7 @@ public class InputStructureState : InputBaseState {
     /// Starts facing (0, -1); ChangeStructure resets it to FloorIntVector2.SOUTH when the structure
     /// type cannot rotate.
     /// </summary>
-    private FloorIntVector2 currentStructureRotation = new FloorIntVector2(0, -1);
+    private FloorIntVector2 currentStructureRotation = FloorIntVector2.SOUTH;
 
     private bool isCurrentBuildingPositionValid;
 
@@ -98,7 +98,7 @@ public class InputStructureState : InputBaseState {
     public override void Update() {
         // The shift state is read once here so that a change since the previous frame forces a
         // highlight refresh even when the cursor has not moved.
-        bool _isShiftPressed = IsShiftPressed();
+        bool isShiftDown = IsShiftPressed();
         
         // While dragging, each frame either removes under the cursor or places on a newly entered
         // tile; the hover highlight only refreshes when not painting.
@@ -111,9 +111,9 @@ public class InputStructureState : InputBaseState {
             }
         }
         else {
-            UpdateHighlight(_isShiftPressed != prevIsShiftDown);
+            UpdateHighlight(isShiftDown != prevIsShiftDown);
         }
-        prevIsShiftDown = _isShiftPressed;
+        prevIsShiftDown = isShiftDown;
         
     }
 
@@ -145,11 +145,11 @@ public class InputStructureState : InputBaseState {
         var buildings = ReusableData.GetBuildingList();
         Player.me.GetProximityBoostBuildings(buildings);
         BuildingProximityBoostData bestProximityDataInstance = null;
-        foreach (var building1 in buildings) {
-            BuildingProximityBoostData data = building1.GetDataComponent<BuildingProximityBoostData>(EntityDataComponent.TypeID.Building_Proximity_Boost);
+        foreach (var boostBuilding in buildings) {
+            BuildingProximityBoostData data = boostBuilding.GetDataComponent<BuildingProximityBoostData>(EntityDataComponent.TypeID.Building_Proximity_Boost);
             if(data != null) {
                 proximityBoostDatas.Add(data);
-                foreach (var tileLayer in building1.occupierData.additionalBaseLayers) {
+                foreach (var tileLayer in boostBuilding.occupierData.additionalBaseLayers) {
                     if(data.targetCoordHash.Contains(tileLayer.coord)) {
                         if(bestProximityDataInstance == null || data.GetInfo().boost > bestProximityDataInstance.GetInfo().boost) {
                             bestProximityDataInstance = data;
@@ -293,13 +293,13 @@ public class InputStructureState : InputBaseState {
             // type is highlighted.
             tempStructure.AddEvent(EntityEvent.Type.EntityToggleValid, 0);
             
-            bool _isValidRemove = IsValidRemove(out Structure foundStructure);
-            if(_isValidRemove) {
+            bool canRemove = IsValidRemove(out Structure foundStructure);
+            if(canRemove) {
                 Tooltip2UI.instance.Activate(currentStructureInfo, Tooltip2UI.State.REMOVE_STRUCTURE);
             }
             
             mainOverlayGroup.Clear();
-            if (_isValidRemove) {
+            if (canRemove) {
                 SetHighlights(TerrainOverlayTypeId.PriorityLayerRemove, foundStructure);
             }
         }
@@ -314,9 +314,9 @@ public class InputStructureState : InputBaseState {
             FloorIntVector2 newCoordOffset = FloorIntVector2.Rotate(baseOffset.coord, currentStructureRotation.ToRotationInt());
 
             tempRequirements.Clear();
-            var requirements1 = baseOffset.requirements.FindAll(_req => _req.type == Requirement.Type.Terrain_Type);
+            var terrainTypeRequirements = baseOffset.requirements.FindAll(_req => _req.type == Requirement.Type.Terrain_Type);
             tempRequirements.AddRange(baseOffset.requirements.FindAll(_req => _req.type != Requirement.Type.Terrain_Type));
-            if (requirements1.Count == 0) {
+            if (terrainTypeRequirements.Count == 0) {
                 baseStructureLayers.Add(Game.instance.floorData.GetLandLayer(currentFloorTileLayer.coord + newCoordOffset));
             }
 
@@ -328,7 +328,7 @@ public class InputStructureState : InputBaseState {
         if(hasProximityBoostRequirement) {
             base2OverlayGroup.Clear();
             base3OverlayGroup.Clear();
-            BuildingProximityBoostData totalProximityBoostData = null;
+            BuildingProximityBoostData bestProximityBoostData = null;
             foreach (var tileLayer in baseStructureLayers) {
                 foreach (var boostData in proximityBoostDatas) {
                     if(boostData?.targetCoordHash == null) {
@@ -339,16 +339,16 @@ public class InputStructureState : InputBaseState {
                     if(boostData.targetCoordHash.Contains(tileLayer.coord)) {
                         // Keeps the single boost source with the highest boost touching any
                         // footprint tile; on equal boosts the first one found stays.
-                        if(totalProximityBoostData == null || (totalProximityBoostData != boostData && boostData.GetInfo().boost > totalProximityBoostData.GetInfo().boost)) {
-                            totalProximityBoostData = boostData;
+                        if(bestProximityBoostData == null || (bestProximityBoostData != boostData && boostData.GetInfo().boost > bestProximityBoostData.GetInfo().boost)) {
+                            bestProximityBoostData = boostData;
                         }
                     }
                 }
             }
-            if(totalProximityBoostData != null) {
+            if(bestProximityBoostData != null) {
                 // Highlights the whole area of the best boost source, not only the tiles under the
                 // footprint.
-                foreach (var coord in totalProximityBoostData.targetCoordHash) {
+                foreach (var coord in bestProximityBoostData.targetCoordHash) {
                     FloorTileLayer layer = Game.instance.floorData.GetLandLayer(coord);
                     if (layer != null) {
                         base3OverlayGroup.Add(layer, TerrainOverlayTypeId.ProximityBoost, default); 
@@ -390,8 +390,8 @@ public class InputStructureState : InputBaseState {
         // Walks backwards so RemoveAt keeps the remaining indices valid; only land layers are
         // highlighted.
         for (int i = toHighlightLayers.Count - 1; i >= 0; i--) {
-            var l = toHighlightLayers[i];
-            if (l.type != FloorTileLayer.Type.LAND) {
+            var layer = toHighlightLayers[i];
+            if (layer.type != FloorTileLayer.Type.LAND) {
                 toHighlightLayers.RemoveAt(i);
             }
         }
@@ -503,8 +503,8 @@ public class InputStructureState : InputBaseState {
     }
 
     void ClearTempHeightAdjustments() {
-        foreach (var l in currentAdjustedPlaceBuildingTileLayers) {
-            l.ResetFromStoredHeight();
+        foreach (var layer in currentAdjustedPlaceBuildingTileLayers) {
+            layer.ResetFromStoredHeight();
         }
         currentAdjustedPlaceBuildingTileLayers.Clear();
     }

@@ -106,8 +106,8 @@ public class TreeField : Structure
 	private void StartGrowth()
 	{
 		startGrowthTimestamp = Game.instance.gameTick;
-		// Growth ends growthTime ticks from now; the split by 1f passes the value as a float.
-		completeGrowthTimestamp = timestampData.MarkNextTimestamp((int)TimestampAction.STRUCTURE_COMPLETE_GROWTH, GetInfo<TreeFieldInfo>().growthTime / 1f);
+		// Growth ends growthTime ticks from now.
+		completeGrowthTimestamp = timestampData.MarkNextTimestamp((int)TimestampAction.STRUCTURE_COMPLETE_GROWTH, GetInfo<TreeFieldInfo>().growthTime);
 		AddEvent(EntityEvent.Type.StateChange);
 	}
 
