@@ -1,4 +1,4 @@
-// Stand-in for the game's presentation layer (the camera rig): cameras look straight down (see UnityEngine.Camera); moves are logged and kept.
+// Stand-in for the game's presentation layer (the camera rig): cameras look straight down (see UnityEngine.Camera); moves are logged.
 using UnityEngine;
 
 public class CameraManager
@@ -11,14 +11,8 @@ public class CameraManager
 	/// </summary>
 	public Camera mapEditorProjector = new Camera();
 
-	/// <summary>
-	/// The floor point the camera was last centred on.
-	/// </summary>
-	public Vector3 centrePosition;
-
 	public void CentreOnFloorPosition(Vector3 position, float duration)
 	{
-		centrePosition = position;
 		Debug.Log("[CAMERA] centre on " + position + " over " + duration + "s");
 	}
 
@@ -27,7 +21,6 @@ public class CameraManager
 	/// </summary>
 	public void ResetPresetCam()
 	{
-		centrePosition = Vector3.zero;
 		Debug.Log("[CAMERA] reset to preset view");
 	}
 }

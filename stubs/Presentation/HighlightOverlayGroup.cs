@@ -4,8 +4,6 @@ using UnityEngine;
 
 public class HighlightOverlayGroup
 {
-	public readonly int priority;
-
 	/// <summary>
 	/// The highlighted layers and the overlay each shows.
 	/// </summary>
@@ -19,7 +17,6 @@ public class HighlightOverlayGroup
 
 	public HighlightOverlayGroup(int priority)
 	{
-		this.priority = priority;
 	}
 
 	public void Add(List<FloorTileLayer> layers, TerrainOverlayTypeId typeId)

@@ -3,16 +3,9 @@ using System.Collections.Generic;
 
 public class HighlightOverlayRenderManager
 {
-	/// <summary>
-	/// The groups handed out and not released yet.
-	/// </summary>
-	public List<HighlightOverlayGroup> activeGroups = new List<HighlightOverlayGroup>();
-
 	public HighlightOverlayGroup GetOverlayGroup(int priority)
 	{
-		HighlightOverlayGroup group = new HighlightOverlayGroup(priority);
-		activeGroups.Add(group);
-		return group;
+		return new HighlightOverlayGroup(priority);
 	}
 
 	/// <summary>
@@ -25,6 +18,5 @@ public class HighlightOverlayRenderManager
 			return;
 		}
 		group.Clear();
-		activeGroups.Remove(group);
 	}
 }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's GameObject (UnityEngine): a named scene object holding a transform and components.
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine
@@ -9,7 +8,6 @@ namespace UnityEngine
 	{
 		public string name;
 		public readonly Transform transform;
-		readonly List<MonoBehaviour> components = new List<MonoBehaviour>();
 		bool isActive = true;
 
 		public GameObject(string name)
@@ -37,7 +35,6 @@ namespace UnityEngine
 			T component = (T)Activator.CreateInstance(typeof(T), true);
 			component.gameObject = this;
 			component.transform = transform;
-			components.Add(component);
 			MonoBehaviour.liveBehaviours.Add(component);
 
 			MethodInfo awake = FindMessage(typeof(T), "Awake");
@@ -54,21 +51,6 @@ namespace UnityEngine
 				}
 			}
 			return component;
-		}
-
-		/// <summary>
-		/// The first component of type T on this object, or null when there is none.
-		/// </summary>
-		public T GetComponent<T>() where T : class
-		{
-			foreach (MonoBehaviour component in components)
-			{
-				if (component is T match)
-				{
-					return match;
-				}
-			}
-			return null;
 		}
 
 		/// <summary>

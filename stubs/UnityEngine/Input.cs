@@ -9,7 +9,6 @@ namespace UnityEngine
 
 		static readonly HashSet<KeyCode> heldKeys = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> downKeys = new HashSet<KeyCode>();
-		static readonly HashSet<KeyCode> upKeys = new HashSet<KeyCode>();
 		static readonly bool[] heldButtons = new bool[mouseButtonCount];
 		static readonly bool[] downButtons = new bool[mouseButtonCount];
 		static readonly bool[] upButtons = new bool[mouseButtonCount];
@@ -29,11 +28,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key)
 		{
 			return downKeys.Contains(key);
-		}
-
-		public static bool GetKeyUp(KeyCode key)
-		{
-			return upKeys.Contains(key);
 		}
 
 		public static bool GetMouseButton(int button)
@@ -59,16 +53,16 @@ namespace UnityEngine
 			return frameAxes.TryGetValue(axisName, out float value) ? value : 0f;
 		}
 
-		/// <summary>Host: presses or releases a key; a change is seen by GetKeyDown/GetKeyUp next frame.</summary>
+		/// <summary>Host: presses or releases a key; a press is seen by GetKeyDown next frame.</summary>
 		public static void SetKey(KeyCode key, bool isHeld)
 		{
 			if (isHeld && heldKeys.Add(key))
 			{
 				downKeys.Add(key);
 			}
-			else if (!isHeld && heldKeys.Remove(key))
+			else if (!isHeld)
 			{
-				upKeys.Add(key);
+				heldKeys.Remove(key);
 			}
 		}
 
@@ -96,7 +90,6 @@ namespace UnityEngine
 		public static void EndFrame()
 		{
 			downKeys.Clear();
-			upKeys.Clear();
 			for (int i = 0; i < mouseButtonCount; i++)
 			{
 				downButtons[i] = false;

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
 	public class WWW : IDisposable
 	{
-		public readonly string url;
 		/// <summary>The bytes read; null when the read failed.</summary>
 		public readonly byte[] bytes;
 		/// <summary>Why the read failed; null when it succeeded.</summary>
@@ -14,7 +13,6 @@ namespace UnityEngine
 
 		public WWW(string url)
 		{
-			this.url = url;
 			if (url == null || !url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
 			{
 				error = "Only file:// URLs can be read here: " + url;
