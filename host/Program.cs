@@ -519,7 +519,7 @@ public static class Program
 			summary.Append("  territory: ").Append(ownedCount).Append(" tiles, headquarters on own land: ").Append(player.headquarters != null && player.headquarters.occupierData.mainBaseLayer.parentTile.owner == player).AppendLine();
 			summary.Append("  buildable: ").AppendLine(string.Join(", ", player.buildingAvailabilityHash.OrderBy(b => b)));
 			summary.Append("  techs: ").AppendLine(string.Join(", ", player.researchedTechCountDict.OrderBy(kv => kv.Key).Select(kv => kv.Key + " x" + kv.Value)));
-			summary.Append("  fog: visible ").Append(fogCounts[2]).Append(", explored ").Append(fogCounts[1]).Append(", unexplored ").Append(fogCounts[0]).AppendLine();
+			summary.Append("  fog: visible ").Append(fogCounts[(int)FloorTile.FogOfWar.VISIBLE]).Append(", explored ").Append(fogCounts[(int)FloorTile.FogOfWar.INVISIBLE]).Append(", unexplored ").Append(fogCounts[(int)FloorTile.FogOfWar.NONE]).AppendLine();
 		}
 		if (game.codex != null)
 		{

@@ -137,7 +137,7 @@ public class InputTests
 		NewGame(InputManager.InputMode.SCULPT, InputSculptState.SculptMode.VERTEX);
 		At(layer.coord.x + 1, layer.coord.y + 1).ConfirmUpperHeights(new[] { H, H, H + 3, H });
 		// +2 keeps every neighbour; +3 would join the north and east tiles to the north-east one.
-		Drag(0.75f, 0.75f, "up\nframes 1\n", 2.5f / 19f, 3.5f / 19f);
+		Drag(0.75f, 0.75f, "up\nframes 1\n", 2.5f / FloorRender.heightStepsPerUnit, 3.5f / FloorRender.heightStepsPerUnit);
 
 		Assert.Equal(H + 2, layer.upperHeightData[1]);
 		Assert.Equal(H + 2, At(layer.coord.x, layer.coord.y + 1).upperHeightData[3]);

@@ -46,7 +46,7 @@ public class NewGameTests
 		Assert.Equal(entityCount, Game.instance.entityDict.Count);
 		HostRun.Run("call CoreManager StartMapEditorCo {" + twoPlayers + "}\n", false);
 		Assert.Empty(Game.instance.playerManager.players);
-		Assert.DoesNotContain(Game.instance.entityDict.Values, _entity => _entity is Building || _entity is Flag);
+		Assert.DoesNotContain(Game.instance.entityDict.Values, entity => entity is Building || entity is Flag);
 	}
 
 	[Fact]

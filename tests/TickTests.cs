@@ -128,18 +128,18 @@ public class TickTests
 	}
 
 	// A forester 4 tiles east of the headquarters' flag (road #10) and a woodcutter #13 whose flag
-	// Road2 joins to the forester's, or Road14 to the headquarters' flag.
+	// RoadToForester joins to the forester's, or RoadToHeadquarters to the headquarters' flag.
 	const string Sites = "call CoreManager PlayRandomGameCo {\"seed\":7,\"width\":40,\"height\":40,\"players\":[{\"name\":\"A\"},{\"name\":\"B\",\"isAI\":true}]} \"\" false [] false\n"
 		+ "call Game CreateBuilding Forester LEVEL_1 @7,7 {\"x\":0,\"y\":1} false 0 P0 UNDER_CONSTRUCTION true false\ncall Game CreateRoad Road [\"@3,7\",\"@4,7\",\"@5,7\",\"@6,7\",\"@7,7\"] P0\n"
 		+ "call Game CreateBuilding Woodcutter LEVEL_1 @7,11 {\"x\":1,\"y\":0} false 0 P0 UNDER_CONSTRUCTION true false\ncall CoreManager SetGameSpeed 3 true\n";
-	const string Road2 = "call Game CreateRoad Road [\"@7,7\",\"@7,8\",\"@7,9\",\"@7,10\",\"@7,11\"] P0\n";
-	const string Road14 = "call Game CreateRoad Road [\"@3,7\",\"@3,8\",\"@3,9\",\"@3,10\",\"@3,11\",\"@4,11\",\"@5,11\",\"@6,11\",\"@7,11\"] P0\n";
+	const string RoadToForester = "call Game CreateRoad Road [\"@7,7\",\"@7,8\",\"@7,9\",\"@7,10\",\"@7,11\"] P0\n";
+	const string RoadToHeadquarters = "call Game CreateRoad Road [\"@3,7\",\"@3,8\",\"@3,9\",\"@3,10\",\"@3,11\",\"@4,11\",\"@5,11\",\"@6,11\",\"@7,11\"] P0\n";
 	const string Built = "Woodcutter #13 built from its delivered costs, tick ";
 
 	[Fact]
 	public void SiteTwoRoutesAwayIsBuiltAfterBothCarriersCarriedItsItems()
 	{
-		string output = HostRun.Run(Sites + Road2 + "frames 200\n");
+		string output = HostRun.Run(Sites + RoadToForester + "frames 200\n");
 		Assert.Contains("took up route #14 at (7, 7), tick 21", output);
 		Assert.Contains(Built + "141", output);
 		Assert.Contains("Forester #9 built from its delivered costs, tick 181", output);
@@ -153,27 +153,27 @@ public class TickTests
 		HostRun.Run(Sites + "frames 60\n");
 		Building woodcutter = Game.instance.GetEntityByUId<Building>(13);
 		Assert.All(woodcutter.itemDemands, d => Assert.Equal(-1, d.checkTick));
-		Assert.Contains(Built, HostRun.Run(Road2 + "frames 250\n", false));
+		Assert.Contains(Built, HostRun.Run(RoadToForester + "frames 250\n", false));
 		Assert.Equal(Building.State.ACTIVE, woodcutter.state);
 	}
 
 	[Fact]
 	public void UnroutableItemIsAskedForAgain()
 	{
-		string output = HostRun.Run(Sites + Road14 + "frames 30\ncall Game DestroyLandRoute #14 true\nframes 2\n");
+		string output = HostRun.Run(Sites + RoadToHeadquarters + "frames 30\ncall Game DestroyLandRoute #14 true\nframes 2\n");
 		Assert.Equal(3, output.Split("asked for again by Woodcutter #13, tick 30").Length - 1);
 		Building woodcutter = Game.instance.GetEntityByUId<Building>(13);
 		Assert.Equal(new[] { (2, -1), (1, -1) }, woodcutter.itemDemands.Select(d => (d.amount, d.checkTick)));
 		Assert.DoesNotContain(P(0).items, i => i.targetBuilding == woodcutter);
-		Assert.Contains(Built, HostRun.Run(Road2 + "frames 300\n", false));
+		Assert.Contains(Built, HostRun.Run(RoadToForester + "frames 300\n", false));
 	}
 
 	[Fact]
 	public void SaveInMidDeliveryLoadsAndFinishesTheSame()
 	{
-		HostRun.Run(Sites + Road2 + "frames 100\ncall SaveGameManager Save mid1516\n");
+		HostRun.Run(Sites + RoadToForester + "frames 100\ncall SaveGameManager Save midDelivery\n");
 		string[] original = HostRun.Run("frames 90\n", false).Split('\n').Where(l => l.Contains("built from")).ToArray();
-		string loaded = HostRun.Run("call SaveGameManager LoadGame mid1516\ncall CoreManager SetGameSpeed 3 true\nframes 90\n");
+		string loaded = HostRun.Run("call SaveGameManager LoadGame midDelivery\ncall CoreManager SetGameSpeed 3 true\nframes 90\n");
 		Assert.Equal(new[] { Built + "141", "Forester #9 built from its delivered costs, tick 181" }, original);
 		Assert.Equal(original, loaded.Split('\n').Where(l => l.Contains("built from")));
 	}

@@ -31,7 +31,7 @@ namespace UnityEngine
 		/// </summary>
 		public bool LoadImage(byte[] data)
 		{
-			if (data == null || data.Length < 24 || !data.AsSpan(0, 8).SequenceEqual(pngSignature) || Encoding.ASCII.GetString(data, 12, 4) != "IHDR")
+			if (data == null || data.Length < 24 || !data.AsSpan(0, pngSignature.Length).SequenceEqual(pngSignature) || Encoding.ASCII.GetString(data, 12, 4) != "IHDR")
 			{
 				return false;
 			}
