@@ -280,11 +280,11 @@ public partial class Game {
             // dirtyEntities. The try wraps the whole walk, so one throwing entity ends the walk
             // for the rest of this tick.
             LinkedListNode<Entity> node = dirtyEntities.First;
-            LinkedListNode<Entity> temp;
+            LinkedListNode<Entity> next;
             while (node != null) {
-                temp = node.Next;
+                next = node.Next;
                 node.Value.CustomUpdate();
-                node = temp;
+                node = next;
             }
         }
         catch (System.Exception e) {
@@ -385,8 +385,8 @@ public partial class Game {
         }
         // Dictionary order is not guaranteed, so the sets are sorted by tick; commands within a
         // tick keep their list order. The caller's list is appended to, not cleared.
-        tempCommandSets.Sort((TempCommandSet command1, TempCommandSet command2) => {
-            return command1.tick.CompareTo(command2.tick);
+        tempCommandSets.Sort((TempCommandSet set1, TempCommandSet set2) => {
+            return set1.tick.CompareTo(set2.tick);
         });
 
         foreach (TempCommandSet tempCommandSet in tempCommandSets) {
