@@ -170,8 +170,7 @@ public class InputGodBlockSculptState : InputBaseState {
         previousSculptingHeightChange = lastValidSculptingHeightChange = 0;
         currentSculptMousePosition = Input.mousePosition;
         currentSculptStartingDist = Camera.main.WorldToScreenPoint(currentTerrainInputPosition).z;
-        Vector3 sculptStartingScreenPosition = Camera.main.WorldToScreenPoint(currentTerrainInputPosition);
-        currentSculptStartingPos = Camera.main.ScreenToWorldPoint(new Vector3(currentSculptMousePosition.x, currentSculptMousePosition.y, sculptStartingScreenPosition.z));
+        currentSculptStartingPos = Camera.main.ScreenToWorldPoint(new Vector3(currentSculptMousePosition.x, currentSculptMousePosition.y, currentSculptStartingDist));
 
         if (this.sculptMode == SculptMode.VERTEX) {
             sculptCornerIndex = Game.instance.floorData.GetCornerIndex(currentTerrainInputPosition);

@@ -229,8 +229,7 @@ public class InputSculptState : InputBaseState
         // The depth is kept so later pointer positions are projected back onto the same
         // camera-distance plane. Vertical mouse motion then maps to world y.
         currentSculptStartingDist = CameraManager.instance.cam.WorldToScreenPoint(currentTerrainInputPosition).z;
-        Vector3 cursorScreenPosition = CameraManager.instance.cam.WorldToScreenPoint(currentTerrainInputPosition);
-        currentSculptStartingPos = CameraManager.instance.cam.ScreenToWorldPoint(new Vector3(currentSculptMousePosition.x, currentSculptMousePosition.y, cursorScreenPosition.z));
+        currentSculptStartingPos = CameraManager.instance.cam.ScreenToWorldPoint(new Vector3(currentSculptMousePosition.x, currentSculptMousePosition.y, currentSculptStartingDist));
 
         if (sculptMode == SculptMode.VERTEX)
         {

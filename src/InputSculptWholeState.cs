@@ -120,8 +120,7 @@ public class InputSculptWholeState : InputBaseState
 
         currentSculptMousePosition = Input.mousePosition;
         currentSculptStartingDist = CameraManager.instance.cam.WorldToScreenPoint(currentTerrainInputPosition).z;
-        Vector3 cursorScreenPosition = CameraManager.instance.cam.WorldToScreenPoint(currentTerrainInputPosition);
-        currentSculptStartingPos = CameraManager.instance.cam.ScreenToWorldPoint(new Vector3(currentSculptMousePosition.x, currentSculptMousePosition.y, cursorScreenPosition.z));
+        currentSculptStartingPos = CameraManager.instance.cam.ScreenToWorldPoint(new Vector3(currentSculptMousePosition.x, currentSculptMousePosition.y, currentSculptStartingDist));
 
         // The list is reused, so StartSculpt discards any layers left from an unfinished drag.
         sculptingFloorTileLayers.Clear();
